@@ -9,16 +9,9 @@ using System.Web.UI.HtmlControls;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.Core;
-using Welririx.Core.BusinessComponent;
 using Welririx.UI;
 using Welririx.Core.Data;
-using Welririx.Core.Exceptions;
-using Welririx.Core.Applet;
-using Welririx.Core.Utilities;
 using Welririx.Core.Business;
-using Welririx.Core.Logging;
-using Welririx.Core.Data.Dispatcher;
-using Welririx.Core.Configuration;
 using System.IO;
 using Welririx.UI.Web.Controls;
 namespace Welririx.Core.DataInput
@@ -153,7 +146,7 @@ namespace Welririx.Core.DataInput
                 {
                     if (!sDirectory.EndsWith("\\")  && ! sDirectory.EndsWith("/"))
                     {
-                        sDirectory = sDirectory + @"\";
+                        sDirectory = sDirectory + Path.DirectorySeparatorChar;
                     }
                     //SwapView Tree User Control.
                     res += this.SwapPageInContainer(m_DIRECTORIESTree);
@@ -227,7 +220,7 @@ namespace Welririx.Core.DataInput
                     // Append a '\' to directory path if not done by user.
                     if (! sNewDirectoryPath.EndsWith("\\") && !sNewDirectoryPath.EndsWith("/"))
                     {
-                        sNewDirectoryPath = sNewDirectoryPath + @"\";
+                        sNewDirectoryPath = sNewDirectoryPath + Path.DirectorySeparatorChar;
                     }
                     res += SwapPageInContainer(m_DIRECTORIESTree);//SwapView Tree User Control
                     if (res.IsSuccess) // Swap view worked.
@@ -337,11 +330,11 @@ namespace Welririx.Core.DataInput
 
                     if (sGetdirectoryPath.Trim().Length > 0)
                     {
-                        if (sGetdirectoryPath.EndsWith(@"\"))
+                        if (sGetdirectoryPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                         {
-                            sGetdirectoryPath = sGetdirectoryPath.Substring(0, sGetdirectoryPath.LastIndexOf(@"\"));
+                            sGetdirectoryPath = sGetdirectoryPath.Substring(0, sGetdirectoryPath.LastIndexOf(Path.DirectorySeparatorChar));
                         }
-                        sGetdirectoryPath = sGetdirectoryPath.Substring(0, sGetdirectoryPath.LastIndexOf(@"\")).Trim();
+                        sGetdirectoryPath = sGetdirectoryPath.Substring(0, sGetdirectoryPath.LastIndexOf(Path.DirectorySeparatorChar)).Trim();
                     }
                 }
             }
@@ -352,7 +345,7 @@ namespace Welririx.Core.DataInput
             if (res.IsSuccess)
             {
                 res += this.SwapPageInContainer(m_DIRECTORIESTree);
-                sGetdirectoryPath = sGetdirectoryPath + @"\";
+                sGetdirectoryPath = sGetdirectoryPath + Path.DirectorySeparatorChar;
                 res += LoadDirectoriesInTree(sGetdirectoryPath, true); // populate Root Directory Node into Tree.
                 if (res.IsSuccess)
                 {

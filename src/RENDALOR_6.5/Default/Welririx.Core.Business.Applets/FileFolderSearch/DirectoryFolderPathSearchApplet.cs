@@ -88,7 +88,7 @@ namespace Welririx.Core.DataOutput
             {
                 if (Converter.CastToString(p_sDirectoryPath)== NullDefault.StringDefault)
                 {
-                    p_sDirectoryPath = @"C:/";
+                    p_sDirectoryPath = Path.GetPathRoot(Environment.CurrentDirectory);
                 }
                 SaveStateValue(m_SVDirectoryPath, Converter.CastToString(p_sDirectoryPath));
             }
@@ -219,12 +219,12 @@ namespace Welririx.Core.DataOutput
                     l_sUPDirectoryPath = Converter.CastToString(l_oDirectoryPath);
                     if (l_sUPDirectoryPath.Trim().Length > 0)
                     {
-                        if (l_sUPDirectoryPath.EndsWith(@"\"))
+                        if (l_sUPDirectoryPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                         {
-                            l_sUPDirectoryPath = l_sUPDirectoryPath.Substring(0, l_sUPDirectoryPath.LastIndexOf(@"\"));
+                            l_sUPDirectoryPath = l_sUPDirectoryPath.Substring(0, l_sUPDirectoryPath.LastIndexOf(Path.DirectorySeparatorChar));
                         }
-                         l_sUPDirectoryPath = l_sUPDirectoryPath.Substring(0, l_sUPDirectoryPath.LastIndexOf(@"\")).Trim();
-                         l_sUPDirectoryPath = l_sUPDirectoryPath + @"\";
+                         l_sUPDirectoryPath = l_sUPDirectoryPath.Substring(0, l_sUPDirectoryPath.LastIndexOf(Path.DirectorySeparatorChar)).Trim();
+                         l_sUPDirectoryPath = l_sUPDirectoryPath + Path.DirectorySeparatorChar;
                     }
                     SaveStateValue(m_SVDirectoryPath, l_sUPDirectoryPath);
                 }
@@ -286,9 +286,9 @@ namespace Welririx.Core.DataOutput
 
             if ((l_sDirectoryPath != null) && (l_sDirectoryPath.Trim().Length > 0))
             {
-                if (!l_sDirectoryPath.EndsWith(@"\"))
+                if (!l_sDirectoryPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
-                    l_sDirectoryPath = l_sDirectoryPath + @"\";
+                    l_sDirectoryPath = l_sDirectoryPath + Path.DirectorySeparatorChar;
                 }
                 l_rResult += SwapPageInContainer(m_DIRECTORIESTree);
                 if (l_rResult.IsSuccess)
