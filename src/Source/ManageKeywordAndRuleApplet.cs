@@ -8,61 +8,14 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.CXD;
 using Welririx.Core.AgencyVariables;
-using Welririx.Core.UI;
-using Welririx.Core.Validator;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.MetaData;
 
 namespace Welririx.Core.DataOutput
 {
-	public class ManageKeywordAndRuleApplet : ChildVisualApplet
+	public partial class ManageKeywordAndRuleApplet : ChildVisualApplet
 	{
-		#region private variables declaration
-
-		private const string	m_BOKEYWORDCOLLECTION			=	"BOKeywordCollection";
-		private const string	m_CUSTOMVARIABLE				=	"AgencyVariables";
-		private const string	m_PRODUCTFAMILYCOLLECTIONMoniker	=	"Welririx.MetaData.ProductFamilyCollection";
-		private const string	m_TABLECOLLECTIONMoniker		=	"Welririx.MetaData.TableCollection";
-
-		//State variables
-		private const string	m_SVCurrentMode					=	"CurrentMode";
-		private const string	m_SVOperationMode				=	"OperationMode";
-		private const string	m_SVPageMode					=	"PageMode";
-		private const string	m_SVNodeId						=	"SaveNodeId";
-
-		//Control Names
-		private const string	m_KEYWORDTree					=	"trKeyword";
-		private const string	m_KEYWORDNEWTree				=	"trNewKeyword";
-		private const string	m_RIGHTPAGEUcc					=	"uccKeywordDetails";
-		private const string	m_KEYWORDNavigationBar			=	"nbManageKeyword";
-
-		private const string	m_SAVEButton					=	"btnSave";
-		private const string	m_CANCELButton					=	"btnCancel";
-		private const string	m_SEARCHButton					=	"btnSearch";
-		private const string	m_COMMENTUcc					=	"uccComments";
-
-        // Control Names for comments
-        private const string	m_HTMLComments					=	"HTMLComments";
-
-		private const string	m_GACVInUseDerivedKeyword		=	"gaCVInUseOtherDerivedKeyword";
-		private const string	m_CVInUseDerivedKeywordGrid		=	"grdCVInUseOtherDerivedKeyword";
-		private const string	m_CVREMOVEHEADINGLabel			=	"lblRemoveCVHeading";
-
-		//Tree node id prefixes
-		private const string	m_KeywordId						=	"KXXXX";
-		private const string	m_BOKeywordId					=	"KBXXX";		//prefix for all BusinessObjects
-		private const string	m_BOKeywordPFId					=	"KBPXX";		//prefix for all ProductFamily
-		private const string	m_BOKeywordBOId					=	"KBPBX";		//prefix for all BusinessObjects
-		private const string	m_BOKeywordNodeId				=	"KBPBK";		//prefix for all Business Keywords
-
-		private const int		m_MODIFYPermission				=	29338;
-		private const int		m_DELETEPermission				=	29339;
-
-		private const string	m_NOChildNodes					=	"_NoChildNodes_";
-
-		private const string	m_KEYWORDDelimiter				=	"Delimiter";
-		#endregion
 
 		#region Managing Custom Variable
 

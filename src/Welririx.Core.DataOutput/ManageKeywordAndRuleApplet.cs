@@ -259,7 +259,7 @@ namespace Welririx.Core.DataOutput
                         }
                         break;
                     case "Modify Rule":
-                        l_result += this.DisplayModifyInforRulePage();
+                        l_result += this.DisplayModifyDorverenRulePage();
                         break;
                     case "Delete Rule":
                         l_result += DisplayMessage("DeleteRule");
@@ -277,7 +277,7 @@ namespace Welririx.Core.DataOutput
                         this.SaveStateValue(m_SVKeywordNodeId, l_sKeywordNodeId);
                         if (l_result.IsSuccess)
                         {
-                            l_result += DisplayAddInforRulePage(false);
+                            l_result += DisplayAddDorverenRulePage(false);
                             if (l_result.IsSuccess)
                             {
                                 IKeywordRule l_iKeywordRule =

@@ -10,7 +10,6 @@ using System.Web;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.CXD;
-using Welririx.Core.Security;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -351,7 +350,7 @@ namespace Welririx.Core.DataOutput
 								}
 								else
 								{
-									result = result + DisplayAddVelraRixPage(false);
+									result = result + DisplayAddDorverenRulePage(false);
 								}
 							}
 							if(result.IsSuccess && alMethods.Count > 0)
@@ -407,11 +406,11 @@ namespace Welririx.Core.DataOutput
 
 			if(p_sNodeId.StartsWith(m_CommonRuleNodeId))
 			{
-				result = result + ReloadVelraRixTree(p_dtMethod, true);
+				result = result + ReloadDorverenRuleTree(p_dtMethod, true);
 			}
 			else if(p_sNodeId.StartsWith(m_BORuleNodeId))
 			{
-				result = result + ReloadVelraRixTree(p_dtMethod, false);
+				result = result + ReloadDorverenRuleTree(p_dtMethod, false);
 			}
 			else if(p_sNodeId.StartsWith(m_AgencyRuleNodeId))
 			{

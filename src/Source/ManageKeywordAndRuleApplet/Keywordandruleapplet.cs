@@ -2,15 +2,10 @@ using System;
 using System.Collections;
 using System.Data;
 using Welririx.Core;
-using Welririx.Core.Exceptions;
 using Welririx.Core.Business;
-using Welririx.Core.Encryption;
-using Welririx.Core.Serialization;
-using Welririx.Core.Web;
 using Welririx.UI;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 
 namespace Welririx.Core.DataOutput
@@ -22,7 +17,7 @@ namespace Welririx.Core.DataOutput
         {
             Result r = Result.Success;
             string sDisplayMessage = NullDefault.StringDefault;
-            r += Strings.LoadLocalString(ref sDisplayMessage, this, p_sMsgID);
+            r += ServerApplication.Strings.LoadLocalString(ref sDisplayMessage, this, p_sMsgID);
 
             if (r.IsSuccess)
             {
@@ -90,7 +85,7 @@ namespace Welririx.Core.DataOutput
             Result r = Result.Success;
             string sDisplayMessage = p_MsgId;   
 
-            r += Strings.LoadLocalString(ref sDisplayMessage, this, p_MsgId);
+            r += ServerApplication.Strings.LoadLocalString(ref sDisplayMessage, this, p_MsgId);
 
             if (r.IsSuccess)
             {
@@ -122,7 +117,7 @@ namespace Welririx.Core.DataOutput
             Result r = Result.Success;
             string sDisplayMessage = p_sMsgID;
 
-            r += Strings.LoadLocalString(ref sDisplayMessage, this, p_sMsgID);
+            r += ServerApplication.Strings.LoadLocalString(ref sDisplayMessage, this, p_sMsgID);
 
             if (r.IsSuccess)
             {
@@ -497,7 +492,7 @@ namespace Welririx.Core.DataOutput
                         {
                             sPF = icAgencyKeyword.ProductFamily;
 
-                            if (sPF.StartsWith(ServerApplication.ServerApplication.AgencyName + "."))
+                            if (sPF.StartsWith(ServerApplication.AgencyName + "."))
                             {
                                 sPFId = m_AgencyKeywordPFId + (char)GetStateValue(m_KEYWORDDelimiter) + sPF;
 

@@ -1,5 +1,4 @@
 using Welririx.Core.Business;
-using Welririx.Core.DataMap;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using System;

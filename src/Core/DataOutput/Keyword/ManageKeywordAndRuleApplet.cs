@@ -7,15 +7,8 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Welririx.Core.Business;
-using Welririx.Core.Messaging;
-using Welririx.Core.UserSecurity;
-using Welririx.Services.Export;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.FileTransfer;
-using Welririx.UI.Web.Globalization;
-using Welririx.UI.Web.Messaging;
-using Welririx.UI.Web.UserInterface;
 
 namespace Welririx.Core.DataOutput{
    public partial class ManageKeywordAndRuleApplet : ChildVisualApplet{

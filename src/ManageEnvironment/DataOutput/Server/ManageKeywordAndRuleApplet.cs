@@ -3,14 +3,9 @@ using System;
 using System.Collections;
 using System.Data;
 using Welririx.Core;
-using Welririx.Core.AppletModelling;
 using Welririx.Core.Business;
-using Welririx.Core.Common;
-using Welririx.Core.Interfaces;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Business;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.Supporting;
 using Welririx.UI.Web.Events;
 using System.Web.UI.WebControls;
 
@@ -35,7 +30,7 @@ namespace Welririx.Core.DataOutput
                 if (l_objRuleCollection.Count == 0)
                 {
                     p_bValid = false;
-                    l_objResult += this.DisplayMessage("SearchRule", "Derived Keyword");
+                    l_objResult += this.DisplayMessage("SearchRule", "Derived Keyword", null);
                 }
             }
             else
@@ -87,13 +82,13 @@ namespace Welririx.Core.DataOutput
                                             NullDefault.StringDefault))
                                         {
                                             p_bValid = false;
-                                            l_objResult += this.DisplayMessage("BlankRuleParamterValue", "Derived Keyword");
+                                            l_objResult += this.DisplayMessage("BlankRuleParamterValue", "Derived Keyword", null);
                                             break;
                                         }
                                         else if (Converter.CastToString(l_dr["gcParameterValue"]).Trim().Length > 255)
                                         {
                                             p_bValid = false;
-                                            l_objResult += this.DisplayMessage("RuleParamterValueLength", "Derived Keyword");
+                                            l_objResult += this.DisplayMessage("RuleParamterValueLength", "Derived Keyword", null);
                                             break;
                                         }
                                     }
@@ -108,7 +103,7 @@ namespace Welririx.Core.DataOutput
                             else
                             {
                                 p_bValid = false;
-                                l_objResult += this.DisplayMessage("RequiredRule", "Derived Keyword");
+                                l_objResult += this.DisplayMessage("RequiredRule", "Derived Keyword", null);
                             }
                         }
                     }

@@ -5,12 +5,8 @@ using System.Web.UI.WebControls;
 
 using Welririx.Core;
 using Welririx.UI.Web;
-using Welririx.Core.MetaObject;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using Welririx.Core.Utilities.TableValues;
-using Welririx.Utilities.SessionResource;
-using Welririx.Security.SecurityManagement;
 
 using Welririx.Core.Business;
 
@@ -464,7 +460,7 @@ namespace Welririx.Core.DataOutput
             {
                 objDKRuleParamVal.BaseKeyword = objBaseKeyword;
 
-                object objIsSelected = GetControlValContaining(m_FORImportCheckBox);
+                object objIsSelected = GetControlValueContaining(m_FORImportCheckBox);
                 if (objIsSelected != null)
                 {
                     SaveStateValue(m_SVForImport, objIsSelected);

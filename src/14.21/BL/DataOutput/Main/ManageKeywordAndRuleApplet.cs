@@ -4,47 +4,12 @@ using System.Collections.Generic;
 using System.Collections;
 
 
-using Welririx.Web.UI.Page;
-using Welririx.Utility;
-using Welririx.Utility.Configuration;
 using Welririx.Core;
-using Welririx.Core.Interface;
 using Welririx.Core.Business;
-using Welririx.Core.DataValidator;
-using Welririx.Core.DocumentManagement;
-using Welririx.Core.Security;
-using Welririx.Core.Security.UOM;
-using Welririx.Core.Security.UOM.Provider;
-using Welririx.Core.Configuration;
-using Welririx.Core.ChangeTracking;
-using Welririx.Core.Exporting;
-using Welririx.Core.Importing;
-using Welririx.Core.UserInterface;
-using Welririx.Core.Mapping;
-using Welririx.Core.Reporting;
-using Welririx.Core.Parser;
 using Welririx.Core.CXD;
 using Welririx.MetaData;
-using Welririx.Core.SyntaxChecker;
-using Welririx.Core.TagLib;
-using Welririx.Core.CustomValidator;
-using Welririx.Core.Gate;
-using Welririx.Core.BulkProcess;
-using Welririx.Core.FeeCalculator;
-using Welririx.Core.AdminManager;
-using Welririx.Core.Import;
-using Welririx.Core.JobWorkFlow;
-using Welririx.Core.Security.SelfRegistration;
-using Welririx.Core.Validations;
-using Welririx.Core.Data.Parameter;
-using Welririx.Core.Export;
 using Welririx.Core.DataOutput;
-using Welririx.Core.RuleHandler;
 using Welririx.Core.AgencyVariables;
-using Welririx.Core.UI.Web.Control;
-using Welririx.UI.Business.HtmlContainer;
-using Welririx.UI.Core.Server.Data;
-using Welririx.UI.Web.Server;
 using Welririx.UI.Web;
 
 namespace Welririx.Core.DataOutput
@@ -817,7 +782,7 @@ namespace Welririx.Core.DataOutput
 
             if (result.IsSuccess)
             {
-                result += LoadExistingInforRuleNodes();
+                result += LoadExistingDorverenRuleNodes();
             }
             return result;
         }
@@ -1002,7 +967,7 @@ namespace Welririx.Core.DataOutput
         /// <param name="p_sDataType"></param>
         /// <param name="p_bIsSorted"></param>
         /// <returns></returns>
-        private Result AddTreeNode(string p_sTreeId, string p_sNodeId, string p_sDisplayNodeText, string p_sParentNodeId, bool p_bHasChildren, Hashtable p_htMenuContextAndEventName, bool p_bExpandParent, bool p_bHasCheckBox, string p_sDataType, bool p_bIsSorted)
+        private Result AddTreeNode(string p_sTreeId, string p_sNodeId, string p_sDisplayNodeText, string p_sParentNodeId, bool p_bHasChildren, Hashtable p_htMenuContextAndEventName, bool p_bExpandParent, bool p_bHasCheckBox, string p_sDataType = NullDefault.StringDefault, bool p_bIsSorted = false)
         {
             return AddTreeNode(p_sTreeId, p_sNodeId, p_sDisplayNodeText, p_sParentNodeId, p_bHasChildren, p_htMenuContextAndEventName, p_bExpandParent, p_bHasCheckBox, p_sDataType, p_bIsSorted, null);
         }

@@ -10,16 +10,9 @@ using System.Xml.Xsl;
 using Welririx.Core;
 using Welririx.Core.Attributes;
 using Welririx.Core.Business;
-using Welririx.DMS.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 
-using Welririx.UI.Web.Components;
-using Welririx.UI.Web.Internal;
-using Welririx.UI.Web.ServerDataComponents;
-using Welririx.UI.Web.ServerDataComponents.DataClasses;
-using Welririx.UI.Web.ServerDataComponents.FindClasses;
-using Welririx.Core.Logging;
 
 
 namespace Welririx.Core.DataOutput

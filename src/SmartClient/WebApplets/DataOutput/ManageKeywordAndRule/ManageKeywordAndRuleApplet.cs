@@ -8,7 +8,6 @@ namespace Welririx.Core.DataOutput
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;
-	using Welririx.UI.Web.Services;
 	using Welririx.Core;
 
 

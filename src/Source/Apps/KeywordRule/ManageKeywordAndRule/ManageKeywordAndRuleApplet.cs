@@ -8,17 +8,10 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Welririx.Core;
 using Welririx.Core.DataOutput;
-using Welririx.Core.XmlProvider;
-using Welririx.Core.Permissions;
-using Welririx.Core.Security;
 using Welririx.Core.Business;
 using Welririx.Core.CXD;
-using Welririx.Core.CXD.Serialization;
-using Welririx.Core.XMTP.Server;
 using Welririx.UI.Web;
-using Welririx.Core.UserServices;
 using Welririx.MetaData;
-using Welririx.Core.XmlProvider.Cache;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.Core.DataOutput

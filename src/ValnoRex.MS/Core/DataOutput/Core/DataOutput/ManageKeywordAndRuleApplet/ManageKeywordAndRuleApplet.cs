@@ -1,5 +1,4 @@
 using Welririx.Core.Business;
-using Welririx.Core.Instrumentation;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -7,30 +6,8 @@ using System;
 using System.Data;
 namespace Welririx.Core.DataOutput
 {
-    public class ManageKeywordAndRuleApplet : ChildVisualApplet
+    public partial class ManageKeywordAndRuleApplet : ChildVisualApplet
     {
-        //<summary>
-        //Constants for Component moniker
-        //</summary>
-        private const string m_DERIVEDKEYWORD = "DerivedKeyword";
-        private const string m_DERIVEDKEYWORDCOLLECTION = "DerivedKeywordCollection";
-        private const string m_DERIVEDKEYWORDRULEPARAMETERVALUE = "DerivedKeywordRuleParameterValue";
-        private const string m_DERIVEDKEYWORDRULEMoniker = "Welririx.Core.DataOutput.DerivedKeywordRule";
-        private const string m_DERIVEDKEYWORDRULEPARAMETERVALUEMoniker = "Welririx.Core.DataOutput.DerivedKeywordRuleParameterValue";
-        private const string m_KEYWORDMoniker = "Welririx.Core.DataOutput.KeywordSetup";
-        //<summary>
-        //Constants for State Values
-        //</summary>
-        private const string m_SVCurrentPage = "CurrentPage";
-        private const string m_SVIsMsgPopUpOnChange = "IsMsgPopUpOnChange";
-        private const string m_SVRuleOperation = "RuleOperation";
-        private const string m_SVRuleIdentity = "RuleIdentity";
-        private const string m_SVDTDerivedRule = "DerivedRule";
-        private const string m_SVDTDerivedRuleParameter = "DerivedRuleParameter";
-        private const string m_SEARCHKEYWORDEditBox = "ebSearchKeyword";
-        private const string m_MODIFY = "MODIFY";
-        private const string m_ADD = "Add";
-        private const string m_FORImportCheckBox = "chkForImport";
         /// <summary>
         /// This method is loads grid rule parameter grid for the selected
         /// parameter of the selected rule
