@@ -1,6 +1,7 @@
 // Stand-in for the Welririx platform (not the real platform): the CXD reader, which gives
 // the description of a member of a business object. Here the descriptions are the
-// <summary> texts of the XML documentation file the build writes beside the assembly.
+// <summary> texts of the XML documentation file the build writes beside the assembly
+// (where the assembly was loaded from, not its shadow copy).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +33,8 @@ namespace Welririx.Core.CXD
             Dictionary<string, string> summaries;
             if (m_documents.TryGetValue(assembly, out summaries)) return summaries;
             summaries = new Dictionary<string, string>();
-            string file = Path.ChangeExtension(assembly.Location, ".xml");
+            string file = Path.ChangeExtension(new Uri(assembly.CodeBase).LocalPath, ".xml");
+            if (!File.Exists(file)) file = Path.ChangeExtension(assembly.Location, ".xml");
             if (File.Exists(file))
             {
                 var document = new XmlDocument();

@@ -58,7 +58,7 @@ namespace Welririx.KeywordManager.Tests.Jobs
 
             browser.Event("grdFiles~select~0");
             Assert.EndsWith("Default.aspx", browser.Url);
-            Assert.Equal("inner.txt | " + Sub("docs", "inner.txt") + " | ", browser.Text("lblChosenFile"));
+            Assert.Equal("inner.txt | " + Sub("docs", "inner.txt") + " |", browser.Text("lblChosenFile"));
         }
 
         [Fact]

@@ -38,7 +38,7 @@ namespace Welririx.KeywordManager.Tests.Support
         public Dictionary<string, string> Fields()
         {
             var fields = new Dictionary<string, string>();
-            foreach (Match input in Regex.Matches(Html, "<input[^>]*>"))
+            foreach (Match input in Regex.Matches(Html, Tag("input")))
             {
                 string tag = input.Value;
                 string name = Attribute(tag, "name"), type = Attribute(tag, "type") ?? "text";
@@ -58,6 +58,12 @@ namespace Welririx.KeywordManager.Tests.Support
             return fields;
         }
 
+        /// <summary>A start tag, whose quoted attribute values may hold '>'.</summary>
+        private static string Tag(string names)
+        {
+            return "<(" + names + ")(?:[^>\"]|\"[^\"]*\")*>";
+        }
+
         private static string Attribute(string tag, string name)
         {
             Match match = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
@@ -67,7 +73,7 @@ namespace Welririx.KeywordManager.Tests.Support
         /// <summary>The posted name of the field whose id ends with the given one.</summary>
         public string FieldName(string id)
         {
-            foreach (Match input in Regex.Matches(Html, "<(input|select|textarea)[^>]*>"))
+            foreach (Match input in Regex.Matches(Html, Tag("input|select|textarea")))
             {
                 string tag = input.Value, fieldId = Attribute(tag, "id"), name = Attribute(tag, "name");
                 if (name != null && fieldId != null && (fieldId == id || fieldId.EndsWith("_" + id))) return name;
@@ -118,6 +124,32 @@ namespace Welririx.KeywordManager.Tests.Support
             return Take(m_client.PostAsync(action, new FormUrlEncodedContent(pairs)).Result);
         }
 
+        private static string Encoded(string argument)
+        {
+            return HttpUtility.HtmlAttributeEncode(argument).Replace("'", "&#39;");
+        }
+
+        /// <summary>Whether the tree shows the node (its text is a link that clicks it).</summary>
+        public bool HasNode(string tree, string node)
+        {
+            return Html.Contains(Encoded(tree + "~click~" + node) + "&#39;)");
+        }
+
+        /// <summary>The tooltip of a tree node, or null.</summary>
+        public string ToolTip(string tree, string node)
+        {
+            Match match = Regex.Match(Html, "<a title=\"([^\"]*)\"[^>]*" + Regex.Escape(Encoded(tree + "~click~" + node) + "&#39;)"));
+            return match.Success ? HttpUtility.HtmlDecode(match.Groups[1].Value) : null;
+        }
+
+        /// <summary>Clicks the context-menu entry of a tree node.</summary>
+        public Browser Menu(string tree, string node, string text)
+        {
+            Match match = Regex.Match(Html, Regex.Escape(Encoded(tree + "~menu~")) + "(\\d+)~" + Regex.Escape(Encoded(node)) + "&#39;\\)\"[^>]*>\\[" + Regex.Escape(text) + "\\]");
+            Assert(match.Success, "No menu " + text + " on " + node);
+            return Event(tree + "~menu~" + match.Groups[1].Value + "~" + node);
+        }
+
         /// <summary>The text of the message box shown, or null.</summary>
         public string Message
         {
@@ -128,11 +160,14 @@ namespace Welririx.KeywordManager.Tests.Support
             }
         }
 
-        /// <summary>The text of the element with that id (span, div).</summary>
+        /// <summary>The text of the element with that id, up to the first end tag of its kind.</summary>
         public string Text(string id)
         {
-            Match match = Regex.Match(Html, "id=\"([^\"]*_)?" + Regex.Escape(id) + "\"[^>]*>(.*?)</", RegexOptions.Singleline);
-            return match.Success ? HttpUtility.HtmlDecode(match.Groups[2].Value) : null;
+            Match match = Regex.Match(Html, "<(\\w+)[^>]*id=\"([^\"]*_)?" + Regex.Escape(id) + "\"[^>]*>", RegexOptions.Singleline);
+            if (!match.Success) return null;
+            int end = Html.IndexOf("</" + match.Groups[1].Value + ">", match.Index + match.Length, StringComparison.Ordinal);
+            string inner = Html.Substring(match.Index + match.Length, (end < 0 ? Html.Length : end) - match.Index - match.Length);
+            return HttpUtility.HtmlDecode(Regex.Replace(Regex.Replace(inner, "<[^>]*>", " "), "\\s+", " ")).Trim();
         }
 
         private static void Assert(bool condition, string message)

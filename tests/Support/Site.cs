@@ -15,8 +15,9 @@ namespace Welririx.KeywordManager.Tests.Support
             Root = FindRoot();
             WebRoot = Path.Combine(Path.GetTempPath(), "welririx-test-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(Root, "web"), WebRoot);
-            string data = Path.Combine(Root, "tests", "data");
-            if (Directory.Exists(data)) Copy(data, WebRoot);
+            Copy(Path.Combine(Root, "tests", "data"), WebRoot);
+            foreach (string file in new[] { "Acme.Agency.dll", "Acme.Agency.xml" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(WebRoot, "bin", file), true);
             Port = FreePort();
             Run("start " + Port + " \"" + WebRoot + "\"");
         }

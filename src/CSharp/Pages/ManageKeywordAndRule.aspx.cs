@@ -18,7 +18,7 @@ namespace Welririx.Core.DataOutput
         protected Tree trKeyword;
         protected GroupBox gbLeft;
         protected Splitter SplTreeAndKeywordDetailsSpliter;
-        protected EditBox ebKeyword;
+        protected EditBox ebSearchKeyword;
         protected GroupBox gbSearchKeyword;
 
         private void Page_Load(object sender, System.EventArgs e)

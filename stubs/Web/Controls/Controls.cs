@@ -104,7 +104,7 @@ namespace Welririx.UI.Web.Controls
             Controls.Clear();
             if (Url.Length == 0 || Page == null) return;
             Control view = Page.LoadControl(Url);
-            view.ID = "v";
+            view.ID = ID + "_v";
             Controls.Add(view);
             var page = Page as Page;
             if (page != null && page.View != null)
@@ -284,6 +284,15 @@ namespace Welririx.UI.Web.Controls
             Rows = 4;
             Columns = 60;
         }
+
+        /// <summary>Renders without indenting, so no tabs get into the text.</summary>
+        protected override void Render(HtmlTextWriter writer)
+        {
+            int indent = writer.Indent;
+            writer.Indent = 0;
+            base.Render(writer);
+            writer.Indent = indent;
+        }
     }
 
     /// <summary>An item of a DropDownBox.</summary>
@@ -427,6 +436,7 @@ namespace Welririx.UI.Web.Controls
             foreach (DropDownItem item in Items)
                 base.Items.Add(new ListItem(item.Text, item.Value) { Selected = item.Value == selected });
             if (ChangeEvent != null) Attributes["onchange"] = ControlBinding.PostBack(this, m_model, "change", null);
+            if (!Enabled) Attributes["disabled"] = "disabled";
         }
 
         protected override void Render(HtmlTextWriter writer)

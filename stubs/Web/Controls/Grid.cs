@@ -14,9 +14,17 @@ using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
 {
-    /// <summary>A column of a Grid; its id names the DataTable column it shows.</summary>
+    /// <summary>A column of a Grid; DataField (else its id) names the DataTable column it shows.</summary>
     public class GridColumn : Control
     {
+        private string m_field;
+
+        public string DataField
+        {
+            get { return m_field ?? ID; }
+            set { m_field = value; }
+        }
+
         public string HeaderText { get; set; }
 
         /// <summary>The cell can be edited; the row's update action posts it.</summary>
@@ -288,7 +296,7 @@ namespace Welririx.UI.Web.Controls
 
         private List<string> Columns(DataTable table)
         {
-            if (m_columns.Count > 0) return m_columns.Where(c => c.Visible).Select(c => c.ID).ToList();
+            if (m_columns.Count > 0) return m_columns.Where(c => c.Visible).Select(c => c.DataField).ToList();
             return table == null ? new List<string>() : table.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
         }
 
@@ -310,7 +318,7 @@ namespace Welririx.UI.Web.Controls
             if (selecting) header.Cells.Add(new TableHeaderCell());
             foreach (string column in columns)
             {
-                GridColumn declared = m_columns.FirstOrDefault(c => c.ID == column);
+                GridColumn declared = m_columns.FirstOrDefault(c => c.DataField == column);
                 header.Cells.Add(new TableHeaderCell { Text = HttpUtility.HtmlEncode(declared != null && declared.HeaderText != null ? declared.HeaderText : column) });
             }
             grid.Rows.Add(header);
@@ -330,7 +338,7 @@ namespace Welririx.UI.Web.Controls
                 }
                 foreach (string column in columns)
                 {
-                    GridColumn declared = m_columns.FirstOrDefault(c => c.ID == column);
+                    GridColumn declared = m_columns.FirstOrDefault(c => c.DataField == column);
                     string value = table.Columns.Contains(column) ? Converter.CastToString(row[column]) : "";
                     if (declared != null && declared.Editable && UpdateEvent != null && Enabled)
                         line.Cells.Add(new TableCell
@@ -377,8 +385,8 @@ namespace Welririx.UI.Web.Controls
 
         public void TakePosted(NameValueCollection form)
         {
-            if (!Enabled) return;
             GridState state = State;
+            if (!Enabled || !Visible || state.Table == null) return;
             List<DataRow> rows = state.Rows.ToList();
             if (SelectionMode != "None")
             {
@@ -386,14 +394,20 @@ namespace Welririx.UI.Web.Controls
                 state.SetSelection(posted.Select(p => Converter.CastToInt(p)).Where(i => i >= 0 && i < rows.Count)
                     .Select(i => state.KeyText(rows[i])));
             }
-            var edits = new Dictionary<string, string>();
-            foreach (GridColumn column in m_columns.Where(c => c.Editable))
+            var updated = new List<DataRow>();
+            foreach (GridColumn column in m_columns.Where(c => c.Editable && state.Table.Columns.Contains(c.DataField)))
                 for (int i = 0; i < rows.Count; i++)
                 {
-                    string value = form[InputName(column.ID + "$" + i)];
-                    if (value != null) edits[column.ID + "$" + i] = value;
+                    string posted = form[InputName(column.DataField + "$" + i)];
+                    object value;
+                    if (posted == null || Converter.CastToString(rows[i][column.DataField]) == posted
+                        || !ControlBinding.TryConvert(posted, state.Table.Columns[column.DataField].DataType, out value)) continue;
+                    rows[i][column.DataField] = value ?? DBNull.Value;
+                    if (!updated.Contains(rows[i])) updated.Add(rows[i]);
                 }
-            m_model.Set("Edits", edits);
+            var changed = new GridState.GridRowCollection();
+            changed.AddRange(updated.Select(GridState.RowOf));
+            state.UpdatedRows = changed;
         }
 
         public object GetValue()
@@ -429,14 +443,7 @@ namespace Welririx.UI.Web.Controls
                     state.DeletedKeys.Add(key);
                     break;
                 case "update":
-                    GridState.GridRow updated = GridState.RowOf(row);
-                    var edits = m_model.Get("Edits", new Dictionary<string, string>());
-                    foreach (GridState.GridCell cell in updated.Cells)
-                    {
-                        string value;
-                        if (edits.TryGetValue(cell.Column.ID + "$" + argument, out value)) cell.Value = value;
-                    }
-                    state.UpdatedRows = new GridState.GridRowCollection { updated };
+                    state.UpdatedRows = new GridState.GridRowCollection { GridState.RowOf(row) };
                     break;
             }
             return method != null;

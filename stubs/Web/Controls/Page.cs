@@ -18,6 +18,7 @@ namespace Welririx.UI.Web.Controls
     {
         private MessageBoxModel m_answered;
         private bool m_leaving;
+        private bool m_locked;
 
         internal ChildVisualApplet Applet { get; private set; }
         internal AppletView View { get; private set; }
@@ -26,6 +27,7 @@ namespace Welririx.UI.Web.Controls
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
+            System.Threading.Monitor.Enter(Welririx.Core.Business.DataStore.SyncRoot, ref m_locked);
             Applet = AppletHost.Get(Converter.CastToInt(Request.QueryString["aid"]));
             View = Applet == null ? null : Applet.ViewFor(Request.FilePath);
             if (View == null)
@@ -183,6 +185,8 @@ namespace Welririx.UI.Web.Controls
                 View.LivePage = null;
                 View.Live.Clear();
             }
+            if (m_locked) System.Threading.Monitor.Exit(Welririx.Core.Business.DataStore.SyncRoot);
+            m_locked = false;
             base.OnUnload(e);
         }
     }

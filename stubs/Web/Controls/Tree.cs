@@ -298,6 +298,7 @@ namespace Welririx.UI.Web.Controls
 
         public void TakePosted(NameValueCollection form)
         {
+            if (!Visible) return;
             TreeModel tree = Nodes;
             var posted = new HashSet<string>(form.GetValues(CheckName) ?? new string[0]);
             foreach (string id in tree.VisibleNodes().ToList())

@@ -784,6 +784,11 @@ namespace Welririx.Core.DataOutput
             {
                 result += LoadExistingDorverenRuleNodes();
             }
+
+            if (result.IsSuccess)
+            {
+                result += LoadExistingAgencyRuleNodes();
+            }
             return result;
         }
         #endregion

@@ -1,0 +1,21 @@
+<%@ Control Language="C#" Inherits="Welririx.Core.DataOutput.ModifyAgencyKeyword" %>
+<w:GroupArea id="gaModifyPage" runat="server">
+  <p><w:Label id="lblHeading" runat="server" /></p>
+  <w:GroupArea id="GroupArea1" runat="server" Title="Agency keyword">
+    Keyword: <w:EditBox id="ebKeywordName" runat="server" Bind="AgencyKeyword.Keyword.Name" Enabled="false" /><br />
+    Property: <w:EditBox id="ebBusinessObjectProperty" runat="server" Bind="AgencyKeyword.Property" Enabled="false" /><br />
+    Agency object: <w:EditBox id="ebParentBOMoniker" runat="server" Bind="AgencyKeyword.AgencyObject" Enabled="false" />
+  </w:GroupArea>
+  <w:GroupArea id="gaDerivedKeywords" runat="server" Title="Derived keywords that use it">
+    <w:Grid id="grdDerivedKeywords" runat="server">
+      <w:GridColumn id="gcKeywordKey" runat="server" Visible="false" />
+      <w:GridColumn id="gcKeywordName" runat="server" HeaderText="Derived keyword" />
+      <w:GridColumn id="gcUsage" runat="server" HeaderText="Usage" />
+      <w:GridColumn id="gcComments" runat="server" HeaderText="Comments" />
+    </w:Grid>
+  </w:GroupArea>
+  <w:GroupArea id="gaComments" runat="server" Title="Comments">
+    <w:Label id="lblAddViewComments" runat="server" Text="Hide" ClickEvent="OnClickAgencyComments" />
+    <w:UserControlContainer id="uccComments" runat="server" />
+  </w:GroupArea>
+</w:GroupArea>

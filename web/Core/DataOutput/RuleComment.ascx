@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<w:HTMLComments id="RuleComments" runat="server" Bind="KeywordRule.Comments" Enabled="false" />
