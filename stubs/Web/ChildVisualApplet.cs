@@ -364,13 +364,18 @@ namespace Welririx.UI.Web
             return InitialLoad();
         }
 
-        /// <summary>Runs applet code; a failure is logged, an exception shown to the user.</summary>
+        /// <summary>Runs applet code; a failure or exception is logged and shown to the user (unless a message is shown already).</summary>
         internal Result Run(Func<Result> action)
         {
             try
             {
                 Result result = action() ?? Result.Success;
-                if (!result.IsSuccess) Console.Error.WriteLine("[{0}] {1}", GetType().Name, result);
+                if (!result.IsSuccess)
+                {
+                    Console.Error.WriteLine("[{0}] {1}", GetType().Name, result);
+                    if (CurrentView != null && CurrentView.MessageBox == null)
+                        CurrentView.MessageBox = new MessageBoxModel { Text = result.Message, Type = CmdShowMessageBox.MessageBoxType.Error };
+                }
                 return result;
             }
             catch (Exception exception)

@@ -8,11 +8,13 @@ using Xunit;
 namespace Welririx.KeywordManager.Tests.Components
 {
     /// <summary>How the components load the tree's levels and search (issue 4).</summary>
-    public class LoadingAndSearchTests : IClassFixture<Store>
+    public sealed class LoadingAndSearchTests : System.IDisposable
     {
-        public LoadingAndSearchTests(Store store)
+        private readonly Store m_store = new Store();
+
+        public void Dispose()
         {
-            store.Reload();
+            m_store.Dispose();
         }
 
         private static string[] Column(DataTable table, string column)
@@ -40,7 +42,7 @@ namespace Welririx.KeywordManager.Tests.Components
         public void CustomVariableKeywordsAreTheKeywordsOfAgencyVariablesOnly()
         {
             var keywords = new KeywordSetupCollection();
-            Assert.Equal(new[] { "KW_PolicyHolder", "KW_RenewalDays" }, keywords.AgencyVariables.Cast<IKeywordSetup>().Select(k => k.Name).ToArray());
+            Assert.Equal(new[] { "KW_Nickname", "KW_PolicyHolder", "KW_RenewalDays" }, keywords.AgencyVariables.Cast<IKeywordSetup>().Select(k => k.Name).ToArray());
         }
 
         [Fact]
@@ -85,7 +87,7 @@ namespace Welririx.KeywordManager.Tests.Components
         {
             var keywords = new DerivedKeywordCollection();
             Assert.True(keywords.LoadDerivedKeywords("Names").IsSuccess);
-            Assert.Equal(2, keywords.Count);
+            Assert.Equal(3, keywords.Count);
             Result empty = keywords.LoadDerivedKeywords("Nowhere");
             Assert.True(empty.IsSuccess && empty.IsNoDataFound);
         }

@@ -70,13 +70,14 @@ namespace Welririx.KeywordManager.Tests.Support
             return match.Success ? HttpUtility.HtmlDecode(match.Groups[1].Value) : null;
         }
 
-        /// <summary>The posted name of the field whose id ends with the given one.</summary>
+        /// <summary>The posted name of the field whose id (or posted name) ends with the given one.</summary>
         public string FieldName(string id)
         {
             foreach (Match input in Regex.Matches(Html, Tag("input|select|textarea")))
             {
                 string tag = input.Value, fieldId = Attribute(tag, "id"), name = Attribute(tag, "name");
                 if (name != null && fieldId != null && (fieldId == id || fieldId.EndsWith("_" + id))) return name;
+                if (name != null && name.EndsWith("$" + id)) return name;
             }
             throw new InvalidOperationException("No field " + id + " on " + Url);
         }

@@ -35,7 +35,8 @@ namespace Welririx.KeywordManager.Tests.Support
         /// <summary>Whether the field with that id is disabled.</summary>
         public static bool IsDisabled(this Browser browser, string id)
         {
-            return System.Text.RegularExpressions.Regex.IsMatch(browser.Html, "<[^>]*disabled=\"disabled\"[^>]*id=\"([^\"]*_)?" + id + "\"");
+            System.Text.RegularExpressions.Match tag = System.Text.RegularExpressions.Regex.Match(browser.Html, "<[^>]*id=\"([^\"]*_)?" + id + "\"[^>]*>");
+            return tag.Success && tag.Value.Contains("disabled=\"disabled\"");
         }
     }
 }

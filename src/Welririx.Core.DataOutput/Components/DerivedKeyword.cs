@@ -253,19 +253,19 @@ namespace Welririx.Core.DataOutput
             IsLoaded = true;
         }
 
-        /// <summary>Loads the rule by its key; without one, the derived keyword by its key.</summary>
+        /// <summary>Loads the derived keyword whose key is set; without one, the rule by its key.</summary>
         public override Result LoadByKey()
         {
-            if (DerivedKeywordRuleKey > 0)
+            if (m_derivedKeyword.DerivedKeywordKey > 0)
             {
-                DataRow row = KeywordStore.Row(KeywordStore.DerivedKeywordRules, "DerivedKeywordRuleKey", DerivedKeywordRuleKey);
-                if (row == null) return NoDataFound("derived keyword rule " + DerivedKeywordRuleKey);
-                Fill(row, null);
-                return Result.Success;
+                Result result = m_derivedKeyword.LoadByKey();
+                IsLoaded = m_derivedKeyword.IsLoaded;
+                return result;
             }
-            Result result = m_derivedKeyword.LoadByKey();
-            IsLoaded = m_derivedKeyword.IsLoaded;
-            return result;
+            DataRow row = KeywordStore.Row(KeywordStore.DerivedKeywordRules, "DerivedKeywordRuleKey", DerivedKeywordRuleKey);
+            if (row == null) return NoDataFound("derived keyword rule " + DerivedKeywordRuleKey);
+            Fill(row, null);
+            return Result.Success;
         }
 
         /// <summary>Puts the parameter values in the order of their parameters, reading them first when none are held.</summary>

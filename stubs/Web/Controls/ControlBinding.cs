@@ -1,11 +1,13 @@
 // Stand-in for the Welririx platform (not the real platform): what every Welririx
 // control shares. A control keeps its state in a ControlModel of its page's AppletView,
 // calls named applet methods through ASP.NET's own postback script, and can show a
-// property of a component in the applet's CompList ("Bind").
+// property of a component in the applet's CompList ("Bind"): it takes the property's
+// value when its view is loaded, and writes what is posted or set back into it.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Web.UI;
@@ -41,8 +43,11 @@ namespace Welririx.UI.Web.Controls
             string container = ContainerName(control);
             string name = container.Length == 0 ? control.ID : container + "_" + control.ID;
             var modelControl = control as IModelControl;
+            bool fresh = page.View.Models.All(m => m.Name != name);
             ControlModel model = page.View.Register(modelControl == null ? null : modelControl.Model,
                 name, control.ID, container, control.GetType());
+            object bound;
+            if (fresh && TryRead(model, out bound)) model.Value = bound is bool ? bound : Converter.CastToString(bound);
             if (modelControl != null) modelControl.Model = model;
             page.View.Live[name] = control;
         }
@@ -143,7 +148,7 @@ namespace Welririx.UI.Web.Controls
             return target != null && property != null;
         }
 
-        /// <summary>The value of the bound component property.</summary>
+        /// <summary>The value of the bound component property, if the control is bound.</summary>
         internal static bool TryRead(ControlModel model, out object value)
         {
             object target;

@@ -193,11 +193,7 @@ namespace Welririx.UI.Web.Controls
 
         public override string Text
         {
-            get
-            {
-                object bound;
-                return Converter.CastToString(ControlBinding.TryRead(m_model, out bound) ? bound : m_model.Value);
-            }
+            get { return Converter.CastToString(m_model.Value); }
             set
             {
                 m_model.Value = value;
@@ -358,8 +354,6 @@ namespace Welririx.UI.Web.Controls
             get
             {
                 string value = Converter.CastToString(m_model.Value);
-                object bound;
-                if (ControlBinding.TryRead(m_model, out bound)) value = Converter.CastToString(bound);
                 if (Items.Any(i => i.Value == value)) return value;
                 return Items.Count > 0 ? Items[0].Value : "";
             }
@@ -484,12 +478,7 @@ namespace Welririx.UI.Web.Controls
 
         public override bool Checked
         {
-            get
-            {
-                object bound;
-                if (ControlBinding.TryRead(m_model, out bound)) return Converter.StringToBoolean(Converter.CastToString(bound));
-                return m_model.Value is bool && (bool)m_model.Value;
-            }
+            get { return m_model.Value is bool && (bool)m_model.Value; }
             set
             {
                 m_model.Value = value;
@@ -554,11 +543,7 @@ namespace Welririx.UI.Web.Controls
 
         public override string Text
         {
-            get
-            {
-                object bound;
-                return Converter.CastToString(ControlBinding.TryRead(m_model, out bound) ? bound : m_model.Value);
-            }
+            get { return Converter.CastToString(m_model.Value); }
             set { m_model.Value = value; }
         }
 
