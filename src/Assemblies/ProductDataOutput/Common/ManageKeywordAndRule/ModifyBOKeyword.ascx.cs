@@ -4,10 +4,10 @@ namespace Welririx.Core.DataOutput
 {
     public class ModifyBOKeyword : System.Web.UI.UserControl
     {
-        protected GridColumn gcKeyword;
+        protected GridColumn gcKeywordName;
         protected GridColumn gcUsage;
         protected GroupArea gaComments;
-        protected GridColumn gcDerivedKeywordKey;
+        protected GridColumn gcKeywordKey;
         protected TextTemplate ttCommentsLink;
         protected UserControlContainer uccComments;
         protected GroupArea gaModifyPage;

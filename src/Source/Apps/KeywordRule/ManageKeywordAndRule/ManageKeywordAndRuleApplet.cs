@@ -64,7 +64,7 @@ namespace Welririx.Core.DataOutput
                     res += SetControlValueContaining("lblAddViewComments", "Hide");
                     if (res.IsSuccess)
                     {
-                        res += SwapView(sDef + m_COMMENTUcc, PagePath + "/KeywordComment.ascx");
+                        res += SwapView(sDef + m_COMMENTUcc, PagePath + "/AgencyKeywordComment.ascx");
                         if (res.IsSuccess)
                         {
                             HTMLComments commHTMLComments = FindControl(m_HTMLComments) as HTMLComments;

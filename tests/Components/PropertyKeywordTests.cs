@@ -1,0 +1,61 @@
+using System.Collections;
+using System.Data;
+using System.Linq;
+using Welririx.Core.DataOutput;
+using Welririx.KeywordManager.Tests.Support;
+using Xunit;
+
+namespace Welririx.KeywordManager.Tests.Components
+{
+    /// <summary>The rules of business-object keywords (issue 6); agency keywords share the code.</summary>
+    public sealed class PropertyKeywordTests : System.IDisposable
+    {
+        private readonly Store m_store = new Store();
+
+        public void Dispose()
+        {
+            m_store.Dispose();
+        }
+
+        private static DataTable Properties(params string[] properties)
+        {
+            var table = new DataTable();
+            table.Columns.Add("Property");
+            table.Columns.Add("DataType");
+            table.Columns.Add("Comments");
+            foreach (string property in properties) table.Rows.Add(property, "String", "");
+            return table;
+        }
+
+        [Fact]
+        public void APropertyIsAKeywordOnce()
+        {
+            var errors = new ArrayList();
+            new BOKeyword().CreateBOKeywords(Properties("Welririx.Core.AgencyVariables;AgencyVariables;Name",
+                "Welririx.Core.AgencyVariables;AgencyVariables;Comments"), ref errors);
+            Assert.Equal(new object[] { "The property Welririx.Core.AgencyVariables.AgencyVariables.Name is a keyword already." }, errors.ToArray());
+            var keywords = new BOKeywordCollection();
+            keywords.LoadBOKeywords("Welririx.Core.AgencyVariables", "AgencyVariables");
+            Assert.Equal(new[] { "Comments", "Name", "ValueAsString" }, keywords.Select(k => k.Property).ToArray());
+            var comments = keywords.Single(k => k.Property == "Comments");
+            Assert.Equal("KW_AgencyVariables_Comments", comments.Keyword.Name);
+            Assert.Equal(KewordType.BO, comments.Keyword.Type);
+            Assert.Equal(comments.BOKeywordKey, comments.Keyword.DetailsKey);
+        }
+
+        [Fact]
+        public void AKeywordUsedByADerivedKeywordIsNotRemoved()
+        {
+            var used = new BOKeyword { BOKeywordKey = 2 };
+            used.LoadByKey();
+            Assert.False(used.RemoveBOKeyword().IsSuccess);
+            var unused = new BOKeyword { BOKeywordKey = 3 };
+            unused.LoadByKey();
+            Assert.True(unused.RemoveBOKeyword().IsSuccess);
+            m_store.Reload();
+            Assert.True(new BOKeyword { BOKeywordKey = 2 }.LoadByKey().IsSuccess);
+            Assert.True(new BOKeyword { BOKeywordKey = 3 }.LoadByKey().IsNoDataFound);
+            Assert.True(new KeywordSetup { Name = "KW_AgencyVariables_Name" }.LoadByID().IsNoDataFound);
+        }
+    }
+}
