@@ -101,14 +101,14 @@ namespace Welririx.Core.DataOutput
 			//Get Node Id of the category node to add derived keyword under
 			result += GetSelectedNodeId(m_KEYWORDTree, out sSelectedNode);
 
-			if ((sSelectedNode.StartsWith(m_DerivedKeywordNodeId))||(sSelectedNode.StartsWith(m_CustomVariablesNodeId))||(sSelectedNode.StartsWith(m_BORuleNodeId)))
+			if ((sSelectedNode.StartsWith(m_DerivedKeywordNodeId))||(sSelectedNode.StartsWith(m_CustomVariablesNodeId))||(sSelectedNode.StartsWith(m_BORuleNodeId))||(sSelectedNode.StartsWith(m_CommonRuleNodeId))||(sSelectedNode.StartsWith(m_AgencyRuleNodeId)))
 			{
 				if ((p_sModeOfTreeOperation.Equals("Modify"))||(p_sModeOfTreeOperation.Equals("Delete")))
 				{
-					GridState objGridState = GetControlValueContaining(m_CVInUseDerivedKeywordGrid) as GridState;
+					GridState objGridState = (GetControlValueContaining(m_CVInUseDerivedKeywordGrid) ?? GetControlValueContaining(m_InUseDerivedKeywordGrid)) as GridState;
 					if (p_bCategoryExists)
 					{
-						if ((sSelectedNode.StartsWith(m_CustomVariablesNodeId))||(sSelectedNode.StartsWith(m_BORuleNodeId)))
+						if ((sSelectedNode.StartsWith(m_CustomVariablesNodeId))||(sSelectedNode.StartsWith(m_BORuleNodeId))||(sSelectedNode.StartsWith(m_CommonRuleNodeId))||(sSelectedNode.StartsWith(m_AgencyRuleNodeId)))
 						{
 							result += Page.AddCommand(new CmdResetNodeAndSiblings(m_KEYWORDTree, (m_DerivedKeywordNodeId + (char)(GetStateValue(m_KEYWORDDelimiter)) + Converter.CastToString(objGridState.DeletedKeys[0]))));
 						}

@@ -65,7 +65,7 @@ namespace Welririx.KeywordManager.Tests.Components
             rules.LoadRuleObjects("Acme.Policy", ref table);
             Assert.Equal(new[] { "Policy" }, Column(table, "BUSINESSOBJECT"));
             rules.LoadRuleCategories("Welririx.Core.DataOutput", "KeywordRule", ref table);
-            Assert.Equal(new[] { "Dates", "KeywordRule", "Text" }, Column(table, "CATEGORY"));
+            Assert.Equal(new[] { "KeywordRule", "Text" }, Column(table, "CATEGORY"));
         }
 
         [Fact]

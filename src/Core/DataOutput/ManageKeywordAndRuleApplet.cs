@@ -396,7 +396,7 @@ namespace Welririx.Core.DataOutput
 				string[] sSelectedNode = p_sNodeId.Split((char)GetStateValue(m_KEYWORDDelimiter));
 				string sProductFamily = sSelectedNode[1];
 				string sBusinessObject= sSelectedNode[2];
-				string sRuleCategory = sSelectedNode[2];
+				string sRuleCategory = sSelectedNode[3];
 				p_dtMethod = new DataTable();
 				p_dtMethod.Columns.Add("gcProductFamily", typeof(string));
 				p_dtMethod.Columns.Add("gcBusinessObject", typeof(string));

@@ -340,7 +340,7 @@ namespace Welririx.UI.Web.Controls
                 {
                     GridColumn declared = m_columns.FirstOrDefault(c => c.DataField == column);
                     string value = table.Columns.Contains(column) ? Converter.CastToString(row[column]) : "";
-                    if (declared != null && declared.Editable && UpdateEvent != null && Enabled)
+                    if (declared != null && declared.Editable && Enabled)
                         line.Cells.Add(new TableCell
                         {
                             Text = "<input type=\"text\" name=\"" + InputName(column + "$" + position) + "\" value=\""

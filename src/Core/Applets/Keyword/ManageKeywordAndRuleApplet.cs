@@ -683,7 +683,7 @@ namespace Welririx.Core.DataOutput
                 //Set Page Mode to View
                 this.SaveStateValue(m_SVPageMode, m_VIEW);
 
-                if (strNodeId.StartsWith(m_DerivedKeywordNodeId) || strNodeId.StartsWith(m_BORuleNodeId))
+                if (strNodeId.StartsWith(m_DerivedKeywordNodeId) || strNodeId.StartsWith(m_BORuleNodeId) || strNodeId.StartsWith(m_CommonRuleNodeId) || strNodeId.StartsWith(m_AgencyRuleNodeId))
                 {
                     int iRuleKey = Converter.CastToInt(strNodeId.Split((char)this.GetStateValue(m_KEYWORDDelimiter))[1]);
 
