@@ -185,7 +185,7 @@ namespace Welririx.Core.DataOutput
 			if (result.IsSuccess)
 			{
 				result += AddExistingDerivedKeywords(m_DerivedKeywordCategoryId +(char)(GetStateValue(m_KEYWORDDelimiter)) + p_sDerivedKeywordCategory ,true);
-				if (!(p_sDerivedKeywordCategory.ToUpper() == CategoryBeforeChange.ToUpper()))
+				if (CategoryBeforeChange != NullDefault.StringDefault && !(p_sDerivedKeywordCategory.ToUpper() == CategoryBeforeChange.ToUpper()))
 				{
 					result += AddExistingDerivedKeywords(m_DerivedKeywordCategoryId + sDelimiter + CategoryBeforeChange ,true);
 				}
@@ -346,6 +346,7 @@ namespace Welririx.Core.DataOutput
 							result += firstRule.LoadParametersInOrder();
 							firstRuleFirstParam = firstRule.DerivedKeywordRuleParameterValues[0] as IDerivedKeywordRuleParameterValue;
 							sFirstBaseKeywordName = firstRuleFirstParam.BaseKeyword.Name;
+							(CompList.GetByID(m_DERIVEDKEYWORDRULEPARAMETERVALUE) as IDerivedKeywordRuleParameterValue).BaseKeyword = firstRuleFirstParam.BaseKeyword;
 						}
 
 						try

@@ -16,5 +16,11 @@ namespace Acme.Policy
         {
             return Premium + fee;
         }
+
+        /// <summary>An amount written with two decimals.</summary>
+        public string AmountText(decimal amount)
+        {
+            return amount.ToString("0.00");
+        }
     }
 }

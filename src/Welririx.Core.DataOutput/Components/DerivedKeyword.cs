@@ -30,7 +30,7 @@ namespace Welririx.Core.DataOutput
             get { return m_keyword; }
         }
 
-        /// <summary>The rules held: those loaded, or those the applet put together.</summary>
+        /// <summary>The rules held: those loaded with the derived keyword, or those the applet put together.</summary>
         public IDerivedKeywordRuleCollection DerivedKeywordRules
         {
             get { return m_rules; }
@@ -54,6 +54,7 @@ namespace Welririx.Core.DataOutput
             m_keyword.KeywordKey = Converter.CastToInt(p_row["KeywordKey"]);
             m_keyword.LoadByKey();
             m_rules = new DerivedKeywordRuleCollection(this);
+            m_rules.LoadOf(DerivedKeywordKey);
             IsLoaded = true;
         }
 

@@ -169,6 +169,27 @@ namespace Welririx.UI.Web.Controls
             if (TryConvert(value, property.PropertyType, out converted)) property.SetValue(target, converted, null);
         }
 
+        /// <summary>The items of the component collection a grid is bound to, one row each, a column per simple property.</summary>
+        internal static System.Data.DataTable TableOf(ControlModel model)
+        {
+            var table = new System.Data.DataTable();
+            var items = model.View.Applet.Components.GetByID(model.Bind) as System.Collections.IEnumerable;
+            if (items == null) return table;
+            PropertyInfo[] properties = null;
+            foreach (object item in items)
+            {
+                if (properties == null)
+                {
+                    properties = item.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && (p.PropertyType.IsPrimitive
+                        || p.PropertyType.IsEnum || p.PropertyType == typeof(string) || p.PropertyType == typeof(decimal) || p.PropertyType == typeof(DateTime))).ToArray();
+                    foreach (PropertyInfo property in properties)
+                        table.Columns.Add(property.Name, property.PropertyType.IsEnum ? typeof(string) : property.PropertyType);
+                }
+                table.Rows.Add(properties.Select(p => p.PropertyType.IsEnum ? Converter.CastToString(p.GetValue(item, null)) : p.GetValue(item, null)).ToArray());
+            }
+            return table;
+        }
+
         internal static bool TryConvert(object value, Type type, out object converted)
         {
             converted = null;

@@ -313,7 +313,7 @@ namespace Welririx.UI.Web.Controls
         }
     }
 
-    /// <summary>A drop-down list; its items come from DropDownItem children, EnumType, or code.</summary>
+    /// <summary>A drop-down list; its items come from DropDownItem children, EnumType, or code. The first is selected by default.</summary>
     [ParseChildren(false)]
     public class DropDownBox : DropDownList, IModelControl
     {
@@ -343,10 +343,13 @@ namespace Welririx.UI.Web.Controls
             }
         }
 
+        private int m_parsedItems;
+
+        /// <summary>Items written in the markup come first, before those of EnumType.</summary>
         protected override void AddParsedSubObject(object obj)
         {
             var item = obj as DropDownItem;
-            if (item != null) Items.Add(item);
+            if (item != null) Items.Insert(m_parsedItems++, item);
         }
 
         private string Selected
@@ -428,7 +431,10 @@ namespace Welririx.UI.Web.Controls
             base.Items.Clear();
             string selected = Selected;
             foreach (DropDownItem item in Items)
+            {
+                if (base.Items.FindByValue(item.Value) != null) continue;
                 base.Items.Add(new ListItem(item.Text, item.Value) { Selected = item.Value == selected });
+            }
             if (ChangeEvent != null) Attributes["onchange"] = ControlBinding.PostBack(this, m_model, "change", null);
             if (!Enabled) Attributes["disabled"] = "disabled";
         }

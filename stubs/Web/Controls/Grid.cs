@@ -139,8 +139,12 @@ namespace Welririx.UI.Web.Controls
             return AddData(null);
         }
 
+        /// <summary>Where Refresh(true) reads the rows from, for a grid bound to a component collection.</summary>
+        internal Func<DataTable> Source { get; set; }
+
         public Result Refresh(bool reload)
         {
+            if (reload && Source != null) return AddData(Source());
             var keys = new HashSet<string>(Rows.Select(KeyText));
             m_selected.RemoveAll(k => !keys.Contains(k));
             return Result.Success;
@@ -209,7 +213,22 @@ namespace Welririx.UI.Web.Controls
         public ControlModel Model
         {
             get { return m_model; }
-            set { m_model = value; Sync(); }
+            set
+            {
+                m_model = value;
+                Sync();
+                if (string.IsNullOrEmpty(m_model.Bind) || m_model.View == null) return;
+                ControlModel model = m_model;
+                State.Source = () => ControlBinding.TableOf(model);
+                if (State.Table == null) State.Refresh(true);
+            }
+        }
+
+        /// <summary>Id in the CompList of a component collection whose items are the rows (refreshed by Refresh(true)).</summary>
+        public string Bind
+        {
+            get { return m_model.Bind; }
+            set { m_model.Bind = value; }
         }
 
         public GridState State

@@ -383,7 +383,7 @@ namespace Welririx.Core.DataOutput
                             if (!nrResult.IsNoDataFound)
                             {
                                 int iDatatypeOfSelectedRule = NullDefault.IntDefault;
-                                object objDerivedRule = GetStateValue(m_DERIVEDKEYWORDRULE);
+                                object objDerivedRule = GetStateValue(m_SVDTDerivedRule);
                                 if (objDerivedRule != null)
                                 {
                                     DataTable dtDerivedRule = (DataTable)objDerivedRule;

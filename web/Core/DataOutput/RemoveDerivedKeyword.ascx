@@ -1,0 +1,32 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="Welririx.Core.DataOutput.RemoveDerivedKeyword" %>
+<p>Other derived keywords use this derived keyword; delete them first.</p>
+<w:GroupArea id="gaDerivedKeywordInfo" runat="server" Title="Derived keyword">
+  Name: <w:EditBox id="ebDerivedKeywordName" runat="server" Bind="DerivedKeyword.Keyword.Name" Enabled="false" /><br />
+  Data type: <w:DropDownBox id="ddDKDataType" runat="server" Bind="DerivedKeyword.Keyword.DataType" EnumType="Welririx.Core.DataOutput.KeywordDataType" Enabled="false" /><br />
+  Data type moniker: <w:EditBox id="ebDKDataTypeMoniker" runat="server" Bind="DerivedKeyword.Keyword.DataTypeMoniker" Enabled="false" /><br />
+  Category: <w:EditBox id="ebCategory" runat="server" Bind="DerivedKeyword.Category" Enabled="false" /><br />
+  Base keyword: <w:EditBox id="ebBaseKeyword" runat="server" Enabled="false" />
+</w:GroupArea>
+<w:GroupArea id="gaRule" runat="server" Title="Rules">
+  <w:Grid id="grdRule" runat="server">
+    <w:GridColumn DataField="gcDerivedRuleOrder" runat="server" HeaderText="Order" />
+    <w:GridColumn DataField="gcDerivedKeywordRuleName" runat="server" HeaderText="Rule" />
+    <w:GridColumn DataField="gcDerivedRuleTextDisplay" runat="server" HeaderText="Signature" />
+    <w:GridColumn DataField="gcUsage" runat="server" HeaderText="Usage" />
+  </w:Grid>
+</w:GroupArea>
+<w:GroupArea id="GroupArea2" runat="server" Title="Derived keyword text">
+  <w:EditBox id="edDerivedKeywordText" runat="server" Columns="80" Enabled="false" />
+</w:GroupArea>
+<w:GroupArea id="gaInUseOtherDerivedKeyword" runat="server" Title="Derived keywords that use it">
+  <w:Grid id="grdInUseOtherDerivedKeyword" runat="server" KeyColumn="gcDerivedKeywordKey" DeleteEvent="OnDeleteInUseDerivedKeyword">
+    <w:GridColumn DataField="gcname" runat="server" HeaderText="Derived keyword" />
+    <w:GridColumn DataField="gcUsage" runat="server" HeaderText="Usage" />
+  </w:Grid>
+</w:GroupArea>
+<w:GroupArea id="gaComments" runat="server" Title="Comments">
+  <w:TextTemplate id="ttCommentsLink" runat="server">
+    <w:Label id="lblHideViewComments" runat="server" Text="Hide" ClickEvent="OnClickDKComments" />
+  </w:TextTemplate>
+  <w:UserControlContainer id="uccComments" runat="server" />
+</w:GroupArea>
