@@ -346,7 +346,7 @@ namespace Welririx.Core.DataOutput
 							result += firstRule.LoadParametersInOrder();
 							firstRuleFirstParam = firstRule.DerivedKeywordRuleParameterValues[0] as IDerivedKeywordRuleParameterValue;
 							sFirstBaseKeywordName = firstRuleFirstParam.BaseKeyword.Name;
-							(CompList.GetByID(m_DERIVEDKEYWORDRULEPARAMETERVALUE) as IDerivedKeywordRuleParameterValue).BaseKeyword = firstRuleFirstParam.BaseKeyword;
+							(CompList.GetByID(m_DERIVEDKEYWORDRULEPARAMETERVALUE) as IDerivedKeywordRuleParameterValue).BaseKeyword.KeywordKey = firstRuleFirstParam.BaseKeyword.KeywordKey;
 						}
 
 						try

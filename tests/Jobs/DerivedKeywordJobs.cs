@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Welririx.KeywordManager.Tests.Support;
 using Xunit;
 
@@ -8,6 +9,7 @@ namespace Welririx.KeywordManager.Tests.Jobs
     {
         private const string Names = "KDCXX|Names";
         private const string Values = "KDCXX|Values";
+        private static readonly string[] BusinessObject = { "KBPXX|Welririx.Core", "KBPXX|Welririx.Core.AgencyVariables", "KBPBX|Welririx.Core.AgencyVariables|AgencyVariables" };
         private readonly Site m_site;
 
         public DerivedKeywordJobs(Site site)
@@ -45,11 +47,39 @@ namespace Welririx.KeywordManager.Tests.Jobs
             Assert.Contains("ManageKeywordAndRule.aspx", browser.Url);
             Assert.Equal("KW_PolicyHolder -> Left(3)", browser.Value("edDerivedKeywordText"));
 
+            AddRule(AddRule(browser, "Upper"), "Concat", "x").Event("uccKeywordDetails_grdRule~delete~2");
+            Assert.Equal("KW_PolicyHolder -> Left(3) -> Upper()", browser.Value("edDerivedKeywordText"));
+            browser.Event("uccKeywordDetails_ebBaseKeyword~change", "ebBaseKeyword", "KW_AgencyVariables_Name");
+            Assert.Equal("KW_AgencyVariables_Name -> Left(3) -> Upper()", browser.Value("edDerivedKeywordText"));
+
             browser.Event("btnSave~click");
             Assert.Equal("A keyword of that name exists already.", browser.Message);
             browser.Event("btnSave~click", "ebDerivedKeywordName", "KW_HolderShort");
-            Assert.Contains("KW_HolderShort", browser.Text(Manager.Tree));
             Assert.Null(browser.Message);
+            browser.Click(Regex.Match(browser.Html, "click~(KDCXK\\|\\d+)&#39;\\)\">KW_HolderShort<").Groups[1].Value);
+            Assert.Equal("KW_AgencyVariables_Name", browser.Value("ebBaseKeyword"));
+            Assert.Contains("String Left(KW_AgencyVariables_Name,3)", browser.Text("grdRule"));
+            Assert.DoesNotContain("Concat", browser.Text("grdRule"));
+            browser.Expand(BusinessObject).Click("KBPBK|3");
+            Assert.Contains("KW_HolderShort KW_AgencyVariables_Name -> Left(3) -> Upper()", browser.Text("grdDerivedKeywords"));
+        }
+
+        [Fact]
+        public void ModifyStoresTheRulesAndBaseKeywordThatTheFormShows()
+        {
+            Browser browser = Manager.Open(m_site).Expand(Values).Menu("KDCXK|4", "Modify Derived Keyword");
+            AddRule(browser, "Left", "4").Event("uccKeywordDetails_grdRule~delete~0");
+            Assert.Contains("1 Left String Left(KW_AgencyVariables_ValueAsString,4) Left(4)", browser.Text("grdRule"));
+            browser.Event("uccKeywordDetails_ebBaseKeyword~change", "ebBaseKeyword", "KW_AgencyVariables_Name").Event("btnSave~click");
+
+            browser.Click("KDCXK|4");
+            Assert.Equal("KW_AgencyVariables_Name", browser.Value("ebBaseKeyword"));
+            Assert.Equal("KW_AgencyVariables_Name -> Left(4)", browser.Value("ebDerivedKeywordText"));
+            Assert.DoesNotContain("Upper", browser.Text("grdRule"));
+            browser.Expand(BusinessObject).Click("KBPBK|3");
+            Assert.Contains("KW_ValueUpper KW_AgencyVariables_Name -> Left(4)", browser.Text("grdDerivedKeywords"));
+            browser.Click("KBPBK|2");
+            Assert.DoesNotContain("KW_ValueUpper", browser.Text("grdDerivedKeywords"));
         }
 
         [Fact]

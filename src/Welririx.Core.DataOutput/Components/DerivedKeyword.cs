@@ -133,8 +133,15 @@ namespace Welririx.Core.DataOutput
                 return new Result(this, NameExists, ResultSeverity.Error, result.Message);
             }
             Write(row);
-            foreach (object key in p_alDeletedRules ?? new ArrayList()) DerivedKeywordRule.Delete(Converter.CastToInt(key));
-            foreach (DerivedKeywordRule rule in m_rules) rule.Store(DerivedKeywordKey);
+            ArrayList l_alDeletedRules = p_alDeletedRules ?? new ArrayList();
+            foreach (object key in l_alDeletedRules) DerivedKeywordRule.Delete(Converter.CastToInt(key));
+            foreach (DerivedKeywordRule rule in m_rules)
+            {
+                if (!l_alDeletedRules.Contains(rule.DerivedKeywordRuleKey))
+                {
+                    rule.Store(DerivedKeywordKey);
+                }
+            }
             return CommitTransaction("ModifyDerivedKeyword");
         }
 

@@ -83,7 +83,7 @@ namespace Welririx.Core.DataOutput{
                                  lsUsage = (lcLoadDRule.DerivedKeywordRuleParameterValues[0] as IDerivedKeywordRuleParameterValue).BaseKeywordInterface.Name;
                               }
                               foreach (DataRow lcdrAddRows in p_dTableRule.Rows)
-                                 lsUsage += " * " + Converter.CastToString(lcdrAddRows["gcDerivedKeywordUsage"]);
+                                 lsUsage += " -> " + Converter.CastToString(lcdrAddRows["gcDerivedKeywordUsage"]);
                               lcDerivedKeyword.Usage = lsUsage;
                               lcrResult += SetControlValueContaining("edDerivedKeywordText", lsUsage);
                            }
@@ -152,7 +152,7 @@ namespace Welririx.Core.DataOutput{
                         drRuleParam[j - 1]["gcParameterValue"] = ((p_objDerivedKeyword.DerivedKeywordRules[0] as IDerivedKeywordRule).DerivedKeywordRuleParameterValues[0] as IDerivedKeywordRuleParameterValue).BaseKeywordInterface.Name;
                         //Now replace the first parameter with the new value
                         int iFirstParamPos = DisplayText.IndexOf("(", 0);
-                        int iDelimPos = DisplayText.IndexOf(", ", iFirstParamPos + 1);
+                        int iDelimPos = DisplayText.IndexOf(",", iFirstParamPos + 1);
                         if (iDelimPos > NullDefault.IntDefault){
                            string sFirstParam = DisplayText.Substring(iFirstParamPos + 1, iDelimPos - iFirstParamPos - 1);
                            lcrResult += p_objDerivedKeyword.LoadRulesInExecutionOrder();

@@ -398,6 +398,7 @@ namespace Welririx.Core.DataOutput
 									if (l_objDB3 != null)
 									{
 										l_dtDerivedRule = (DataTable)l_objDB3;
+										l_result += GetDerivedKeywordRuleAndParameter(l_objDerivedKeyWord, l_dtDerivedRule, (DataTable)this.GetStateValue(m_SVDTDerivedRuleParameter));
 									}
 									else
 									{

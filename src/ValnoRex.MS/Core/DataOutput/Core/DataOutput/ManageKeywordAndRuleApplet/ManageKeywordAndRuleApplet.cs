@@ -368,7 +368,7 @@ namespace Welririx.Core.DataOutput
                 {
                     p_dTableRuleForDerivedKeyword.Rows[l_iIndentityKey - 1]["gcDerivedKeywordUsage"] = l_strRuleName + "()";
                     l_strDerivedRuleTextDisplay = l_strDerivedRuleTextDisplay.Substring(NullDefault.IntDefault, l_strDerivedRuleTextDisplay.Length - 1);
-                    p_dTableRuleForDerivedKeyword.Rows[l_iIndentityKey - 1]["gcDerivedRuleTextDisplay"] = DataType + " (" + l_strRuleName + l_strDerivedRuleTextDisplay + ")";
+                    p_dTableRuleForDerivedKeyword.Rows[l_iIndentityKey - 1]["gcDerivedRuleTextDisplay"] = DataType + " " + l_strRuleName + l_strDerivedRuleTextDisplay + ")";
                 }
 
                 SaveStateValue(m_SVDTDerivedRuleParameter, l_dTableDKRPSelectedParamTransaction);
