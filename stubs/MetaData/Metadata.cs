@@ -27,6 +27,9 @@ namespace Welririx.MetaData
     /// <summary>The business objects of the site: public classes that are business components.</summary>
     public static class BusinessObjects
     {
+        /// <summary>The class whose methods are the common rules: a library of rules, not a business object.</summary>
+        private const string CommonRules = "Welririx.Core.DataOutput.KeywordRule";
+
         public static IEnumerable<Type> All
         {
             get
@@ -36,7 +39,8 @@ namespace Welririx.MetaData
                     try { return a.GetTypes(); }
                     catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
                 }).Where(t => t.IsClass && t.IsPublic && !t.IsAbstract && t.Namespace != null
-                    && typeof(IComponent).IsAssignableFrom(t) && !typeof(IComponentCollection).IsAssignableFrom(t));
+                    && typeof(IComponent).IsAssignableFrom(t) && !typeof(IComponentCollection).IsAssignableFrom(t)
+                    && t.FullName != CommonRules);
             }
         }
 

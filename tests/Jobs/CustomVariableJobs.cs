@@ -46,6 +46,7 @@ namespace Welririx.KeywordManager.Tests.Jobs
             Browser browser = Open().Menu("KCXXX", "Add Custom Variable");
             browser.Event("btnSave~click", "ebCVName", "Fee.Rate", "ebValueAsString", "3");
             Assert.Equal("A custom variable's name may not contain a '.'.", browser.Message);
+            Assert.Equal("A custom variable's name may not contain a '.'.", browser.Event("btnSave~click", "ebCVName", ".Lead").Message);
 
             browser.Event("btnSave~click", "ebCVName", "FeeRate", "ebValueAsString", "");
             Assert.Contains("Required", browser.Text("uccKeywordDetails"));

@@ -25,6 +25,10 @@ namespace Welririx.KeywordManager.Tests.Jobs
             browser.Event("uccKeywordDetails_lblCreateKeywords~click", "trNewKeyword$chk", addDays);
             Assert.Contains("DateTime AddDays( DateTime date, Int days )", browser.Text(Manager.Tree));
             Assert.True(browser.HasNode(Manager.NewTree, Text));
+
+            browser.Click("RBXXX").Event(Manager.NewTree + "~expand~RBXXX").Event(Manager.NewTree + "~expand~RBPXX|Welririx.Core");
+            Assert.False(browser.HasNode("RBPXX|Welririx.Core"));
+            Assert.DoesNotContain("RBPBX|Welririx.Core.DataOutput|KeywordRule", browser.Event(Manager.NewTree + "~expand~RBPXX|Welririx.Core.DataOutput").Html);
         }
 
         [Fact]

@@ -257,6 +257,9 @@ namespace Welririx.Core.DataOutput
 
     public class KeywordRuleCollection : BusinessComponentCollection<IKeywordRule>, IKeywordRuleCollection
     {
+        /// <summary>The rules that are not common rules: the common rules are the methods of KeywordRule itself.</summary>
+        private const string m_BORULESFilter = "NOT (ProductFamily = 'Welririx.Core.DataOutput' AND BusinessObject = 'KeywordRule')";
+
         /// <summary>The rule that Load reads.</summary>
         public int RuleKey { get; set; }
 
@@ -316,14 +319,14 @@ namespace Welririx.Core.DataOutput
         /// <summary>The product families of rules under the prefix ("a." or the family "a.b").</summary>
         public Result LoadRuleNextLevelProductFamilies(string p_sProductFamily, ref DataTable p_dtProductFamilies)
         {
-            p_dtProductFamilies = KeywordStore.Distinct(KeywordStore.Rules.Select().Where(r => KeywordStore.Under(Converter.CastToString(r["ProductFamily"]), p_sProductFamily)),
+            p_dtProductFamilies = KeywordStore.Distinct(KeywordStore.Rules.Select(m_BORULESFilter).Where(r => KeywordStore.Under(Converter.CastToString(r["ProductFamily"]), p_sProductFamily)),
                 "ProductFamily", "PRODUCTFAMILY");
             return Result.Success;
         }
 
         public Result LoadRuleObjects(string p_sProductFamily, ref DataTable p_dtBusinessObjects)
         {
-            p_dtBusinessObjects = KeywordStore.Distinct(KeywordStore.Rules.Select().Where(r => Converter.CastToString(r["ProductFamily"]) == p_sProductFamily),
+            p_dtBusinessObjects = KeywordStore.Distinct(KeywordStore.Rules.Select(m_BORULESFilter).Where(r => Converter.CastToString(r["ProductFamily"]) == p_sProductFamily),
                 "BusinessObject", "BUSINESSOBJECT");
             return Result.Success;
         }

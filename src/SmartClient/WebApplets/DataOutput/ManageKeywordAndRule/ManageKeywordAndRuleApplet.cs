@@ -360,7 +360,7 @@ namespace Welririx.Core.DataOutput
 							AgencyVariables.IAgencyVariables l_objCustomVariable = CompList.GetByID(m_CUSTOMVARIABLE) as AgencyVariables.IAgencyVariables;
 							if (l_objCustomVariable != null)
 							{
-								if (l_objCustomVariable.Name.IndexOf(".") > 0)
+								if (l_objCustomVariable.Name.IndexOf(".") >= 0)
 								{
 									l_result += DisplayMessage("InValidCustomVariableName");
 								}
