@@ -47,12 +47,6 @@ namespace Welririx.Core.Business
             return DataStore.RollBackTransaction(p_sName);
         }
 
-        /// <summary>The rows of the table that the filter selects.</summary>
-        protected static DataRow[] Select(DataTable p_table, string p_sFilter, string p_sSort = null)
-        {
-            return p_table.Select(p_sFilter, p_sSort);
-        }
-
         protected Result NoDataFound(string p_sWhat)
         {
             IsLoaded = false;

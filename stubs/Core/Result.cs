@@ -9,9 +9,7 @@ namespace Welririx.Core
     public enum ResultSeverity
     {
         Success = 0,
-        Information = 1,
         NoDataFound = 2,
-        Warning = 3,
         Error = 4,
         Severe = 5,
         Exception = 6
@@ -76,14 +74,9 @@ namespace Welririx.Core
     /// <summary>Exception that carries a failed Result.</summary>
     public class ResultException : Exception
     {
-        private readonly Result m_result;
-
         public ResultException(string message, Result result) : base(message)
         {
-            m_result = result;
         }
-
-        public Result Result { get { return m_result; } }
     }
 
     /// <summary>Lenient conversions between the values that travel through controls and state.</summary>

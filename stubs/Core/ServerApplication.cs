@@ -141,17 +141,14 @@ namespace Welririx.Core
         public static class Strings
         {
             private static Dictionary<string, string> s_texts;
-            private static string s_file;
 
             public static string MessageFile
             {
                 get
                 {
-                    if (s_file != null) return s_file;
                     string setting = ConfigurationManager.AppSettings["MessageFile"] ?? "~/App_Data/Messages.xml";
                     return HostingEnvironment.IsHosted ? HostingEnvironment.MapPath(setting) : setting;
                 }
-                set { s_file = value; s_texts = null; }
             }
 
             private static bool TryGet(string id, out string text)

@@ -13,9 +13,7 @@ namespace Welririx.Core.Data
         EQUALS,
         NOT_EQUAL,
         LIKE,
-        IN,
-        GREATER_THAN,
-        LESS_THAN
+        IN
     }
 
     /// <summary>One condition: "Object.Field" compared with a value.</summary>
@@ -55,8 +53,6 @@ namespace Welririx.Core.Data
             switch (Comparison)
             {
                 case ComparisonOperator.NOT_EQUAL: return column + " <> " + Literal(Value);
-                case ComparisonOperator.GREATER_THAN: return column + " > " + Literal(Value);
-                case ComparisonOperator.LESS_THAN: return column + " < " + Literal(Value);
                 case ComparisonOperator.LIKE:
                     string pattern = Converter.CastToString(Value).Replace("'", "''").Replace("[", "[[]").Replace("*", "[*]").Replace("%", "[%]");
                     return column + " LIKE '%" + pattern + "%'";

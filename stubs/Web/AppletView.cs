@@ -24,7 +24,6 @@ namespace Welririx.UI.Web
 
         public string Id { get; internal set; }
         public string Name { get; internal set; }
-        public string Container { get; internal set; }
         public Type ControlType { get; internal set; }
         public AppletView View { get; internal set; }
         public bool Visible { get; set; }
@@ -111,7 +110,7 @@ namespace Welririx.UI.Web
             return Find(part) ?? m_models.FirstOrDefault(m => m.Name.Contains(part));
         }
 
-        internal ControlModel Register(ControlModel local, string name, string id, string container, Type type)
+        internal ControlModel Register(ControlModel local, string name, string id, Type type)
         {
             ControlModel model = m_models.FirstOrDefault(m => m.Name == name);
             if (model == null)
@@ -121,7 +120,6 @@ namespace Welririx.UI.Web
             }
             model.Name = name;
             model.Id = id;
-            model.Container = container;
             model.ControlType = type;
             model.View = this;
             return model;

@@ -23,8 +23,7 @@ namespace Welririx.UI.Web
 {
     public enum PageValidationMode
     {
-        PageOnly,
-        PageAndComponents
+        PageOnly
     }
 
     /// <summary>What raised the event being handled.</summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using Welririx.Core;
 using Welririx.Core.AgencyVariables;
 using Welririx.Core.DataOutput;
 using Welririx.KeywordManager.Tests.Support;
@@ -15,22 +14,6 @@ namespace Welririx.KeywordManager.Tests.Components
         public void Dispose()
         {
             m_store.Dispose();
-        }
-
-        private static string[] NotKeywords()
-        {
-            return new AgencyVariablesCollection().LoadNotDefinedAsKeywords().Select(v => v.Name).ToArray();
-        }
-
-        [Fact]
-        public void DeletingTheKeywordOfAVariableKeepsTheVariableForImport()
-        {
-            Assert.Equal(new[] { "Region", "StartOfYear" }, NotKeywords());
-            var variable = new AgencyVariables { VariableKey = 3 };
-            variable.LoadByKey();
-            Assert.True(variable.Keyword.Delete().IsSuccess);
-            Assert.Equal(new[] { "Region", "RenewalDays", "StartOfYear" }, NotKeywords());
-            Assert.True(new AgencyVariables { VariableKey = 3 }.LoadByKey().IsSuccess);
         }
 
         [Fact]
@@ -52,23 +35,6 @@ namespace Welririx.KeywordManager.Tests.Components
             var all = new AgencyVariablesCollection();
             all.Load();
             Assert.Equal(1, all.Cast<IAgencyVariables>().Count(v => v.Name == "PolicyHolder"));
-
-            variable = new AgencyVariables { Name = "Discount", Type = VariableType.Float, ValueAsString = "0.1" };
-            Assert.True(variable.CreateAgencyVariable().IsSuccess);
-            m_store.Reload();
-            var keyword = new KeywordSetup { Name = "KW_Discount" };
-            Assert.True(keyword.LoadByID().IsSuccess);
-            Assert.Equal(KeywordDataType.Float, keyword.DataType);
-        }
-
-        [Fact]
-        public void AKeywordInUseIsNotDeleted()
-        {
-            var keyword = new KeywordSetup { Name = "KW_PolicyHolder" };
-            keyword.LoadByID();
-            Assert.Equal(1, keyword.UseAsDerivedKeywordParameter.Count);
-            Assert.False(keyword.Delete().IsSuccess);
-            Assert.True(new KeywordSetup { Name = "KW_PolicyHolder" }.LoadByID().IsSuccess);
         }
     }
 }

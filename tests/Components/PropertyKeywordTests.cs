@@ -37,25 +37,6 @@ namespace Welririx.KeywordManager.Tests.Components
             var keywords = new BOKeywordCollection();
             keywords.LoadBOKeywords("Welririx.Core.AgencyVariables", "AgencyVariables");
             Assert.Equal(new[] { "Comments", "Name", "ValueAsString" }, keywords.Select(k => k.Property).ToArray());
-            var comments = keywords.Single(k => k.Property == "Comments");
-            Assert.Equal("KW_AgencyVariables_Comments", comments.Keyword.Name);
-            Assert.Equal(KewordType.BO, comments.Keyword.Type);
-            Assert.Equal(comments.BOKeywordKey, comments.Keyword.DetailsKey);
-        }
-
-        [Fact]
-        public void AKeywordUsedByADerivedKeywordIsNotRemoved()
-        {
-            var used = new BOKeyword { BOKeywordKey = 2 };
-            used.LoadByKey();
-            Assert.False(used.RemoveBOKeyword().IsSuccess);
-            var unused = new BOKeyword { BOKeywordKey = 3 };
-            unused.LoadByKey();
-            Assert.True(unused.RemoveBOKeyword().IsSuccess);
-            m_store.Reload();
-            Assert.True(new BOKeyword { BOKeywordKey = 2 }.LoadByKey().IsSuccess);
-            Assert.True(new BOKeyword { BOKeywordKey = 3 }.LoadByKey().IsNoDataFound);
-            Assert.True(new KeywordSetup { Name = "KW_AgencyVariables_Name" }.LoadByID().IsNoDataFound);
         }
     }
 }

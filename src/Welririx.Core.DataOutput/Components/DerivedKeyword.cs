@@ -1,7 +1,7 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 
@@ -38,47 +38,60 @@ namespace Welririx.Core.DataOutput
 
         public override Result Clear()
         {
-            DerivedKeywordKey = 0;
-            Category = "";
-            Usage = "";
+            Result l_result = Result.Success;
+            DerivedKeywordKey = NullDefault.IntDefault;
+            Category = NullDefault.StringDefault;
+            Usage = NullDefault.StringDefault;
             m_keyword.Clear();
             m_rules = new DerivedKeywordRuleCollection(this);
-            return base.Clear();
+            l_result += base.Clear();
+            return l_result;
         }
 
-        internal void Fill(DataRow p_row)
+        internal void Fill(DataRow p_drRow)
         {
-            DerivedKeywordKey = Converter.CastToInt(p_row["DerivedKeywordKey"]);
-            Category = Converter.CastToString(p_row["Category"]);
-            Usage = Converter.CastToString(p_row["Usage"]);
-            m_keyword.KeywordKey = Converter.CastToInt(p_row["KeywordKey"]);
+            DerivedKeywordKey = Converter.CastToInt(p_drRow["DerivedKeywordKey"]);
+            Category = Converter.CastToString(p_drRow["Category"]);
+            Usage = Converter.CastToString(p_drRow["Usage"]);
+            m_keyword.KeywordKey = Converter.CastToInt(p_drRow["KeywordKey"]);
             m_keyword.LoadByKey();
             m_rules = new DerivedKeywordRuleCollection(this);
             m_rules.LoadOf(DerivedKeywordKey);
             IsLoaded = true;
         }
 
-        internal static DerivedKeyword FromRow(DataRow p_row)
+        internal static DerivedKeyword FromRow(DataRow p_drRow)
         {
-            var keyword = new DerivedKeyword();
-            keyword.Fill(p_row);
-            return keyword;
+            DerivedKeyword l_objKeyword = new DerivedKeyword();
+            l_objKeyword.Fill(p_drRow);
+            return l_objKeyword;
         }
 
         public override Result LoadByKey()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey);
-            if (row == null) return NoDataFound("derived keyword " + DerivedKeywordKey);
-            Fill(row);
-            return Result.Success;
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey);
+            if (l_drRow != null)
+            {
+                Fill(l_drRow);
+            }
+            else
+            {
+                l_result += NoDataFound("derived keyword " + DerivedKeywordKey);
+            }
+            return l_result;
         }
 
         /// <summary>Puts the rules in their order, reading them first when none are held.</summary>
         public Result LoadRulesInExecutionOrder()
         {
-            if (m_rules.Count == 0 && DerivedKeywordKey > 0) m_rules.LoadOf(DerivedKeywordKey);
+            Result l_result = Result.Success;
+            if (m_rules.Count == NullDefault.IntDefault && DerivedKeywordKey > NullDefault.IntDefault)
+            {
+                m_rules.LoadOf(DerivedKeywordKey);
+            }
             m_rules.SortByOrder();
-            return Result.Success;
+            return l_result;
         }
 
         private void WriteKeyword(string p_sName)
@@ -88,104 +101,161 @@ namespace Welririx.Core.DataOutput
             m_keyword.DetailsKey = DerivedKeywordKey;
         }
 
-        private void Write(DataRow p_row)
+        private void Write(DataRow p_drRow)
         {
-            p_row["KeywordKey"] = m_keyword.KeywordKey;
-            p_row["Category"] = Category ?? "";
-            p_row["Usage"] = Usage ?? "";
+            p_drRow["KeywordKey"] = m_keyword.KeywordKey;
+            p_drRow["Category"] = Converter.CastToString(Category);
+            p_drRow["Usage"] = Converter.CastToString(Usage);
         }
 
         /// <summary>Adds the derived keyword with its keyword and rules; refused when the name exists.</summary>
         public Result CreateDerivedKeyword(string p_sName)
         {
+            Result l_result = Result.Success;
             BeginTransaction("CreateDerivedKeyword");
             WriteKeyword(p_sName);
-            Result result = m_keyword.AddKeyword();
-            if (!result.IsSuccess)
+            Result l_resKeyword = m_keyword.AddKeyword();
+            if (l_resKeyword.IsSuccess)
+            {
+                DataTable l_dtDerivedKeywords = KeywordStore.DerivedKeywords;
+                DerivedKeywordKey = DataStore.NewKey(l_dtDerivedKeywords, "DerivedKeywordKey");
+                DataRow l_drRow = l_dtDerivedKeywords.NewRow();
+                l_drRow["DerivedKeywordKey"] = DerivedKeywordKey;
+                Write(l_drRow);
+                l_dtDerivedKeywords.Rows.Add(l_drRow);
+                m_keyword.DetailsKey = DerivedKeywordKey;
+                m_keyword.UpdateKeyword();
+                foreach (DerivedKeywordRule l_objRule in m_rules)
+                {
+                    l_objRule.Store(DerivedKeywordKey);
+                }
+                IsLoaded = true;
+                l_result += CommitTransaction("CreateDerivedKeyword");
+            }
+            else
             {
                 RollBackTransaction("CreateDerivedKeyword");
-                return new Result(this, NameExists, ResultSeverity.Error, result.Message);
+                l_result += new Result(this, NameExists, ResultSeverity.Error, l_resKeyword.Message);
             }
-            DataTable table = KeywordStore.DerivedKeywords;
-            DerivedKeywordKey = DataStore.NewKey(table, "DerivedKeywordKey");
-            DataRow row = table.NewRow();
-            row["DerivedKeywordKey"] = DerivedKeywordKey;
-            Write(row);
-            table.Rows.Add(row);
-            m_keyword.DetailsKey = DerivedKeywordKey;
-            m_keyword.UpdateKeyword();
-            foreach (DerivedKeywordRule rule in m_rules) rule.Store(DerivedKeywordKey);
-            IsLoaded = true;
-            return CommitTransaction("CreateDerivedKeyword");
+            return l_result;
         }
 
         /// <summary>Stores the keyword, category, usage and rules; drops the deleted rules; refused when the name is another keyword's.</summary>
         public Result ModifyDerivedKeyword(ArrayList p_alDeletedRules, ArrayList p_alEditedRules, string p_sName)
         {
-            DataRow row = KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey);
-            if (row == null) return new Result(this, 1, ResultSeverity.Error, "No derived keyword " + DerivedKeywordKey + " to modify.");
-            BeginTransaction("ModifyDerivedKeyword");
-            WriteKeyword(p_sName);
-            Result result = m_keyword.UpdateKeyword();
-            if (!result.IsSuccess)
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey);
+            if (l_drRow != null)
             {
-                RollBackTransaction("ModifyDerivedKeyword");
-                return new Result(this, NameExists, ResultSeverity.Error, result.Message);
-            }
-            Write(row);
-            ArrayList l_alDeletedRules = p_alDeletedRules ?? new ArrayList();
-            foreach (object key in l_alDeletedRules) DerivedKeywordRule.Delete(Converter.CastToInt(key));
-            foreach (DerivedKeywordRule rule in m_rules)
-            {
-                if (!l_alDeletedRules.Contains(rule.DerivedKeywordRuleKey))
+                BeginTransaction("ModifyDerivedKeyword");
+                WriteKeyword(p_sName);
+                Result l_resKeyword = m_keyword.UpdateKeyword();
+                if (l_resKeyword.IsSuccess)
                 {
-                    rule.Store(DerivedKeywordKey);
+                    ArrayList l_alDeletedRules = new ArrayList();
+                    if (p_alDeletedRules != null)
+                    {
+                        l_alDeletedRules = p_alDeletedRules;
+                    }
+                    Write(l_drRow);
+                    foreach (object l_objKey in l_alDeletedRules)
+                    {
+                        DerivedKeywordRule.Delete(Converter.CastToInt(l_objKey));
+                    }
+                    foreach (DerivedKeywordRule l_objRule in m_rules)
+                    {
+                        if (!l_alDeletedRules.Contains(l_objRule.DerivedKeywordRuleKey))
+                        {
+                            l_objRule.Store(DerivedKeywordKey);
+                        }
+                    }
+                    l_result += CommitTransaction("ModifyDerivedKeyword");
+                }
+                else
+                {
+                    RollBackTransaction("ModifyDerivedKeyword");
+                    l_result += new Result(this, NameExists, ResultSeverity.Error, l_resKeyword.Message);
                 }
             }
-            return CommitTransaction("ModifyDerivedKeyword");
+            else
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "No derived keyword " + DerivedKeywordKey + " to modify.");
+            }
+            return l_result;
         }
 
         /// <summary>Removes the derived keyword, its keyword and rules; refused while another derived keyword uses it.</summary>
         public Result RemoveDerivedKeyword()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey);
-            if (row == null) return new Result(this, 1, ResultSeverity.Error, "No derived keyword " + DerivedKeywordKey + " to remove.");
-            if (m_keyword.UseAsDerivedKeywordParameter.Count > 0)
-                return new Result(this, 1, ResultSeverity.Error, "The derived keyword " + m_keyword.Name + " is used by other derived keywords.");
-            foreach (DataRow rule in KeywordStore.DerivedKeywordRules.Select("DerivedKeywordKey = " + DerivedKeywordKey))
-                DerivedKeywordRule.Delete(Converter.CastToInt(rule["DerivedKeywordRuleKey"]));
-            KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey).Delete();
-            DataStore.Save();
-            m_keyword.Delete();
-            return Clear();
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey);
+            if (l_drRow == null)
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "No derived keyword " + DerivedKeywordKey + " to remove.");
+            }
+            else if (m_keyword.UseAsDerivedKeywordParameter.Count > NullDefault.IntDefault)
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "The derived keyword " + m_keyword.Name + " is used by other derived keywords.");
+            }
+            else
+            {
+                foreach (DataRow l_drRule in KeywordStore.DerivedKeywordRules.Select("DerivedKeywordKey = " + DerivedKeywordKey))
+                {
+                    DerivedKeywordRule.Delete(Converter.CastToInt(l_drRule["DerivedKeywordRuleKey"]));
+                }
+                KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey).Delete();
+                DataStore.Save();
+                m_keyword.Delete();
+                l_result += Clear();
+            }
+            return l_result;
         }
     }
 
     public class DerivedKeywordCollection : BusinessComponentCollection<IDerivedKeyword>, IDerivedKeywordCollection
     {
-        private Result FillRows(IEnumerable<DataRow> p_rows)
+        /// <summary>The derived keywords of the rows, in the order of their names.</summary>
+        private Result FillRows(DataRow[] p_drRows)
         {
-            return Fill(p_rows.Select(r => (IDerivedKeyword)DerivedKeyword.FromRow(r)).OrderBy(k => k.Keyword.Name));
+            Result l_result = Result.Success;
+            string[] l_arrNames = new string[p_drRows.Length];
+            IDerivedKeyword[] l_arrKeywords = new IDerivedKeyword[p_drRows.Length];
+            for (int i = 0; i < p_drRows.Length; i++)
+            {
+                l_arrKeywords[i] = DerivedKeyword.FromRow(p_drRows[i]);
+                l_arrNames[i] = l_arrKeywords[i].Keyword.Name;
+            }
+            Array.Sort(l_arrNames, l_arrKeywords);
+            l_result += Fill(l_arrKeywords);
+            return l_result;
         }
 
         public override Result Load(DBOperativeCollection p_dbOperatives)
         {
-            return FillRows(KeywordStore.DerivedKeywords.Select(p_dbOperatives.ToFilter()));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.DerivedKeywords.Select(p_dbOperatives.ToFilter()));
+            return l_result;
         }
 
         /// <summary>The derived keywords of the category; no data found when it has none.</summary>
         public Result LoadDerivedKeywords(string p_sCategory)
         {
-            Result result = FillRows(KeywordStore.DerivedKeywords.Select("Category = " + KeywordStore.Quote(p_sCategory)));
-            return Count == 0 ? Result.NoDataFound(this, "No derived keywords in " + p_sCategory + ".") : result;
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.DerivedKeywords.Select("Category = " + KeywordStore.Quote(p_sCategory)));
+            if (Count == NullDefault.IntDefault)
+            {
+                l_result += Result.NoDataFound(this, "No derived keywords in " + p_sCategory + ".");
+            }
+            return l_result;
         }
 
         /// <summary>The categories of the derived keywords (column Category).</summary>
         public Result GetDerivedKeywordCategory(out DataSet p_dsCategories)
         {
+            Result l_result = Result.Success;
             p_dsCategories = new DataSet();
             p_dsCategories.Tables.Add(KeywordStore.Distinct(KeywordStore.DerivedKeywords.Select("Category <> ''"), "Category", "Category"));
-            return Result.Success;
+            return l_result;
         }
     }
 
@@ -216,7 +286,10 @@ namespace Welririx.Core.DataOutput
         {
             get
             {
-                if (m_rule.RuleKey > 0 && !m_rule.IsLoaded) m_rule.LoadByKey();
+                if (m_rule.RuleKey > NullDefault.IntDefault && !m_rule.IsLoaded)
+                {
+                    m_rule.LoadByKey();
+                }
                 return m_rule;
             }
         }
@@ -226,34 +299,41 @@ namespace Welririx.Core.DataOutput
             get { return m_values; }
         }
 
-        internal void BelongTo(DerivedKeyword p_keyword)
+        internal void BelongTo(DerivedKeyword p_objKeyword)
         {
-            m_derivedKeyword = p_keyword;
+            m_derivedKeyword = p_objKeyword;
         }
 
         public override Result Clear()
         {
-            DerivedKeywordRuleKey = 0;
-            Order = 0;
-            Signature = "";
-            Usage = "";
+            Result l_result = Result.Success;
+            DerivedKeywordRuleKey = NullDefault.IntDefault;
+            Order = NullDefault.IntDefault;
+            Signature = NullDefault.StringDefault;
+            Usage = NullDefault.StringDefault;
             m_derivedKeyword = new DerivedKeyword();
             m_rule = new KeywordRule();
             m_values = new DerivedKeywordRuleParameterValueCollection();
-            return base.Clear();
+            l_result += base.Clear();
+            return l_result;
         }
 
-        internal void Fill(DataRow p_row, DerivedKeyword p_owner)
+        internal void Fill(DataRow p_drRow, DerivedKeyword p_objOwner)
         {
-            DerivedKeywordRuleKey = Converter.CastToInt(p_row["DerivedKeywordRuleKey"]);
-            Order = Converter.CastToInt(p_row["Order"]);
-            Signature = Converter.CastToString(p_row["Signature"]);
-            Usage = Converter.CastToString(p_row["Usage"]);
-            m_rule = new KeywordRule { RuleKey = Converter.CastToInt(p_row["RuleKey"]) };
-            if (p_owner != null) m_derivedKeyword = p_owner;
+            DerivedKeywordRuleKey = Converter.CastToInt(p_drRow["DerivedKeywordRuleKey"]);
+            Order = Converter.CastToInt(p_drRow["Order"]);
+            Signature = Converter.CastToString(p_drRow["Signature"]);
+            Usage = Converter.CastToString(p_drRow["Usage"]);
+            m_rule = new KeywordRule();
+            m_rule.RuleKey = Converter.CastToInt(p_drRow["RuleKey"]);
+            if (p_objOwner != null)
+            {
+                m_derivedKeyword = p_objOwner;
+            }
             else
             {
-                m_derivedKeyword = new DerivedKeyword { DerivedKeywordKey = Converter.CastToInt(p_row["DerivedKeywordKey"]) };
+                m_derivedKeyword = new DerivedKeyword();
+                m_derivedKeyword.DerivedKeywordKey = Converter.CastToInt(p_drRow["DerivedKeywordKey"]);
                 m_derivedKeyword.LoadByKey();
             }
             m_values = new DerivedKeywordRuleParameterValueCollection();
@@ -264,53 +344,82 @@ namespace Welririx.Core.DataOutput
         /// <summary>Loads the derived keyword whose key is set; without one, the rule by its key.</summary>
         public override Result LoadByKey()
         {
-            if (m_derivedKeyword.DerivedKeywordKey > 0)
+            Result l_result = Result.Success;
+            if (m_derivedKeyword.DerivedKeywordKey > NullDefault.IntDefault)
             {
-                Result result = m_derivedKeyword.LoadByKey();
+                l_result += m_derivedKeyword.LoadByKey();
                 IsLoaded = m_derivedKeyword.IsLoaded;
-                return result;
             }
-            DataRow row = KeywordStore.Row(KeywordStore.DerivedKeywordRules, "DerivedKeywordRuleKey", DerivedKeywordRuleKey);
-            if (row == null) return NoDataFound("derived keyword rule " + DerivedKeywordRuleKey);
-            Fill(row, null);
-            return Result.Success;
+            else
+            {
+                DataRow l_drRow = KeywordStore.Row(KeywordStore.DerivedKeywordRules, "DerivedKeywordRuleKey", DerivedKeywordRuleKey);
+                if (l_drRow != null)
+                {
+                    Fill(l_drRow, null);
+                }
+                else
+                {
+                    l_result += NoDataFound("derived keyword rule " + DerivedKeywordRuleKey);
+                }
+            }
+            return l_result;
         }
 
         /// <summary>Puts the parameter values in the order of their parameters, reading them first when none are held.</summary>
         public Result LoadParametersInOrder()
         {
-            if (m_values.Count == 0 && DerivedKeywordRuleKey > 0) m_values.LoadOf(DerivedKeywordRuleKey);
+            Result l_result = Result.Success;
+            if (m_values.Count == NullDefault.IntDefault && DerivedKeywordRuleKey > NullDefault.IntDefault)
+            {
+                m_values.LoadOf(DerivedKeywordRuleKey);
+            }
             m_values.SortByOrder();
-            return Result.Success;
+            return l_result;
         }
 
         /// <summary>Writes the rule (added, or updated when it has a key) and its parameter values.</summary>
         internal void Store(int p_iDerivedKeywordKey)
         {
-            DataTable table = KeywordStore.DerivedKeywordRules;
-            DataRow row = DerivedKeywordRuleKey > 0 ? KeywordStore.Row(table, "DerivedKeywordRuleKey", DerivedKeywordRuleKey) : null;
-            if (row == null)
+            DataTable l_dtRules = KeywordStore.DerivedKeywordRules;
+            DataRow l_drRow = null;
+            if (DerivedKeywordRuleKey > NullDefault.IntDefault)
             {
-                DerivedKeywordRuleKey = DataStore.NewKey(table, "DerivedKeywordRuleKey");
-                row = table.NewRow();
-                row["DerivedKeywordRuleKey"] = DerivedKeywordRuleKey;
-                table.Rows.Add(row);
+                l_drRow = KeywordStore.Row(l_dtRules, "DerivedKeywordRuleKey", DerivedKeywordRuleKey);
             }
-            row["DerivedKeywordKey"] = p_iDerivedKeywordKey;
-            row["RuleKey"] = m_rule.RuleKey;
-            row["Order"] = Order;
-            row["Signature"] = Signature ?? "";
-            row["Usage"] = Usage ?? "";
-            foreach (DataRow value in KeywordStore.ParameterValues.Select("DerivedKeywordRuleKey = " + DerivedKeywordRuleKey)) value.Delete();
-            foreach (DerivedKeywordRuleParameterValue value in m_values) value.Insert(DerivedKeywordRuleKey);
+            if (l_drRow == null)
+            {
+                DerivedKeywordRuleKey = DataStore.NewKey(l_dtRules, "DerivedKeywordRuleKey");
+                l_drRow = l_dtRules.NewRow();
+                l_drRow["DerivedKeywordRuleKey"] = DerivedKeywordRuleKey;
+                l_dtRules.Rows.Add(l_drRow);
+            }
+            l_drRow["DerivedKeywordKey"] = p_iDerivedKeywordKey;
+            l_drRow["RuleKey"] = m_rule.RuleKey;
+            l_drRow["Order"] = Order;
+            l_drRow["Signature"] = Converter.CastToString(Signature);
+            l_drRow["Usage"] = Converter.CastToString(Usage);
+            foreach (DataRow l_drValue in KeywordStore.ParameterValues.Select("DerivedKeywordRuleKey = " + DerivedKeywordRuleKey))
+            {
+                l_drValue.Delete();
+            }
+            foreach (DerivedKeywordRuleParameterValue l_objValue in m_values)
+            {
+                l_objValue.Insert(DerivedKeywordRuleKey);
+            }
             DataStore.Save();
         }
 
         internal static void Delete(int p_iDerivedKeywordRuleKey)
         {
-            foreach (DataRow value in KeywordStore.ParameterValues.Select("DerivedKeywordRuleKey = " + p_iDerivedKeywordRuleKey)) value.Delete();
-            DataRow row = KeywordStore.Row(KeywordStore.DerivedKeywordRules, "DerivedKeywordRuleKey", p_iDerivedKeywordRuleKey);
-            if (row != null) row.Delete();
+            foreach (DataRow l_drValue in KeywordStore.ParameterValues.Select("DerivedKeywordRuleKey = " + p_iDerivedKeywordRuleKey))
+            {
+                l_drValue.Delete();
+            }
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.DerivedKeywordRules, "DerivedKeywordRuleKey", p_iDerivedKeywordRuleKey);
+            if (l_drRow != null)
+            {
+                l_drRow.Delete();
+            }
             DataStore.Save();
         }
     }
@@ -323,32 +432,40 @@ namespace Welririx.Core.DataOutput
         {
         }
 
-        internal DerivedKeywordRuleCollection(DerivedKeyword p_owner)
+        internal DerivedKeywordRuleCollection(DerivedKeyword p_objOwner)
         {
-            m_owner = p_owner;
+            m_owner = p_objOwner;
         }
 
         /// <summary>The key of the rule whose uses Load reads.</summary>
         public int Rule { get; set; }
 
-        private Result FillRows(IEnumerable<DataRow> p_rows)
+        private Result FillRows(IEnumerable p_rows)
         {
-            return Fill(p_rows.Select(r =>
+            Result l_result = Result.Success;
+            List<IDerivedKeywordRule> l_lstRules = new List<IDerivedKeywordRule>();
+            foreach (DataRow l_drRow in p_rows)
             {
-                var rule = new DerivedKeywordRule();
-                rule.Fill(r, m_owner);
-                return (IDerivedKeywordRule)rule;
-            }));
+                DerivedKeywordRule l_objRule = new DerivedKeywordRule();
+                l_objRule.Fill(l_drRow, m_owner);
+                l_lstRules.Add(l_objRule);
+            }
+            l_result += Fill(l_lstRules);
+            return l_result;
         }
 
         public override Result Load()
         {
-            return FillRows(KeywordStore.DerivedKeywordRules.Select("RuleKey = " + Rule, "DerivedKeywordKey, Order"));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.DerivedKeywordRules.Select("RuleKey = " + Rule, "DerivedKeywordKey, Order"));
+            return l_result;
         }
 
         public override Result Load(DBOperativeCollection p_dbOperatives)
         {
-            return FillRows(KeywordStore.DerivedKeywordRules.Select(p_dbOperatives.ToFilter(), "DerivedKeywordKey, Order"));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.DerivedKeywordRules.Select(p_dbOperatives.ToFilter(), "DerivedKeywordKey, Order"));
+            return l_result;
         }
 
         internal void LoadOf(int p_iDerivedKeywordKey)
@@ -359,23 +476,45 @@ namespace Welririx.Core.DataOutput
         /// <summary>The rules that have the keyword as the value of a parameter.</summary>
         internal void LoadUsingKeyword(int p_iKeywordKey)
         {
-            var keys = new HashSet<int>(KeywordStore.ParameterValues.Select("BaseKeywordKey = " + p_iKeywordKey)
-                .Select(v => Converter.CastToInt(v["DerivedKeywordRuleKey"])));
-            FillRows(KeywordStore.DerivedKeywordRules.Select("", "DerivedKeywordKey, Order")
-                .Where(r => keys.Contains(Converter.CastToInt(r["DerivedKeywordRuleKey"]))));
+            ArrayList l_alRuleKeys = new ArrayList();
+            foreach (DataRow l_drValue in KeywordStore.ParameterValues.Select("BaseKeywordKey = " + p_iKeywordKey))
+            {
+                l_alRuleKeys.Add(Converter.CastToInt(l_drValue["DerivedKeywordRuleKey"]));
+            }
+            ArrayList l_alRules = new ArrayList();
+            foreach (DataRow l_drRule in KeywordStore.DerivedKeywordRules.Select(NullDefault.StringDefault, "DerivedKeywordKey, Order"))
+            {
+                if (l_alRuleKeys.Contains(Converter.CastToInt(l_drRule["DerivedKeywordRuleKey"])))
+                {
+                    l_alRules.Add(l_drRule);
+                }
+            }
+            FillRows(l_alRules);
         }
 
         internal void SortByOrder()
         {
-            m_items.Sort((a, b) => a.Order.CompareTo(b.Order));
+            int[] l_arrOrders = new int[m_items.Count];
+            IDerivedKeywordRule[] l_arrRules = m_items.ToArray();
+            for (int i = 0; i < l_arrRules.Length; i++)
+            {
+                l_arrOrders[i] = l_arrRules[i].Order;
+            }
+            Array.Sort(l_arrOrders, l_arrRules);
+            m_items.Clear();
+            m_items.AddRange(l_arrRules);
         }
 
         public Result Add(IDerivedKeywordRule p_objRule)
         {
-            var rule = p_objRule as DerivedKeywordRule;
-            if (rule != null && m_owner != null) rule.BelongTo(m_owner);
+            Result l_result = Result.Success;
+            DerivedKeywordRule l_objRule = p_objRule as DerivedKeywordRule;
+            if (l_objRule != null && m_owner != null)
+            {
+                l_objRule.BelongTo(m_owner);
+            }
             m_items.Add(p_objRule);
-            return Result.Success;
+            return l_result;
         }
 
         bool ICollection.IsSynchronized
@@ -419,7 +558,10 @@ namespace Welririx.Core.DataOutput
         {
             get
             {
-                if (m_parameter.RuleParameterKey > 0 && !m_parameter.IsLoaded) m_parameter.LoadByKey();
+                if (m_parameter.RuleParameterKey > NullDefault.IntDefault && !m_parameter.IsLoaded)
+                {
+                    m_parameter.LoadByKey();
+                }
                 return m_parameter;
             }
         }
@@ -427,7 +569,19 @@ namespace Welririx.Core.DataOutput
         public IKeywordSetup BaseKeyword
         {
             get { return m_baseKeyword; }
-            set { m_baseKeyword = value as KeywordSetup ?? new KeywordSetup { KeywordKey = value == null ? 0 : value.KeywordKey }; }
+            set
+            {
+                KeywordSetup l_objKeyword = value as KeywordSetup;
+                if (l_objKeyword == null)
+                {
+                    l_objKeyword = new KeywordSetup();
+                    if (value != null)
+                    {
+                        l_objKeyword.KeywordKey = value.KeywordKey;
+                    }
+                }
+                m_baseKeyword = l_objKeyword;
+            }
         }
 
         /// <summary>The base keyword as read for its key.</summary>
@@ -435,68 +589,91 @@ namespace Welririx.Core.DataOutput
         {
             get
             {
-                if (m_baseKeyword.KeywordKey > 0 && !m_baseKeyword.IsLoaded) m_baseKeyword.LoadByKey();
+                if (m_baseKeyword.KeywordKey > NullDefault.IntDefault && !m_baseKeyword.IsLoaded)
+                {
+                    m_baseKeyword.LoadByKey();
+                }
                 return m_baseKeyword;
             }
         }
 
         public override Result Clear()
         {
-            DERIVEDKEYWORDRULEPARAMETEKey = 0;
-            Value = "";
+            Result l_result = Result.Success;
+            DERIVEDKEYWORDRULEPARAMETEKey = NullDefault.IntDefault;
+            Value = NullDefault.StringDefault;
             m_rule = new DerivedKeywordRule();
             m_parameter = new RuleParameter();
             m_baseKeyword = new KeywordSetup();
-            return base.Clear();
+            l_result += base.Clear();
+            return l_result;
         }
 
-        internal void Fill(DataRow p_row)
+        internal void Fill(DataRow p_drRow)
         {
-            DERIVEDKEYWORDRULEPARAMETEKey = Converter.CastToInt(p_row["ParameterValueKey"]);
-            Value = Converter.CastToString(p_row["Value"]);
-            m_parameter = new RuleParameter { RuleParameterKey = Converter.CastToInt(p_row["RuleParameterKey"]) };
-            m_baseKeyword = new KeywordSetup { KeywordKey = Converter.CastToInt(p_row["BaseKeywordKey"]) };
-            if (m_baseKeyword.KeywordKey > 0) m_baseKeyword.LoadByKey();
+            DERIVEDKEYWORDRULEPARAMETEKey = Converter.CastToInt(p_drRow["ParameterValueKey"]);
+            Value = Converter.CastToString(p_drRow["Value"]);
+            m_parameter = new RuleParameter();
+            m_parameter.RuleParameterKey = Converter.CastToInt(p_drRow["RuleParameterKey"]);
+            m_baseKeyword = new KeywordSetup();
+            m_baseKeyword.KeywordKey = Converter.CastToInt(p_drRow["BaseKeywordKey"]);
+            if (m_baseKeyword.KeywordKey > NullDefault.IntDefault)
+            {
+                m_baseKeyword.LoadByKey();
+            }
             IsLoaded = true;
         }
 
         public override Result LoadByKey()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.ParameterValues, "ParameterValueKey", DERIVEDKEYWORDRULEPARAMETEKey);
-            if (row == null) return NoDataFound("parameter value " + DERIVEDKEYWORDRULEPARAMETEKey);
-            Fill(row);
-            return Result.Success;
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.ParameterValues, "ParameterValueKey", DERIVEDKEYWORDRULEPARAMETEKey);
+            if (l_drRow != null)
+            {
+                Fill(l_drRow);
+            }
+            else
+            {
+                l_result += NoDataFound("parameter value " + DERIVEDKEYWORDRULEPARAMETEKey);
+            }
+            return l_result;
         }
 
         internal void Insert(int p_iDerivedKeywordRuleKey)
         {
-            DataTable table = KeywordStore.ParameterValues;
-            DERIVEDKEYWORDRULEPARAMETEKey = DataStore.NewKey(table, "ParameterValueKey");
-            DataRow row = table.NewRow();
-            row["ParameterValueKey"] = DERIVEDKEYWORDRULEPARAMETEKey;
-            row["DerivedKeywordRuleKey"] = p_iDerivedKeywordRuleKey;
-            row["RuleParameterKey"] = m_parameter.RuleParameterKey;
-            row["Value"] = Value ?? "";
-            row["BaseKeywordKey"] = m_baseKeyword.KeywordKey;
-            table.Rows.Add(row);
+            DataTable l_dtValues = KeywordStore.ParameterValues;
+            DERIVEDKEYWORDRULEPARAMETEKey = DataStore.NewKey(l_dtValues, "ParameterValueKey");
+            DataRow l_drRow = l_dtValues.NewRow();
+            l_drRow["ParameterValueKey"] = DERIVEDKEYWORDRULEPARAMETEKey;
+            l_drRow["DerivedKeywordRuleKey"] = p_iDerivedKeywordRuleKey;
+            l_drRow["RuleParameterKey"] = m_parameter.RuleParameterKey;
+            l_drRow["Value"] = Converter.CastToString(Value);
+            l_drRow["BaseKeywordKey"] = m_baseKeyword.KeywordKey;
+            l_dtValues.Rows.Add(l_drRow);
         }
     }
 
     public class DerivedKeywordRuleParameterValueCollection : BusinessComponentCollection<IDerivedKeywordRuleParameterValue>, IDerivedKeywordRuleParameterValueCollection
     {
-        private Result FillRows(IEnumerable<DataRow> p_rows)
+        private Result FillRows(DataRow[] p_drRows)
         {
-            return Fill(p_rows.Select(r =>
+            Result l_result = Result.Success;
+            List<IDerivedKeywordRuleParameterValue> l_lstValues = new List<IDerivedKeywordRuleParameterValue>();
+            foreach (DataRow l_drRow in p_drRows)
             {
-                var value = new DerivedKeywordRuleParameterValue();
-                value.Fill(r);
-                return (IDerivedKeywordRuleParameterValue)value;
-            }));
+                DerivedKeywordRuleParameterValue l_objValue = new DerivedKeywordRuleParameterValue();
+                l_objValue.Fill(l_drRow);
+                l_lstValues.Add(l_objValue);
+            }
+            l_result += Fill(l_lstValues);
+            return l_result;
         }
 
         public override Result Load(DBOperativeCollection p_dbOperatives)
         {
-            return FillRows(KeywordStore.ParameterValues.Select(p_dbOperatives.ToFilter()));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.ParameterValues.Select(p_dbOperatives.ToFilter()));
+            return l_result;
         }
 
         internal void LoadOf(int p_iDerivedKeywordRuleKey)
@@ -507,13 +684,22 @@ namespace Welririx.Core.DataOutput
 
         internal void SortByOrder()
         {
-            m_items.Sort((a, b) => a.RuleParameter.Order.CompareTo(b.RuleParameter.Order));
+            int[] l_arrOrders = new int[m_items.Count];
+            IDerivedKeywordRuleParameterValue[] l_arrValues = m_items.ToArray();
+            for (int i = 0; i < l_arrValues.Length; i++)
+            {
+                l_arrOrders[i] = l_arrValues[i].RuleParameter.Order;
+            }
+            Array.Sort(l_arrOrders, l_arrValues);
+            m_items.Clear();
+            m_items.AddRange(l_arrValues);
         }
 
         public Result Add(IDerivedKeywordRuleParameterValue p_objValue)
         {
+            Result l_result = Result.Success;
             m_items.Add(p_objValue);
-            return Result.Success;
+            return l_result;
         }
     }
 }

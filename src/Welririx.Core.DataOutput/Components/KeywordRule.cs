@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 
@@ -32,7 +31,10 @@ namespace Welririx.Core.DataOutput
             get { return m_key; }
             set
             {
-                if (value != m_key) IsLoaded = false;
+                if (value != m_key)
+                {
+                    IsLoaded = false;
+                }
                 m_key = value;
             }
         }
@@ -67,71 +69,85 @@ namespace Welririx.Core.DataOutput
         {
             get
             {
-                var rules = new DerivedKeywordRuleCollection { Rule = RuleKey };
-                if (RuleKey > 0) rules.Load();
-                return rules;
+                DerivedKeywordRuleCollection l_objRules = new DerivedKeywordRuleCollection();
+                l_objRules.Rule = RuleKey;
+                if (RuleKey > NullDefault.IntDefault)
+                {
+                    l_objRules.Load();
+                }
+                return l_objRules;
             }
         }
 
         public override Result Clear()
         {
-            RuleKey = 0;
-            Name = "";
-            Signature = "";
-            ProductFamily = "";
-            BusinessObject = "";
-            Category = "";
+            Result l_result = Result.Success;
+            RuleKey = NullDefault.IntDefault;
+            Name = NullDefault.StringDefault;
+            Signature = NullDefault.StringDefault;
+            ProductFamily = NullDefault.StringDefault;
+            BusinessObject = NullDefault.StringDefault;
+            Category = NullDefault.StringDefault;
             DataType = KeywordDataType.NotSet;
-            Comments = "";
+            Comments = NullDefault.StringDefault;
             m_parameters = new RuleParameterCollection();
-            return base.Clear();
+            l_result += base.Clear();
+            return l_result;
         }
 
-        internal void Fill(DataRow p_row)
+        internal void Fill(DataRow p_drRow)
         {
-            RuleKey = Converter.CastToInt(p_row["RuleKey"]);
-            Name = Converter.CastToString(p_row["Name"]);
-            Signature = Converter.CastToString(p_row["Signature"]);
-            ProductFamily = Converter.CastToString(p_row["ProductFamily"]);
-            BusinessObject = Converter.CastToString(p_row["BusinessObject"]);
-            Category = Converter.CastToString(p_row["Category"]);
-            DataType = (KeywordDataType)Converter.CastToInt(p_row["DataType"]);
-            Comments = Converter.CastToString(p_row["Comments"]);
-            m_parameters = new RuleParameterCollection { Rule = RuleKey };
+            RuleKey = Converter.CastToInt(p_drRow["RuleKey"]);
+            Name = Converter.CastToString(p_drRow["Name"]);
+            Signature = Converter.CastToString(p_drRow["Signature"]);
+            ProductFamily = Converter.CastToString(p_drRow["ProductFamily"]);
+            BusinessObject = Converter.CastToString(p_drRow["BusinessObject"]);
+            Category = Converter.CastToString(p_drRow["Category"]);
+            DataType = (KeywordDataType)Converter.CastToInt(p_drRow["DataType"]);
+            Comments = Converter.CastToString(p_drRow["Comments"]);
+            m_parameters = new RuleParameterCollection();
+            m_parameters.Rule = RuleKey;
             m_parameters.Load();
             IsLoaded = true;
         }
 
-        internal static KeywordRule FromRow(DataRow p_row)
+        internal static KeywordRule FromRow(DataRow p_drRow)
         {
-            var rule = new KeywordRule();
-            rule.Fill(p_row);
-            return rule;
+            KeywordRule l_objRule = new KeywordRule();
+            l_objRule.Fill(p_drRow);
+            return l_objRule;
         }
 
         public override Result LoadByKey()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.Rules, "RuleKey", RuleKey);
-            if (row == null) return NoDataFound("rule " + RuleKey);
-            Fill(row);
-            return Result.Success;
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.Rules, "RuleKey", RuleKey);
+            if (l_drRow != null)
+            {
+                Fill(l_drRow);
+            }
+            else
+            {
+                l_result += NoDataFound("rule " + RuleKey);
+            }
+            return l_result;
         }
 
-        private void Write(DataRow p_row)
+        private void Write(DataRow p_drRow)
         {
-            p_row["Name"] = Name ?? "";
-            p_row["Signature"] = Signature ?? "";
-            p_row["ProductFamily"] = ProductFamily ?? "";
-            p_row["BusinessObject"] = BusinessObject ?? "";
-            p_row["Category"] = Category ?? "";
-            p_row["DataType"] = (int)DataType;
-            p_row["Comments"] = Comments ?? "";
+            p_drRow["Name"] = Converter.CastToString(Name);
+            p_drRow["Signature"] = Converter.CastToString(Signature);
+            p_drRow["ProductFamily"] = Converter.CastToString(ProductFamily);
+            p_drRow["BusinessObject"] = Converter.CastToString(BusinessObject);
+            p_drRow["Category"] = Converter.CastToString(Category);
+            p_drRow["DataType"] = (int)DataType;
+            p_drRow["Comments"] = Converter.CastToString(Comments);
         }
 
         /// <summary>The signature of a method, as the import lists it: "Type Name( Type p1, Type p2 )".</summary>
-        internal static string SignatureOf(string p_sDataType, string p_sName, IEnumerable<string> p_parameters)
+        internal static string SignatureOf(string p_sDataType, string p_sName, ArrayList p_alParameters)
         {
-            return p_sDataType + " " + p_sName + "( " + string.Join(", ", p_parameters.ToArray()) + " )";
+            return p_sDataType + " " + p_sName + "( " + string.Join(", ", (string[])p_alParameters.ToArray(typeof(string))) + " )";
         }
 
         private static DataRow[] Existing(string p_sProductFamily, string p_sBusinessObject, string p_sSignature)
@@ -143,86 +159,148 @@ namespace Welririx.Core.DataOutput
         /// <summary>Makes each method row (with its parameter rows, joined on gcKey) a rule; a signature is a rule of its object once.</summary>
         public Result CreateBOMethods(DataTable p_dtMethods, DataTable p_dtParameters, ref ArrayList p_alErrors)
         {
-            p_alErrors = p_alErrors ?? new ArrayList();
-            foreach (DataRow method in p_dtMethods.Rows)
+            Result l_result = Result.Success;
+            if (p_alErrors == null)
             {
-                DataRow[] parameters = p_dtParameters.Select("gcKey = " + Converter.CastToInt(method["gcKey"]), "gcParameterOrder");
+                p_alErrors = new ArrayList();
+            }
+            foreach (DataRow l_drMethod in p_dtMethods.Rows)
+            {
+                DataRow[] l_drParameters = p_dtParameters.Select("gcKey = " + Converter.CastToInt(l_drMethod["gcKey"]), "gcParameterOrder");
                 Clear();
-                Name = Converter.CastToString(method["gcMethodName"]);
-                DataType = KeywordStore.DataTypeOf(method["gcDataType"]);
-                Category = Converter.CastToString(method["gcMethodCategory"]);
-                Comments = Converter.CastToString(method["gcMethodComments"]);
-                ProductFamily = Converter.CastToString(method["gcProductFamily"]);
-                BusinessObject = Converter.CastToString(method["gcBusinessObject"]);
-                Signature = SignatureOf(Converter.CastToString(method["gcDataType"]), Name,
-                    parameters.Select(p => Converter.CastToString(p["gcDataType"]) + " " + Converter.CastToString(p["gcParameterName"])));
-                foreach (DataRow parameter in parameters)
-                    m_parameters.Add(new RuleParameter
-                    {
-                        DisplayName = Converter.CastToString(parameter["gcParameterName"]),
-                        DataType = KeywordStore.DataTypeOf(parameter["gcDataType"]),
-                        Order = Converter.CastToInt(parameter["gcParameterOrder"]),
-                        Comments = Converter.CastToString(parameter["gcParameterComments"])
-                    });
-                Result created = CreateRule();
-                if (!created.IsSuccess) p_alErrors.Add(created.Message);
+                Name = Converter.CastToString(l_drMethod["gcMethodName"]);
+                DataType = KeywordStore.DataTypeOf(l_drMethod["gcDataType"]);
+                Category = Converter.CastToString(l_drMethod["gcMethodCategory"]);
+                Comments = Converter.CastToString(l_drMethod["gcMethodComments"]);
+                ProductFamily = Converter.CastToString(l_drMethod["gcProductFamily"]);
+                BusinessObject = Converter.CastToString(l_drMethod["gcBusinessObject"]);
+                ArrayList l_alParameters = new ArrayList();
+                foreach (DataRow l_drParameter in l_drParameters)
+                {
+                    l_alParameters.Add(Converter.CastToString(l_drParameter["gcDataType"]) + " " + Converter.CastToString(l_drParameter["gcParameterName"]));
+                    RuleParameter l_objParameter = new RuleParameter();
+                    l_objParameter.DisplayName = Converter.CastToString(l_drParameter["gcParameterName"]);
+                    l_objParameter.DataType = KeywordStore.DataTypeOf(l_drParameter["gcDataType"]);
+                    l_objParameter.Order = Converter.CastToInt(l_drParameter["gcParameterOrder"]);
+                    l_objParameter.Comments = Converter.CastToString(l_drParameter["gcParameterComments"]);
+                    m_parameters.Add(l_objParameter);
+                }
+                Signature = SignatureOf(Converter.CastToString(l_drMethod["gcDataType"]), Name, l_alParameters);
+                Result l_resCreated = CreateRule();
+                if (!l_resCreated.IsSuccess)
+                {
+                    p_alErrors.Add(l_resCreated.Message);
+                }
             }
             Clear();
-            return Result.Success;
+            return l_result;
         }
 
         /// <summary>Adds the rule and its parameters; refused when its object has the signature already.</summary>
         public Result CreateRule()
         {
-            if (Existing(ProductFamily, BusinessObject, Signature).Length > 0)
-                return new Result(this, RuleAndParameterExist, ResultSeverity.Error,
+            Result l_result = Result.Success;
+            if (Existing(ProductFamily, BusinessObject, Signature).Length > NullDefault.IntDefault)
+            {
+                l_result += new Result(this, RuleAndParameterExist, ResultSeverity.Error,
                     "The method " + Signature + " of " + InvokeMoniker + " is a rule already.");
-            DataTable table = KeywordStore.Rules;
-            RuleKey = DataStore.NewKey(table, "RuleKey");
-            DataRow row = table.NewRow();
-            row["RuleKey"] = RuleKey;
-            Write(row);
-            table.Rows.Add(row);
-            foreach (RuleParameter parameter in m_parameters) parameter.Insert(RuleKey);
-            DataStore.Save();
-            IsLoaded = true;
-            return Result.Success;
+            }
+            else
+            {
+                DataTable l_dtRules = KeywordStore.Rules;
+                RuleKey = DataStore.NewKey(l_dtRules, "RuleKey");
+                DataRow l_drRow = l_dtRules.NewRow();
+                l_drRow["RuleKey"] = RuleKey;
+                Write(l_drRow);
+                l_dtRules.Rows.Add(l_drRow);
+                foreach (RuleParameter l_objParameter in m_parameters)
+                {
+                    l_objParameter.Insert(RuleKey);
+                }
+                DataStore.Save();
+                IsLoaded = true;
+            }
+            return l_result;
         }
 
         /// <summary>Stores the rule and its parameters, and drops the deleted parameters; two parameters may not share a display name.</summary>
         public Result ModifyRule(ArrayList p_alDeletedParameterKeys)
         {
-            DataRow row = KeywordStore.Row(KeywordStore.Rules, "RuleKey", RuleKey);
-            if (row == null) return new Result(this, 1, ResultSeverity.Error, "No rule " + RuleKey + " to modify.");
-            List<string> names = m_parameters.Cast<IRuleParameter>().Select(p => (p.DisplayName ?? "").Trim().ToLowerInvariant()).ToList();
-            if (names.Any(n => n.Length == 0) || names.Distinct().Count() < names.Count)
-                return new Result(this, RuleAndParameterExist, ResultSeverity.Error, "The rule " + Name + " has that parameter already.");
-            Write(row);
-            foreach (object key in p_alDeletedParameterKeys ?? new ArrayList())
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.Rules, "RuleKey", RuleKey);
+            bool l_bValidNames = true;
+            ArrayList l_alNames = new ArrayList();
+            foreach (IRuleParameter l_objParameter in m_parameters)
             {
-                DataRow deleted = KeywordStore.Row(KeywordStore.RuleParameters, "RuleParameterKey", Converter.CastToInt(key));
-                if (deleted != null) deleted.Delete();
+                string l_strName = Converter.CastToString(l_objParameter.DisplayName).Trim().ToLowerInvariant();
+                if (l_strName == NullDefault.StringDefault || l_alNames.Contains(l_strName))
+                {
+                    l_bValidNames = false;
+                }
+                l_alNames.Add(l_strName);
             }
-            foreach (RuleParameter parameter in m_parameters)
+            if (l_drRow == null)
             {
-                if (parameter.RuleParameterKey > 0) parameter.Update();
-                else parameter.Insert(RuleKey);
+                l_result += new Result(this, 1, ResultSeverity.Error, "No rule " + RuleKey + " to modify.");
             }
-            DataStore.Save();
-            return Result.Success;
+            else if (!l_bValidNames)
+            {
+                l_result += new Result(this, RuleAndParameterExist, ResultSeverity.Error, "The rule " + Name + " has that parameter already.");
+            }
+            else
+            {
+                Write(l_drRow);
+                if (p_alDeletedParameterKeys != null)
+                {
+                    foreach (object l_objKey in p_alDeletedParameterKeys)
+                    {
+                        DataRow l_drDeleted = KeywordStore.Row(KeywordStore.RuleParameters, "RuleParameterKey", Converter.CastToInt(l_objKey));
+                        if (l_drDeleted != null)
+                        {
+                            l_drDeleted.Delete();
+                        }
+                    }
+                }
+                foreach (RuleParameter l_objParameter in m_parameters)
+                {
+                    if (l_objParameter.RuleParameterKey > NullDefault.IntDefault)
+                    {
+                        l_objParameter.Update();
+                    }
+                    else
+                    {
+                        l_objParameter.Insert(RuleKey);
+                    }
+                }
+                DataStore.Save();
+            }
+            return l_result;
         }
 
         /// <summary>Removes the rule and its parameters; refused while a derived keyword calls it.</summary>
         public Result RemoveRule()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.Rules, "RuleKey", RuleKey);
-            if (row == null) return new Result(this, 1, ResultSeverity.Error, "No rule " + RuleKey + " to remove.");
-            if (UsedByDerivedKeywords.Count > 0)
-                return new Result(this, 1, ResultSeverity.Error, "The rule " + Signature + " is used by derived keywords.");
-            foreach (DataRow parameter in KeywordStore.RuleParameters.Select("RuleKey = " + RuleKey)) parameter.Delete();
-            row.Delete();
-            DataStore.Save();
-            return Clear();
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.Rules, "RuleKey", RuleKey);
+            if (l_drRow == null)
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "No rule " + RuleKey + " to remove.");
+            }
+            else if (UsedByDerivedKeywords.Count > NullDefault.IntDefault)
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "The rule " + Signature + " is used by derived keywords.");
+            }
+            else
+            {
+                foreach (DataRow l_drParameter in KeywordStore.RuleParameters.Select("RuleKey = " + RuleKey))
+                {
+                    l_drParameter.Delete();
+                }
+                l_drRow.Delete();
+                DataStore.Save();
+                l_result += Clear();
+            }
+            return l_result;
         }
 
         #region Common rules
@@ -236,14 +314,14 @@ namespace Welririx.Core.DataOutput
         /// <summary>The first characters of a text, as many as the length says.</summary>
         public string Left(string text, int length)
         {
-            text = text ?? "";
-            return text.Substring(0, Math.Max(0, Math.Min(length, text.Length)));
+            string l_strText = Converter.CastToString(text);
+            return l_strText.Substring(0, Math.Max(0, Math.Min(length, l_strText.Length)));
         }
 
         /// <summary>The text in capital letters.</summary>
         public string Upper(string text)
         {
-            return (text ?? "").ToUpperInvariant();
+            return Converter.CastToString(text).ToUpperInvariant();
         }
 
         /// <summary>The date moved on by a number of days.</summary>
@@ -263,81 +341,137 @@ namespace Welririx.Core.DataOutput
         /// <summary>The rule that Load reads.</summary>
         public int RuleKey { get; set; }
 
-        private Result FillRows(IEnumerable<DataRow> p_rows)
+        private Result FillRows(IEnumerable p_rows)
         {
-            return Fill(p_rows.Select(r => (IKeywordRule)KeywordRule.FromRow(r)));
+            Result l_result = Result.Success;
+            List<IKeywordRule> l_lstRules = new List<IKeywordRule>();
+            foreach (DataRow l_drRow in p_rows)
+            {
+                l_lstRules.Add(KeywordRule.FromRow(l_drRow));
+            }
+            l_result += Fill(l_lstRules);
+            return l_result;
         }
 
         public override Result Load()
         {
-            return FillRows(KeywordStore.Rules.Select("RuleKey = " + RuleKey));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.Rules.Select("RuleKey = " + RuleKey));
+            return l_result;
         }
 
         public override Result Load(DBOperativeCollection p_dbOperatives)
         {
-            return FillRows(KeywordStore.Rules.Select(p_dbOperatives.ToFilter(), "Signature"));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.Rules.Select(p_dbOperatives.ToFilter(), "Signature"));
+            return l_result;
         }
 
         public Result LoadAllRules()
         {
-            return FillRows(KeywordStore.Rules.Select("", "Signature"));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.Rules.Select(NullDefault.StringDefault, "Signature"));
+            return l_result;
         }
 
         public Result LoadRulesByProductFamily(string p_sProductFamily)
         {
-            return FillRows(KeywordStore.Rules.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily), "Signature"));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.Rules.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily), "Signature"));
+            return l_result;
         }
 
         public Result LoadBORules(string p_sProductFamily, string p_sBusinessObject)
         {
-            return FillRows(KeywordStore.Rules.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily)
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.Rules.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily)
                 + " AND BusinessObject = " + KeywordStore.Quote(p_sBusinessObject), "Signature"));
+            return l_result;
         }
 
         /// <summary>The rules that return the type and take the first-parameter type (0: any), in the category and with the name given (blank: any).</summary>
         public Result LoadRules(int p_iReturnType, int p_iFirstParameterType, string p_sCategory, string p_sName)
         {
-            string filter = "1 = 1";
-            if (p_iReturnType > 0) filter += " AND DataType = " + p_iReturnType;
-            if (!string.IsNullOrEmpty((p_sCategory ?? "").Trim())) filter += " AND Category LIKE " + KeywordStore.Quote("%" + p_sCategory.Trim() + "%");
-            if (!string.IsNullOrEmpty((p_sName ?? "").Trim())) filter += " AND Name LIKE " + KeywordStore.Quote("%" + p_sName.Trim() + "%");
-            DataTable parameters = KeywordStore.RuleParameters;
-            return FillRows(KeywordStore.Rules.Select(filter, "Signature").Where(r =>
+            Result l_result = Result.Success;
+            string l_strFilter = "1 = 1";
+            string l_strCategory = Converter.CastToString(p_sCategory).Trim();
+            string l_strName = Converter.CastToString(p_sName).Trim();
+            if (p_iReturnType > NullDefault.IntDefault)
             {
-                DataRow first = parameters.Select("RuleKey = " + Converter.CastToInt(r["RuleKey"]), "Order").FirstOrDefault();
-                return first != null && (p_iFirstParameterType <= 0 || Converter.CastToInt(first["DataType"]) == p_iFirstParameterType);
-            }));
+                l_strFilter += " AND DataType = " + p_iReturnType;
+            }
+            if (l_strCategory != NullDefault.StringDefault)
+            {
+                l_strFilter += " AND Category LIKE " + KeywordStore.Quote("%" + l_strCategory + "%");
+            }
+            if (l_strName != NullDefault.StringDefault)
+            {
+                l_strFilter += " AND Name LIKE " + KeywordStore.Quote("%" + l_strName + "%");
+            }
+            DataTable l_dtParameters = KeywordStore.RuleParameters;
+            ArrayList l_alRules = new ArrayList();
+            foreach (DataRow l_drRule in KeywordStore.Rules.Select(l_strFilter, "Signature"))
+            {
+                DataRow[] l_drParameters = l_dtParameters.Select("RuleKey = " + Converter.CastToInt(l_drRule["RuleKey"]), "Order");
+                if (l_drParameters.Length > NullDefault.IntDefault)
+                {
+                    if (p_iFirstParameterType <= NullDefault.IntDefault || Converter.CastToInt(l_drParameters[0]["DataType"]) == p_iFirstParameterType)
+                    {
+                        l_alRules.Add(l_drRule);
+                    }
+                }
+            }
+            l_result += FillRows(l_alRules);
+            return l_result;
         }
 
         public Result LoadRuleCategories(string p_sProductFamily, string p_sBusinessObject, ref DataTable p_dtCategories)
         {
+            Result l_result = Result.Success;
             p_dtCategories = KeywordStore.Distinct(KeywordStore.Rules.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily)
                 + " AND BusinessObject = " + KeywordStore.Quote(p_sBusinessObject)), "Category", "CATEGORY");
-            return Result.Success;
+            return l_result;
         }
 
         /// <summary>The product families of rules under the prefix ("a." or the family "a.b").</summary>
         public Result LoadRuleNextLevelProductFamilies(string p_sProductFamily, ref DataTable p_dtProductFamilies)
         {
-            p_dtProductFamilies = KeywordStore.Distinct(KeywordStore.Rules.Select(m_BORULESFilter).Where(r => KeywordStore.Under(Converter.CastToString(r["ProductFamily"]), p_sProductFamily)),
-                "ProductFamily", "PRODUCTFAMILY");
-            return Result.Success;
+            Result l_result = Result.Success;
+            ArrayList l_alRules = new ArrayList();
+            foreach (DataRow l_drRule in KeywordStore.Rules.Select(m_BORULESFilter))
+            {
+                if (KeywordStore.Under(Converter.CastToString(l_drRule["ProductFamily"]), p_sProductFamily))
+                {
+                    l_alRules.Add(l_drRule);
+                }
+            }
+            p_dtProductFamilies = KeywordStore.Distinct(l_alRules, "ProductFamily", "PRODUCTFAMILY");
+            return l_result;
         }
 
         public Result LoadRuleObjects(string p_sProductFamily, ref DataTable p_dtBusinessObjects)
         {
-            p_dtBusinessObjects = KeywordStore.Distinct(KeywordStore.Rules.Select(m_BORULESFilter).Where(r => Converter.CastToString(r["ProductFamily"]) == p_sProductFamily),
-                "BusinessObject", "BUSINESSOBJECT");
-            return Result.Success;
+            Result l_result = Result.Success;
+            ArrayList l_alRules = new ArrayList();
+            foreach (DataRow l_drRule in KeywordStore.Rules.Select(m_BORULESFilter))
+            {
+                if (Converter.CastToString(l_drRule["ProductFamily"]) == p_sProductFamily)
+                {
+                    l_alRules.Add(l_drRule);
+                }
+            }
+            p_dtBusinessObjects = KeywordStore.Distinct(l_alRules, "BusinessObject", "BUSINESSOBJECT");
+            return l_result;
         }
 
         /// <summary>The rules whose signature holds the text.</summary>
         public Result SearchRule(string p_sText, out DataSet p_dsRules)
         {
-            DataTable rules = KeywordStore.Rules;
+            Result l_result = Result.Success;
+            DataTable l_dtRules = KeywordStore.Rules;
             p_dsRules = new DataSet();
-            p_dsRules.Tables.Add(KeywordStore.Copy(rules.Select("Signature LIKE " + KeywordStore.Quote("%" + (p_sText ?? "").Trim() + "%"), "Signature"), rules));
-            return Result.Success;
+            p_dsRules.Tables.Add(KeywordStore.Copy(l_dtRules.Select("Signature LIKE " + KeywordStore.Quote("%" + Converter.CastToString(p_sText).Trim() + "%"), "Signature"), l_dtRules));
+            return l_result;
         }
     }
 
@@ -359,7 +493,10 @@ namespace Welririx.Core.DataOutput
             get { return m_key; }
             set
             {
-                if (value != m_key) IsLoaded = false;
+                if (value != m_key)
+                {
+                    IsLoaded = false;
+                }
                 m_key = value;
             }
         }
@@ -377,8 +514,12 @@ namespace Welririx.Core.DataOutput
             {
                 if (m_rule == null)
                 {
-                    m_rule = new KeywordRule { RuleKey = m_ruleKey };
-                    if (m_ruleKey > 0) m_rule.LoadByKey();
+                    m_rule = new KeywordRule();
+                    m_rule.RuleKey = m_ruleKey;
+                    if (m_ruleKey > NullDefault.IntDefault)
+                    {
+                        m_rule.LoadByKey();
+                    }
                 }
                 return m_rule;
             }
@@ -386,63 +527,75 @@ namespace Welririx.Core.DataOutput
 
         public override Result Clear()
         {
-            RuleParameterKey = 0;
-            m_ruleKey = 0;
+            Result l_result = Result.Success;
+            RuleParameterKey = NullDefault.IntDefault;
+            m_ruleKey = NullDefault.IntDefault;
             m_rule = null;
-            DisplayName = "";
+            DisplayName = NullDefault.StringDefault;
             DataType = KeywordDataType.NotSet;
-            DataTypeMoniker = "";
-            Order = 0;
-            Comments = "";
-            return base.Clear();
+            DataTypeMoniker = NullDefault.StringDefault;
+            Order = NullDefault.IntDefault;
+            Comments = NullDefault.StringDefault;
+            l_result += base.Clear();
+            return l_result;
         }
 
-        internal void Fill(DataRow p_row)
+        internal void Fill(DataRow p_drRow)
         {
-            RuleParameterKey = Converter.CastToInt(p_row["RuleParameterKey"]);
-            m_ruleKey = Converter.CastToInt(p_row["RuleKey"]);
+            RuleParameterKey = Converter.CastToInt(p_drRow["RuleParameterKey"]);
+            m_ruleKey = Converter.CastToInt(p_drRow["RuleKey"]);
             m_rule = null;
-            DisplayName = Converter.CastToString(p_row["DisplayName"]);
-            DataType = (KeywordDataType)Converter.CastToInt(p_row["DataType"]);
-            DataTypeMoniker = Converter.CastToString(p_row["DataTypeMoniker"]);
-            Order = Converter.CastToInt(p_row["Order"]);
-            Comments = Converter.CastToString(p_row["Comments"]);
+            DisplayName = Converter.CastToString(p_drRow["DisplayName"]);
+            DataType = (KeywordDataType)Converter.CastToInt(p_drRow["DataType"]);
+            DataTypeMoniker = Converter.CastToString(p_drRow["DataTypeMoniker"]);
+            Order = Converter.CastToInt(p_drRow["Order"]);
+            Comments = Converter.CastToString(p_drRow["Comments"]);
             IsLoaded = true;
         }
 
         public override Result LoadByKey()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.RuleParameters, "RuleParameterKey", RuleParameterKey);
-            if (row == null) return NoDataFound("rule parameter " + RuleParameterKey);
-            Fill(row);
-            return Result.Success;
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.RuleParameters, "RuleParameterKey", RuleParameterKey);
+            if (l_drRow != null)
+            {
+                Fill(l_drRow);
+            }
+            else
+            {
+                l_result += NoDataFound("rule parameter " + RuleParameterKey);
+            }
+            return l_result;
         }
 
-        private void Write(DataRow p_row)
+        private void Write(DataRow p_drRow)
         {
-            p_row["DisplayName"] = DisplayName ?? "";
-            p_row["DataType"] = (int)DataType;
-            p_row["DataTypeMoniker"] = DataTypeMoniker ?? "";
-            p_row["Order"] = Order;
-            p_row["Comments"] = Comments ?? "";
+            p_drRow["DisplayName"] = Converter.CastToString(DisplayName);
+            p_drRow["DataType"] = (int)DataType;
+            p_drRow["DataTypeMoniker"] = Converter.CastToString(DataTypeMoniker);
+            p_drRow["Order"] = Order;
+            p_drRow["Comments"] = Converter.CastToString(Comments);
         }
 
         internal void Insert(int p_iRuleKey)
         {
-            DataTable table = KeywordStore.RuleParameters;
-            RuleParameterKey = DataStore.NewKey(table, "RuleParameterKey");
+            DataTable l_dtParameters = KeywordStore.RuleParameters;
+            RuleParameterKey = DataStore.NewKey(l_dtParameters, "RuleParameterKey");
             m_ruleKey = p_iRuleKey;
-            DataRow row = table.NewRow();
-            row["RuleParameterKey"] = RuleParameterKey;
-            row["RuleKey"] = p_iRuleKey;
-            Write(row);
-            table.Rows.Add(row);
+            DataRow l_drRow = l_dtParameters.NewRow();
+            l_drRow["RuleParameterKey"] = RuleParameterKey;
+            l_drRow["RuleKey"] = p_iRuleKey;
+            Write(l_drRow);
+            l_dtParameters.Rows.Add(l_drRow);
         }
 
         internal void Update()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.RuleParameters, "RuleParameterKey", RuleParameterKey);
-            if (row != null) Write(row);
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.RuleParameters, "RuleParameterKey", RuleParameterKey);
+            if (l_drRow != null)
+            {
+                Write(l_drRow);
+            }
         }
     }
 
@@ -451,30 +604,39 @@ namespace Welririx.Core.DataOutput
         /// <summary>The key of the rule whose parameters Load reads.</summary>
         public int Rule { get; set; }
 
+        private Result FillRows(DataRow[] p_drRows)
+        {
+            Result l_result = Result.Success;
+            List<IRuleParameter> l_lstParameters = new List<IRuleParameter>();
+            foreach (DataRow l_drRow in p_drRows)
+            {
+                RuleParameter l_objParameter = new RuleParameter();
+                l_objParameter.Fill(l_drRow);
+                l_lstParameters.Add(l_objParameter);
+            }
+            l_result += Fill(l_lstParameters);
+            return l_result;
+        }
+
         public override Result Load()
         {
-            return Fill(KeywordStore.RuleParameters.Select("RuleKey = " + Rule, "Order").Select(r =>
-            {
-                var parameter = new RuleParameter();
-                parameter.Fill(r);
-                return (IRuleParameter)parameter;
-            }));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.RuleParameters.Select("RuleKey = " + Rule, "Order"));
+            return l_result;
         }
 
         public override Result Load(DBOperativeCollection p_dbOperatives)
         {
-            return Fill(KeywordStore.RuleParameters.Select(p_dbOperatives.ToFilter(), "Order").Select(r =>
-            {
-                var parameter = new RuleParameter();
-                parameter.Fill(r);
-                return (IRuleParameter)parameter;
-            }));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.RuleParameters.Select(p_dbOperatives.ToFilter(), "Order"));
+            return l_result;
         }
 
         public Result Add(IRuleParameter p_objParameter)
         {
+            Result l_result = Result.Success;
             m_items.Add(p_objParameter);
-            return Result.Success;
+            return l_result;
         }
     }
 }

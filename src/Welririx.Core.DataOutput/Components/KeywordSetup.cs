@@ -1,6 +1,5 @@
-using System;
+using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 
@@ -22,7 +21,10 @@ namespace Welririx.Core.DataOutput
             get { return m_key; }
             set
             {
-                if (value != m_key) IsLoaded = false;
+                if (value != m_key)
+                {
+                    IsLoaded = false;
+                }
                 m_key = value;
             }
         }
@@ -39,156 +41,222 @@ namespace Welririx.Core.DataOutput
         {
             get
             {
-                var rules = new DerivedKeywordRuleCollection();
-                if (KeywordKey > 0) rules.LoadUsingKeyword(KeywordKey);
-                return rules;
+                DerivedKeywordRuleCollection l_objRules = new DerivedKeywordRuleCollection();
+                if (KeywordKey > NullDefault.IntDefault)
+                {
+                    l_objRules.LoadUsingKeyword(KeywordKey);
+                }
+                return l_objRules;
             }
         }
 
         public override Result Clear()
         {
-            KeywordKey = 0;
-            Name = "";
+            Result l_result = Result.Success;
+            KeywordKey = NullDefault.IntDefault;
+            Name = NullDefault.StringDefault;
             DataType = KeywordDataType.NotSet;
             Type = KewordType.None;
-            DetailsKey = 0;
-            Comments = "";
-            DataTypeMoniker = "";
-            return base.Clear();
+            DetailsKey = NullDefault.IntDefault;
+            Comments = NullDefault.StringDefault;
+            DataTypeMoniker = NullDefault.StringDefault;
+            l_result += base.Clear();
+            return l_result;
         }
 
-        internal void Fill(DataRow p_row)
+        internal void Fill(DataRow p_drRow)
         {
-            KeywordKey = Converter.CastToInt(p_row["KeywordKey"]);
-            Name = Converter.CastToString(p_row["Name"]);
-            DataType = (KeywordDataType)Converter.CastToInt(p_row["DataType"]);
-            Type = (KewordType)Converter.CastToInt(p_row["Type"]);
-            DetailsKey = Converter.CastToInt(p_row["DetailsKey"]);
-            Comments = Converter.CastToString(p_row["Comments"]);
-            DataTypeMoniker = Converter.CastToString(p_row["DataTypeMoniker"]);
+            KeywordKey = Converter.CastToInt(p_drRow["KeywordKey"]);
+            Name = Converter.CastToString(p_drRow["Name"]);
+            DataType = (KeywordDataType)Converter.CastToInt(p_drRow["DataType"]);
+            Type = (KewordType)Converter.CastToInt(p_drRow["Type"]);
+            DetailsKey = Converter.CastToInt(p_drRow["DetailsKey"]);
+            Comments = Converter.CastToString(p_drRow["Comments"]);
+            DataTypeMoniker = Converter.CastToString(p_drRow["DataTypeMoniker"]);
             IsLoaded = true;
         }
 
-        private void Write(DataRow p_row)
+        private void Write(DataRow p_drRow)
         {
-            p_row["Name"] = Name ?? "";
-            p_row["DataType"] = (int)DataType;
-            p_row["Type"] = (int)Type;
-            p_row["DetailsKey"] = DetailsKey;
-            p_row["Comments"] = Comments ?? "";
-            p_row["DataTypeMoniker"] = DataTypeMoniker ?? "";
+            p_drRow["Name"] = Converter.CastToString(Name);
+            p_drRow["DataType"] = (int)DataType;
+            p_drRow["Type"] = (int)Type;
+            p_drRow["DetailsKey"] = DetailsKey;
+            p_drRow["Comments"] = Converter.CastToString(Comments);
+            p_drRow["DataTypeMoniker"] = Converter.CastToString(DataTypeMoniker);
         }
 
-        internal static KeywordSetup FromRow(DataRow p_row)
+        internal static KeywordSetup FromRow(DataRow p_drRow)
         {
-            var keyword = new KeywordSetup();
-            keyword.Fill(p_row);
-            return keyword;
+            KeywordSetup l_objKeyword = new KeywordSetup();
+            l_objKeyword.Fill(p_drRow);
+            return l_objKeyword;
         }
 
         public override Result LoadByKey()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.Keywords, "KeywordKey", KeywordKey);
-            if (row == null) return NoDataFound("keyword " + KeywordKey);
-            Fill(row);
-            return Result.Success;
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.Keywords, "KeywordKey", KeywordKey);
+            if (l_drRow != null)
+            {
+                Fill(l_drRow);
+            }
+            else
+            {
+                l_result += NoDataFound("keyword " + KeywordKey);
+            }
+            return l_result;
         }
 
         /// <summary>Loads the keyword by its name.</summary>
         public override Result LoadByID()
         {
-            DataRow row = KeywordStore.Keywords.Select("Name = " + KeywordStore.Quote((Name ?? "").Trim())).FirstOrDefault();
-            if (row == null) return NoDataFound("keyword " + Name);
-            Fill(row);
-            return Result.Success;
+            Result l_result = Result.Success;
+            DataRow[] l_drRows = KeywordStore.Keywords.Select("Name = " + KeywordStore.Quote(Converter.CastToString(Name).Trim()));
+            if (l_drRows.Length > NullDefault.IntDefault)
+            {
+                Fill(l_drRows[0]);
+            }
+            else
+            {
+                l_result += NoDataFound("keyword " + Name);
+            }
+            return l_result;
         }
 
         private Result CheckName()
         {
-            if (string.IsNullOrEmpty((Name ?? "").Trim()))
-                return new Result(this, 1, ResultSeverity.Error, "A keyword needs a name.");
-            DataRow other = KeywordStore.Keywords.Select("Name = " + KeywordStore.Quote(Name.Trim())).FirstOrDefault();
-            if (other != null && Converter.CastToInt(other["KeywordKey"]) != KeywordKey)
-                return new Result(this, 1, ResultSeverity.Error, "The keyword " + Name + " exists already.");
-            return Result.Success;
+            Result l_result = Result.Success;
+            string l_strName = Converter.CastToString(Name).Trim();
+            if (l_strName == NullDefault.StringDefault)
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "A keyword needs a name.");
+            }
+            else
+            {
+                DataRow[] l_drOthers = KeywordStore.Keywords.Select("Name = " + KeywordStore.Quote(l_strName));
+                if (l_drOthers.Length > NullDefault.IntDefault && Converter.CastToInt(l_drOthers[0]["KeywordKey"]) != KeywordKey)
+                {
+                    l_result += new Result(this, 1, ResultSeverity.Error, "The keyword " + Name + " exists already.");
+                }
+            }
+            return l_result;
         }
 
         /// <summary>Adds the keyword; refused when its name exists.</summary>
         public Result AddKeyword()
         {
-            KeywordKey = 0;
-            Result result = CheckName();
-            if (!result.IsSuccess) return result;
-            DataTable table = KeywordStore.Keywords;
-            KeywordKey = DataStore.NewKey(table, "KeywordKey");
-            DataRow row = table.NewRow();
-            row["KeywordKey"] = KeywordKey;
-            Name = Name.Trim();
-            Write(row);
-            table.Rows.Add(row);
-            DataStore.Save();
-            IsLoaded = true;
-            return result;
+            Result l_result = Result.Success;
+            KeywordKey = NullDefault.IntDefault;
+            l_result += CheckName();
+            if (l_result.IsSuccess)
+            {
+                DataTable l_dtKeywords = KeywordStore.Keywords;
+                KeywordKey = DataStore.NewKey(l_dtKeywords, "KeywordKey");
+                DataRow l_drRow = l_dtKeywords.NewRow();
+                l_drRow["KeywordKey"] = KeywordKey;
+                Name = Name.Trim();
+                Write(l_drRow);
+                l_dtKeywords.Rows.Add(l_drRow);
+                DataStore.Save();
+                IsLoaded = true;
+            }
+            return l_result;
         }
 
         public Result UpdateKeyword()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.Keywords, "KeywordKey", KeywordKey);
-            if (row == null) return new Result(this, 1, ResultSeverity.Error, "No keyword " + KeywordKey + " to update.");
-            Result result = CheckName();
-            if (!result.IsSuccess) return result;
-            Write(row);
-            DataStore.Save();
-            return result;
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.Keywords, "KeywordKey", KeywordKey);
+            if (l_drRow != null)
+            {
+                l_result += CheckName();
+                if (l_result.IsSuccess)
+                {
+                    Write(l_drRow);
+                    DataStore.Save();
+                }
+            }
+            else
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "No keyword " + KeywordKey + " to update.");
+            }
+            return l_result;
         }
 
         /// <summary>Removes the keyword; refused while a derived keyword uses it.</summary>
         public Result Delete()
         {
-            DataRow row = KeywordStore.Row(KeywordStore.Keywords, "KeywordKey", KeywordKey);
-            if (row == null) return new Result(this, 1, ResultSeverity.Error, "No keyword " + KeywordKey + " to delete.");
-            if (UseAsDerivedKeywordParameter.Count > 0)
-                return new Result(this, 1, ResultSeverity.Error, "The keyword " + Name + " is used by derived keywords.");
-            row.Delete();
-            DataStore.Save();
-            IsLoaded = false;
-            return Result.Success;
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(KeywordStore.Keywords, "KeywordKey", KeywordKey);
+            if (l_drRow == null)
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "No keyword " + KeywordKey + " to delete.");
+            }
+            else if (UseAsDerivedKeywordParameter.Count > NullDefault.IntDefault)
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "The keyword " + Name + " is used by derived keywords.");
+            }
+            else
+            {
+                l_drRow.Delete();
+                DataStore.Save();
+                IsLoaded = false;
+            }
+            return l_result;
         }
     }
 
     public class KeywordSetupCollection : BusinessComponentCollection<IKeywordSetup>, IKeywordSetupCollection
     {
+        private Result FillRows(DataRow[] p_drRows)
+        {
+            Result l_result = Result.Success;
+            List<IKeywordSetup> l_lstKeywords = new List<IKeywordSetup>();
+            foreach (DataRow l_drRow in p_drRows)
+            {
+                l_lstKeywords.Add(KeywordSetup.FromRow(l_drRow));
+            }
+            l_result += Fill(l_lstKeywords);
+            return l_result;
+        }
+
         /// <summary>The keywords of the custom variables, read afresh.</summary>
         public IKeywordSetupCollection AgencyVariables
         {
             get
             {
-                var keywords = new KeywordSetupCollection();
-                keywords.Fill(KeywordStore.Keywords.Select("Type = " + (int)KewordType.CustomVariable, "Name")
-                    .Select(r => (IKeywordSetup)KeywordSetup.FromRow(r)));
-                return keywords;
+                KeywordSetupCollection l_objKeywords = new KeywordSetupCollection();
+                l_objKeywords.FillRows(KeywordStore.Keywords.Select("Type = " + (int)KewordType.CustomVariable, "Name"));
+                return l_objKeywords;
             }
         }
 
         public override Result Load(DBOperativeCollection p_dbOperatives)
         {
-            return Fill(KeywordStore.Keywords.Select(p_dbOperatives.ToFilter(), "Name").Select(r => (IKeywordSetup)KeywordSetup.FromRow(r)));
+            Result l_result = Result.Success;
+            l_result += FillRows(KeywordStore.Keywords.Select(p_dbOperatives.ToFilter(), "Name"));
+            return l_result;
         }
 
         /// <summary>The keywords whose name holds the text.</summary>
         public Result SearchKeyword(string p_sText, out DataSet p_dsKeywords)
         {
-            var operatives = new DBOperativeCollection { new IDOperativeByCommonID("Core.DataOutput", "KeywordSetup.Name", ComparisonOperator.LIKE, (p_sText ?? "").Trim()) };
+            Result l_result = Result.Success;
+            DBOperativeCollection l_dbOperatives = new DBOperativeCollection();
+            l_dbOperatives.Add(new IDOperativeByCommonID("Core.DataOutput", "KeywordSetup.Name", ComparisonOperator.LIKE, Converter.CastToString(p_sText).Trim()));
             p_dsKeywords = new DataSet();
-            return GetKeywords(operatives, ref p_dsKeywords);
+            l_result += GetKeywords(l_dbOperatives, ref p_dsKeywords);
+            return l_result;
         }
 
         public Result GetKeywords(DBOperativeCollection p_dbOperatives, ref DataSet p_dsKeywords)
         {
-            DataTable keywords = KeywordStore.Keywords;
+            Result l_result = Result.Success;
+            DataTable l_dtKeywords = KeywordStore.Keywords;
             p_dsKeywords = new DataSet();
-            p_dsKeywords.Tables.Add(KeywordStore.Copy(keywords.Select(p_dbOperatives.ToFilter(), "Name"), keywords));
-            return Result.Success;
+            p_dsKeywords.Tables.Add(KeywordStore.Copy(l_dtKeywords.Select(p_dbOperatives.ToFilter(), "Name"), l_dtKeywords));
+            return l_result;
         }
     }
 }

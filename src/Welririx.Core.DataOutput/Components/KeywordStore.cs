@@ -1,7 +1,6 @@
 using System;
-using System.Collections.Generic;
+using System.Collections;
 using System.Data;
-using System.Linq;
 using Welririx.Core.Business;
 
 namespace Welririx.Core.DataOutput
@@ -56,42 +55,71 @@ namespace Welririx.Core.DataOutput
 
         public static string Quote(string p_sValue)
         {
-            return "'" + (p_sValue ?? "").Replace("'", "''") + "'";
+            return "'" + Converter.CastToString(p_sValue).Replace("'", "''") + "'";
         }
 
-        public static DataRow Row(DataTable p_table, string p_sKeyColumn, int p_iKey)
+        public static DataRow Row(DataTable p_dtTable, string p_sKeyColumn, int p_iKey)
         {
-            return p_table.Select(p_sKeyColumn + " = " + p_iKey).FirstOrDefault();
+            DataRow l_drRow = null;
+            DataRow[] l_drRows = p_dtTable.Select(p_sKeyColumn + " = " + p_iKey);
+            if (l_drRows.Length > NullDefault.IntDefault)
+            {
+                l_drRow = l_drRows[0];
+            }
+            return l_drRow;
         }
 
         /// <summary>Distinct values of the column in the rows, as a one-column table named like the column wanted.</summary>
-        public static DataTable Distinct(IEnumerable<DataRow> p_rows, string p_sColumn, string p_sAs)
+        public static DataTable Distinct(IEnumerable p_rows, string p_sColumn, string p_sAs)
         {
-            var table = new DataTable();
-            table.Columns.Add(p_sAs, typeof(string));
-            foreach (string value in p_rows.Select(r => Converter.CastToString(r[p_sColumn])).Distinct().OrderBy(v => v))
-                table.Rows.Add(value);
-            return table;
+            DataTable l_dtValues = new DataTable();
+            l_dtValues.Columns.Add(p_sAs, typeof(string));
+            ArrayList l_alValues = new ArrayList();
+            foreach (DataRow l_drRow in p_rows)
+            {
+                string l_strValue = Converter.CastToString(l_drRow[p_sColumn]);
+                if (!l_alValues.Contains(l_strValue))
+                {
+                    l_alValues.Add(l_strValue);
+                }
+            }
+            l_alValues.Sort();
+            foreach (string l_strValue in l_alValues)
+            {
+                l_dtValues.Rows.Add(l_strValue);
+            }
+            return l_dtValues;
         }
 
-        public static DataTable Copy(IEnumerable<DataRow> p_rows, DataTable p_schema)
+        public static DataTable Copy(DataRow[] p_drRows, DataTable p_dtSchema)
         {
-            DataTable table = p_schema.Clone();
-            foreach (DataRow row in p_rows) table.ImportRow(row);
-            return table;
+            DataTable l_dtCopy = p_dtSchema.Clone();
+            foreach (DataRow l_drRow in p_drRows)
+            {
+                l_dtCopy.ImportRow(l_drRow);
+            }
+            return l_dtCopy;
         }
 
         /// <summary>Whether the product family is under the prefix ("a.b." or the family "a.b").</summary>
         public static bool Under(string p_sProductFamily, string p_sPrefix)
         {
-            string prefix = p_sPrefix.EndsWith(".") ? p_sPrefix : p_sPrefix + ".";
-            return p_sProductFamily.StartsWith(prefix, StringComparison.Ordinal);
+            string l_strPrefix = p_sPrefix;
+            if (!l_strPrefix.EndsWith("."))
+            {
+                l_strPrefix = l_strPrefix + ".";
+            }
+            return p_sProductFamily.StartsWith(l_strPrefix, StringComparison.Ordinal);
         }
 
-        public static KeywordDataType DataTypeOf(object p_value)
+        public static KeywordDataType DataTypeOf(object p_objValue)
         {
-            KeywordDataType type;
-            return Enum.TryParse(Converter.CastToString(p_value), true, out type) ? type : KeywordDataType.NotSet;
+            KeywordDataType l_enmDataType;
+            if (!Enum.TryParse(Converter.CastToString(p_objValue), true, out l_enmDataType))
+            {
+                l_enmDataType = KeywordDataType.NotSet;
+            }
+            return l_enmDataType;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 
@@ -34,92 +33,118 @@ namespace Welririx.Core.DataOutput
 
         public override Result Clear()
         {
-            Key = 0;
-            ProductFamily = "";
-            ObjectName = "";
-            Property = "";
+            Result l_result = Result.Success;
+            Key = NullDefault.IntDefault;
+            ProductFamily = NullDefault.StringDefault;
+            ObjectName = NullDefault.StringDefault;
+            Property = NullDefault.StringDefault;
             m_keyword.Clear();
-            return base.Clear();
+            l_result += base.Clear();
+            return l_result;
         }
 
-        internal void Fill(DataRow p_row)
+        internal void Fill(DataRow p_drRow)
         {
-            Key = Converter.CastToInt(p_row[KeyColumn]);
-            ProductFamily = Converter.CastToString(p_row["ProductFamily"]);
-            ObjectName = Converter.CastToString(p_row[ObjectColumn]);
-            Property = Converter.CastToString(p_row["Property"]);
-            m_keyword.KeywordKey = Converter.CastToInt(p_row["KeywordKey"]);
+            Key = Converter.CastToInt(p_drRow[KeyColumn]);
+            ProductFamily = Converter.CastToString(p_drRow["ProductFamily"]);
+            ObjectName = Converter.CastToString(p_drRow[ObjectColumn]);
+            Property = Converter.CastToString(p_drRow["Property"]);
+            m_keyword.KeywordKey = Converter.CastToInt(p_drRow["KeywordKey"]);
             m_keyword.LoadByKey();
             IsLoaded = true;
         }
 
         public override Result LoadByKey()
         {
-            DataRow row = KeywordStore.Row(Table, KeyColumn, Key);
-            if (row == null) return NoDataFound(ObjectColumn + " keyword " + Key);
-            Fill(row);
-            return Result.Success;
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(Table, KeyColumn, Key);
+            if (l_drRow != null)
+            {
+                Fill(l_drRow);
+            }
+            else
+            {
+                l_result += NoDataFound(ObjectColumn + " keyword " + Key);
+            }
+            return l_result;
         }
 
         /// <summary>Makes each row ("pf;object;property", data type, comments) a keyword; a property is a keyword once.</summary>
         internal Result Create(DataTable p_dtProperties, ArrayList p_alErrors)
         {
-            DataTable table = Table;
-            foreach (DataRow property in p_dtProperties.Rows)
+            Result l_result = Result.Success;
+            DataTable l_dtKeywords = Table;
+            foreach (DataRow l_drProperty in p_dtProperties.Rows)
             {
-                string[] parts = Converter.CastToString(property["Property"]).Split(';');
-                if (parts.Length < 3) continue;
-                string where = "ProductFamily = " + KeywordStore.Quote(parts[0]) + " AND " + ObjectColumn + " = "
-                    + KeywordStore.Quote(parts[1]) + " AND Property = " + KeywordStore.Quote(parts[2]);
-                if (table.Select(where).Length > 0)
+                string[] l_arrParts = Converter.CastToString(l_drProperty["Property"]).Split(';');
+                if (l_arrParts.Length >= 3)
                 {
-                    p_alErrors.Add("The property " + parts[0] + "." + parts[1] + "." + parts[2] + " is a keyword already.");
-                    continue;
+                    string l_strWhere = "ProductFamily = " + KeywordStore.Quote(l_arrParts[0]) + " AND " + ObjectColumn + " = "
+                        + KeywordStore.Quote(l_arrParts[1]) + " AND Property = " + KeywordStore.Quote(l_arrParts[2]);
+                    if (l_dtKeywords.Select(l_strWhere).Length > NullDefault.IntDefault)
+                    {
+                        p_alErrors.Add("The property " + l_arrParts[0] + "." + l_arrParts[1] + "." + l_arrParts[2] + " is a keyword already.");
+                    }
+                    else
+                    {
+                        KeywordSetup l_objKeyword = new KeywordSetup();
+                        l_objKeyword.Name = "KW_" + l_arrParts[1] + "_" + l_arrParts[2];
+                        l_objKeyword.DataType = KeywordStore.DataTypeOf(l_drProperty["DataType"]);
+                        l_objKeyword.Type = KeywordKind;
+                        l_objKeyword.Comments = Converter.CastToString(l_drProperty["Comments"]);
+                        Result l_resAdded = l_objKeyword.AddKeyword();
+                        if (l_resAdded.IsSuccess)
+                        {
+                            DataRow l_drRow = l_dtKeywords.NewRow();
+                            int l_iKey = DataStore.NewKey(l_dtKeywords, KeyColumn);
+                            l_drRow[KeyColumn] = l_iKey;
+                            l_drRow["KeywordKey"] = l_objKeyword.KeywordKey;
+                            l_drRow["ProductFamily"] = l_arrParts[0];
+                            l_drRow[ObjectColumn] = l_arrParts[1];
+                            l_drRow["Property"] = l_arrParts[2];
+                            l_dtKeywords.Rows.Add(l_drRow);
+                            l_objKeyword.DetailsKey = l_iKey;
+                            l_objKeyword.UpdateKeyword();
+                        }
+                        else
+                        {
+                            p_alErrors.Add(l_resAdded.Message);
+                        }
+                    }
                 }
-                var keyword = new KeywordSetup
-                {
-                    Name = "KW_" + parts[1] + "_" + parts[2],
-                    DataType = KeywordStore.DataTypeOf(property["DataType"]),
-                    Type = KeywordKind,
-                    Comments = Converter.CastToString(property["Comments"])
-                };
-                Result added = keyword.AddKeyword();
-                if (!added.IsSuccess)
-                {
-                    p_alErrors.Add(added.Message);
-                    continue;
-                }
-                DataRow row = table.NewRow();
-                int key = DataStore.NewKey(table, KeyColumn);
-                row[KeyColumn] = key;
-                row["KeywordKey"] = keyword.KeywordKey;
-                row["ProductFamily"] = parts[0];
-                row[ObjectColumn] = parts[1];
-                row["Property"] = parts[2];
-                table.Rows.Add(row);
-                keyword.DetailsKey = key;
-                keyword.UpdateKeyword();
             }
             DataStore.Save();
-            return Result.Success;
+            return l_result;
         }
 
         /// <summary>Stores what can change of the keyword (its comments).</summary>
         internal Result Modify()
         {
-            return m_keyword.UpdateKeyword();
+            Result l_result = Result.Success;
+            l_result += m_keyword.UpdateKeyword();
+            return l_result;
         }
 
         /// <summary>Removes the keyword; refused while a derived keyword uses it.</summary>
         internal Result Remove()
         {
-            DataRow row = KeywordStore.Row(Table, KeyColumn, Key);
-            if (row == null) return new Result(this, 1, ResultSeverity.Error, "No keyword " + Key + " to remove.");
-            Result result = m_keyword.Delete();
-            if (!result.IsSuccess) return result;
-            row.Delete();
-            DataStore.Save();
-            return Clear();
+            Result l_result = Result.Success;
+            DataRow l_drRow = KeywordStore.Row(Table, KeyColumn, Key);
+            if (l_drRow != null)
+            {
+                l_result += m_keyword.Delete();
+                if (l_result.IsSuccess)
+                {
+                    l_drRow.Delete();
+                    DataStore.Save();
+                    l_result += Clear();
+                }
+            }
+            else
+            {
+                l_result += new Result(this, 1, ResultSeverity.Error, "No keyword " + Key + " to remove.");
+            }
+            return l_result;
         }
     }
 
@@ -144,18 +169,27 @@ namespace Welririx.Core.DataOutput
 
         public Result CreateBOKeywords(DataTable p_dtProperties, ref ArrayList p_alErrors)
         {
-            p_alErrors = p_alErrors ?? new ArrayList();
-            return Create(p_dtProperties, p_alErrors);
+            Result l_result = Result.Success;
+            if (p_alErrors == null)
+            {
+                p_alErrors = new ArrayList();
+            }
+            l_result += Create(p_dtProperties, p_alErrors);
+            return l_result;
         }
 
         public Result ModifyBOKeyword()
         {
-            return Modify();
+            Result l_result = Result.Success;
+            l_result += Modify();
+            return l_result;
         }
 
         public Result RemoveBOKeyword()
         {
-            return Remove();
+            Result l_result = Result.Success;
+            l_result += Remove();
+            return l_result;
         }
     }
 
@@ -180,18 +214,24 @@ namespace Welririx.Core.DataOutput
 
         public Result CreateAgencyKeywords(DataTable p_dtProperties, out ArrayList p_alErrors)
         {
+            Result l_result = Result.Success;
             p_alErrors = new ArrayList();
-            return Create(p_dtProperties, p_alErrors);
+            l_result += Create(p_dtProperties, p_alErrors);
+            return l_result;
         }
 
         public Result ModifyAgencyKeyword()
         {
-            return Modify();
+            Result l_result = Result.Success;
+            l_result += Modify();
+            return l_result;
         }
 
         public Result RemoveAgencyKeyword()
         {
-            return Remove();
+            Result l_result = Result.Success;
+            l_result += Remove();
+            return l_result;
         }
     }
 
@@ -205,35 +245,47 @@ namespace Welririx.Core.DataOutput
             get { return m_kind.Table; }
         }
 
-        private Result FillRows(IEnumerable<DataRow> p_rows)
+        private Result FillRows(DataRow[] p_drRows)
         {
-            return Fill(p_rows.Select(r =>
+            Result l_result = Result.Success;
+            List<T> l_lstKeywords = new List<T>();
+            foreach (DataRow l_drRow in p_drRows)
             {
-                var keyword = new T();
-                keyword.Fill(r);
-                return keyword;
-            }));
+                T l_objKeyword = new T();
+                l_objKeyword.Fill(l_drRow);
+                l_lstKeywords.Add(l_objKeyword);
+            }
+            l_result += Fill(l_lstKeywords);
+            return l_result;
         }
 
         public override Result Load(DBOperativeCollection p_dbOperatives)
         {
-            return FillRows(Table.Select(p_dbOperatives.ToFilter(), "Property"));
+            Result l_result = Result.Success;
+            l_result += FillRows(Table.Select(p_dbOperatives.ToFilter(), "Property"));
+            return l_result;
         }
 
         protected Result LoadAll()
         {
-            return FillRows(Table.Select("", "Property"));
+            Result l_result = Result.Success;
+            l_result += FillRows(Table.Select(NullDefault.StringDefault, "Property"));
+            return l_result;
         }
 
         protected Result LoadByObject(string p_sProductFamily, string p_sObject)
         {
-            return FillRows(Table.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily) + " AND "
+            Result l_result = Result.Success;
+            l_result += FillRows(Table.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily) + " AND "
                 + m_kind.ObjectColumn + " = " + KeywordStore.Quote(p_sObject), "Property"));
+            return l_result;
         }
 
         protected Result LoadByProductFamily(string p_sProductFamily)
         {
-            return FillRows(Table.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily), "Property"));
+            Result l_result = Result.Success;
+            l_result += FillRows(Table.Select("ProductFamily = " + KeywordStore.Quote(p_sProductFamily), "Property"));
+            return l_result;
         }
 
         /// <summary>The objects (column BUSINESSOBJECT) that have keywords in the product family.</summary>
@@ -245,9 +297,15 @@ namespace Welririx.Core.DataOutput
         /// <summary>The product families (column PRODUCTFAMILY) that have keywords, all or those under a family.</summary>
         protected DataTable ProductFamilies(string p_sUnder)
         {
-            IEnumerable<DataRow> rows = Table.Select();
-            if (p_sUnder != null) rows = rows.Where(r => KeywordStore.Under(Converter.CastToString(r["ProductFamily"]), p_sUnder));
-            return KeywordStore.Distinct(rows, "ProductFamily", "PRODUCTFAMILY");
+            ArrayList l_alRows = new ArrayList();
+            foreach (DataRow l_drRow in Table.Select())
+            {
+                if (p_sUnder == null || KeywordStore.Under(Converter.CastToString(l_drRow["ProductFamily"]), p_sUnder))
+                {
+                    l_alRows.Add(l_drRow);
+                }
+            }
+            return KeywordStore.Distinct(l_alRows, "ProductFamily", "PRODUCTFAMILY");
         }
     }
 
@@ -255,35 +313,44 @@ namespace Welririx.Core.DataOutput
     {
         public Result LoadAllBOProperties()
         {
-            return LoadAll();
+            Result l_result = Result.Success;
+            l_result += LoadAll();
+            return l_result;
         }
 
         public Result LoadBOKeywords(string p_sProductFamily, string p_sBusinessObject)
         {
-            return LoadByObject(p_sProductFamily, p_sBusinessObject);
+            Result l_result = Result.Success;
+            l_result += LoadByObject(p_sProductFamily, p_sBusinessObject);
+            return l_result;
         }
 
         public Result LoadBOKeywordsByProductFamily(string p_sProductFamily)
         {
-            return LoadByProductFamily(p_sProductFamily);
+            Result l_result = Result.Success;
+            l_result += LoadByProductFamily(p_sProductFamily);
+            return l_result;
         }
 
         public Result LoadBOKeywordsByProductFamily(string p_sProductFamily, ref DataTable p_dtBusinessObjects)
         {
+            Result l_result = Result.Success;
             p_dtBusinessObjects = ObjectsOf(p_sProductFamily);
-            return Result.Success;
+            return l_result;
         }
 
         public Result LoadDistictBOProductFamilies(ref DataTable p_dtProductFamilies)
         {
+            Result l_result = Result.Success;
             p_dtProductFamilies = ProductFamilies(null);
-            return Result.Success;
+            return l_result;
         }
 
         public Result LoadDistictBOProductFamilies(string p_sProductFamily, ref DataTable p_dtProductFamilies)
         {
+            Result l_result = Result.Success;
             p_dtProductFamilies = ProductFamilies(p_sProductFamily);
-            return Result.Success;
+            return l_result;
         }
     }
 
@@ -291,35 +358,44 @@ namespace Welririx.Core.DataOutput
     {
         public Result LoadAllAgencyKeywords()
         {
-            return LoadAll();
+            Result l_result = Result.Success;
+            l_result += LoadAll();
+            return l_result;
         }
 
         public Result LoadAgencyKeywords(string p_sProductFamily, string p_sAgencyObject)
         {
-            return LoadByObject(p_sProductFamily, p_sAgencyObject);
+            Result l_result = Result.Success;
+            l_result += LoadByObject(p_sProductFamily, p_sAgencyObject);
+            return l_result;
         }
 
         public Result LoadAgencyKeywordsByProductFamily(string p_sProductFamily)
         {
-            return LoadByProductFamily(p_sProductFamily);
+            Result l_result = Result.Success;
+            l_result += LoadByProductFamily(p_sProductFamily);
+            return l_result;
         }
 
         public Result LoadAgencyKeywordsByProductFamily(string p_sProductFamily, out DataTable p_dtAgencyObjects)
         {
+            Result l_result = Result.Success;
             p_dtAgencyObjects = ObjectsOf(p_sProductFamily);
-            return Result.Success;
+            return l_result;
         }
 
         public Result LoadDistictAgencyProductFamilies(out DataTable p_dtProductFamilies)
         {
+            Result l_result = Result.Success;
             p_dtProductFamilies = ProductFamilies(null);
-            return Result.Success;
+            return l_result;
         }
 
         public Result LoadDistictAgencyProductFamilies(string p_sProductFamily, out DataTable p_dtProductFamilies)
         {
+            Result l_result = Result.Success;
             p_dtProductFamilies = ProductFamilies(p_sProductFamily);
-            return Result.Success;
+            return l_result;
         }
     }
 }

@@ -186,11 +186,8 @@ namespace Welririx.UI.Web.Controls
 
         public enum MessageBoxButton
         {
-            Btn1,
             Btn2,
-            Yes,
-            No,
-            OK
+            Yes
         }
 
         private readonly string m_text;

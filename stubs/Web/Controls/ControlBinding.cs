@@ -45,7 +45,7 @@ namespace Welririx.UI.Web.Controls
             var modelControl = control as IModelControl;
             bool fresh = page.View.Models.All(m => m.Name != name);
             ControlModel model = page.View.Register(modelControl == null ? null : modelControl.Model,
-                name, control.ID, container, control.GetType());
+                name, control.ID, control.GetType());
             object bound;
             if (fresh && TryRead(model, out bound)) model.Value = bound is bool ? bound : Converter.CastToString(bound);
             if (modelControl != null) modelControl.Model = model;

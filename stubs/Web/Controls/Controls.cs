@@ -163,19 +163,9 @@ namespace Welririx.UI.Web.Controls
                 m_owner = owner;
             }
 
-            public int Count
-            {
-                get { return m_owner.LabelTexts.Count; }
-            }
-
             public void Add(Label label)
             {
                 m_owner.LabelTexts.Add(label.Text);
-            }
-
-            public void Clear()
-            {
-                m_owner.LabelTexts.Clear();
             }
         }
     }
@@ -360,12 +350,6 @@ namespace Welririx.UI.Web.Controls
                 if (Items.Any(i => i.Value == value)) return value;
                 return Items.Count > 0 ? Items[0].Value : "";
             }
-        }
-
-        public override string SelectedValue
-        {
-            get { return Selected; }
-            set { Select(value); }
         }
 
         /// <summary>Selects the item with that text.</summary>

@@ -15,8 +15,7 @@ namespace Welririx.UI.Web.Controls
 {
     public enum TreeCheckedState
     {
-        Unchecked,
-        Checked
+        Unchecked
     }
 
     public class MenuCommand
