@@ -203,7 +203,7 @@ namespace Welririx.Core.DataOutput
                 {
                     DerivedKeywordRule.Delete(Converter.CastToInt(l_drRule["DerivedKeywordRuleKey"]));
                 }
-                KeywordStore.Row(KeywordStore.DerivedKeywords, "DerivedKeywordKey", DerivedKeywordKey).Delete();
+                l_drRow.Delete();
                 DataStore.Save();
                 m_keyword.Delete();
                 l_result += Clear();
