@@ -51,6 +51,9 @@ namespace Welririx.KeywordManager.Tests.Jobs
             browser.Event("btnUp~click");
             Assert.Equal(m_folder + "/", browser.Value("ebDirectoryPath"));
             Assert.Contains(Sub("top.txt"), browser.Html);
+            browser.Event("btnUp~click");
+            Assert.Equal("Access to the folder " + Path.GetDirectoryName(m_folder) + "/ is denied.", browser.Message);
+            Assert.DoesNotContain(Tree + "~click~" + m_folder, browser.Html);
 
             browser.Event("btnSearch~click", "ebDirectoryPath", Sub("docs"));
             Assert.Contains(Sub("docs", "inner.txt"), browser.Html);
@@ -81,6 +84,9 @@ namespace Welririx.KeywordManager.Tests.Jobs
 
             browser.Submit("btnFolderPicker", "ebFolder", Sub("empty"));
             Assert.Equal("The folder " + Sub("empty") + "/ has no subfolders.", browser.Message);
+            browser.Event("btnSearch~click", "ebDirectoryPath", m_folder);
+            Assert.Equal("Access to the folder " + m_folder + "/ is denied.", browser.Message);
+            Assert.DoesNotContain(Tree + "~click~" + Sub("docs"), browser.Html);
         }
     }
 }

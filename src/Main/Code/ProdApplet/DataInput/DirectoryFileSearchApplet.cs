@@ -240,6 +240,23 @@ namespace Welririx.Core.DataInput
             return res;
         }
        
+        ///<summary>
+        /// Tells whether a path is the directory or lies below it; a blank directory stands for the root of the current drive.
+        ///</summary>
+        ///<param name="p_sPath"> Path to look at.</param>
+        ///<param name="p_sDirectory"> Directory the path must stay in.</param>
+        ///<returns>true if the path is in the directory.</returns>
+        internal static bool IsInDirectory(string p_sPath, string p_sDirectory)
+        {
+            string l_sDirectory = Converter.CastToString(p_sDirectory);
+            if (l_sDirectory.Trim() == NullDefault.StringDefault)
+            {
+                l_sDirectory = Path.GetPathRoot(Environment.CurrentDirectory);
+            }
+            l_sDirectory = Path.GetFullPath(l_sDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return (Path.GetFullPath(p_sPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar).StartsWith(l_sDirectory, StringComparison.Ordinal);
+        }
+       
         #endregion
         #region TreeEvents
         /// <summary>
@@ -386,6 +403,11 @@ namespace Welririx.Core.DataInput
 
             try
             {
+                // Only the directory the applet was opened on, and those below it, are listed.
+                if (!IsInDirectory(p_sNodeId, Converter.CastToString(GetStateValue(m_SVDirectoryPath))))
+                {
+                    throw new UnauthorizedAccessException();
+                }
                 // Populates a Tree with all Directories.
                 string[] sDirectories = System.IO.Directory.GetDirectories(p_sNodeId, "*", System.IO.SearchOption.TopDirectoryOnly);
                 for (int i = 0, n = sDirectories.Length; i < n; i++)
@@ -410,12 +432,12 @@ namespace Welririx.Core.DataInput
                                     //disable expand folder icon
                                     newTreeNode.MightHaveChildren = false;
                                 }
-                                res += base.Page.AddCommand(new CmdAddTreeNode(this.GetDecoratedName(m_TREEControl), strDirectoryRoot, newTreeNode));
                             }
                             catch
                             {
                                 // No Directories do Nothing.
                             }
+                            res += base.Page.AddCommand(new CmdAddTreeNode(this.GetDecoratedName(m_TREEControl), strDirectoryRoot, newTreeNode));
                             
                         }
                     }
@@ -474,6 +496,10 @@ namespace Welririx.Core.DataInput
                 datatable.Columns.Add(new System.Data.DataColumn("gcRelativePath", typeof(string)));
                 try
                 {
+                    if (!IsInDirectory(p_sNodeId, Converter.CastToString(GetStateValue(m_SVDirectoryPath))))
+                    {
+                        throw new UnauthorizedAccessException();
+                    }
                     string[] sFiles = System.IO.Directory.GetFiles(p_sNodeId, "*", System.IO.SearchOption.TopDirectoryOnly);
                     if (sFiles != null)
                     {

@@ -59,6 +59,11 @@ namespace Welririx.Core.DataOutput
         /// StateValue variable( key) in the session data associated with the  Directory Path(Before Postback Value)
         /// </summary>
         private const string m_SVDirectoryPath = "DirectoryPath";
+
+        /// <summary>
+        /// StateValue variable( key) in the session data associated with the Directory Path the applet was opened on; only it and the directories below it are listed.
+        /// </summary>
+        private const string m_SVBaseDirectoryPath = "BaseDirectoryPath";
         private const string m_INVALIDDirectoryPath = "INVALIDDirectoryPath";
         private const string m_UNAUTHORIZEDAccessException = "UNAUTHORIZEDAccessException";
 
@@ -96,6 +101,7 @@ namespace Welririx.Core.DataOutput
             {
                 SaveStateValue(m_SVDirectoryPath, NullDefault.StringDefault);
             }
+            SaveStateValue(m_SVBaseDirectoryPath, GetStateValue(m_SVDirectoryPath));
 
             l_rResult = OpenModalWindow(PageUrl, 800, 636, "DirectorySearch");
             return l_rResult;
@@ -108,6 +114,7 @@ namespace Welririx.Core.DataOutput
 		protected override void CleanUpStateSettings()
 		{
             this.ClearStateValue(m_SVDirectoryPath);
+            this.ClearStateValue(m_SVBaseDirectoryPath);
 			base.CleanUpStateSettings();
 		}
 
@@ -319,7 +326,11 @@ namespace Welririx.Core.DataOutput
             }
             try
             {
-
+                // Only the directory the applet was opened on, and those below it, are listed.
+                if (!Welririx.Core.DataInput.DirectoryFileSearchApplet.IsInDirectory(p_sNodeId, Converter.CastToString(GetStateValue(m_SVBaseDirectoryPath))))
+                {
+                    throw new UnauthorizedAccessException();
+                }
                 string[] l_sDrirectoryNames = Directory.GetDirectories(p_sNodeId, "*", SearchOption.TopDirectoryOnly);
                 int l_iDirSize = l_sDrirectoryNames.Length;
                 if (l_iDirSize > 0)
@@ -342,12 +353,12 @@ namespace Welririx.Core.DataOutput
                                     {
                                         l_node.MightHaveChildren = false;
                                     }
-                                    // Add Tree Node to the Tree
-                                    l_rResult += this.Page.AddCommand(new CmdAddTreeNode(this.GetDecoratedName(m_TREEControl), l_sNodeId, l_node));
 
                                 }//try ending
 
                                 catch { } //catch ending
+                                // Add Tree Node to the Tree
+                                l_rResult += this.Page.AddCommand(new CmdAddTreeNode(this.GetDecoratedName(m_TREEControl), l_sNodeId, l_node));
                             }
                         }
 
@@ -386,7 +397,6 @@ namespace Welririx.Core.DataOutput
             {
                 l_rResult += this.OpenMessageBox(l_ex.Message, CmdShowMessageBox.MessageBoxType.OK);
             }
-            l_rResult = Result.Success;
             return l_rResult;
         }
 
