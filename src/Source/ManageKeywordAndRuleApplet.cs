@@ -671,6 +671,10 @@ namespace Welririx.Core.DataOutput
 				colMethodParameter.Add(typParameterSystemType);
 			}
 
+			//without the type of every parameter the method can't be told from its overloads
+			if(objResult.HasFailed)
+			{return NullDefault.StringDefault;}
+
 			Type						typMethod	=	null;
 			objResult					=	ServerApplication.GetType(productFamily + "." + businessObject, ref typMethod);
 
@@ -712,6 +716,10 @@ namespace Welririx.Core.DataOutput
 
 				colMethodParameter.Add(typParameterSystemType);
 			}
+
+			//without the type of every parameter the method can't be told from its overloads
+			if(objResult.HasFailed)
+			{return NullDefault.StringDefault;}
 
 			Type						typMethod	=	null;
 			objResult					=	ServerApplication.GetType(rule.InvokeMoniker, ref typMethod);
@@ -833,6 +841,7 @@ namespace Welririx.Core.DataOutput
 				{
 					ArrayList propertyList				=	new ArrayList();
 					Result remaininglist =	this.GetRemainingBOProperties(p_sParentNodeId,out propertyList);
+					objResult+= remaininglist;
 					if (remaininglist.IsSuccess && propertyList.Count > 0)
 					{
 						foreach(string value in propertyList)
@@ -850,7 +859,7 @@ namespace Welririx.Core.DataOutput
 								true,GetTooltTipForProperty(reader,productFamilyKey,businessObjectKey, property));
 						}
 					}
-					else
+					else if (remaininglist.IsSuccess)
 					{
 						//No PROPERTIES
 						objResult+=	this.AddTreeNode(treeName,

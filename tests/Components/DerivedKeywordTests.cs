@@ -24,5 +24,15 @@ namespace Welririx.KeywordManager.Tests.Components
             m_store.Reload();
             Assert.False(new KeywordSetup { Name = "KW_HolderInitials" }.LoadByID().IsNoDataFound);
         }
+
+        [Fact]
+        public void ARenameIsStoredTrimmedAsItsUniquenessWasChecked()
+        {
+            var upper = new DerivedKeyword { DerivedKeywordKey = 4 };
+            upper.LoadByKey();
+            Assert.True(upper.ModifyDerivedKeyword(new ArrayList(), new ArrayList(), " KW_Shouted ").IsSuccess);
+            m_store.Reload();
+            Assert.False(new KeywordSetup { Name = "KW_Shouted" }.LoadByID().IsNoDataFound);
+        }
     }
 }

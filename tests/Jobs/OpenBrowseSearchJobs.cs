@@ -63,6 +63,9 @@ namespace Welririx.KeywordManager.Tests.Jobs
             Assert.True(browser.HasNode("RCPBK|2"));
             Assert.False(browser.HasNode("KCXXK|2"));
 
+            browser.Event("btnSearch~click", "ebSearchKeyword", "claim");
+            Assert.True(browser.HasNode("RAPBK|7"));
+
             browser.Event("btnSearch~click", "ebSearchKeyword", "nothing like it");
             Assert.True(browser.HasNode("KXXXX_NoChildNodes_"));
             Assert.True(browser.HasNode("RXXXX_NoChildNodes_"));

@@ -743,16 +743,16 @@ namespace Welririx.Core.DataOutput
 
 												result = result + objDerivedKeyword.LoadRulesInExecutionOrder();
 
-												objDKRule = (objDerivedKeyword.DerivedKeywordRules[0]) as IDerivedKeywordRule;
+												IDerivedKeywordRule objFirstDKRule = (objDerivedKeyword.DerivedKeywordRules[0]) as IDerivedKeywordRule;
 
 												IDerivedKeywordRuleParameterValue objDKRuleParameterValue = ServerApplication.NewComponent(m_DERIVEDKEYWORDRULEPARAMETERVALUEMoniker, this.CurrentUser) as IDerivedKeywordRuleParameterValue;
 												//get the Keyword Name for base Keyword
 												string sKeywordName = NullDefault.StringDefault;
-												if(objDKRule.DerivedKeywordRuleParameterValues.Count >= NullDefault.IntDefault)
+												if(objFirstDKRule.DerivedKeywordRuleParameterValues.Count >= NullDefault.IntDefault)
 												{
-													result = result + objDKRule.LoadParametersInOrder();
+													result = result + objFirstDKRule.LoadParametersInOrder();
 													//it only display the first parameter
-													objDKRuleParameterValue =(objDKRule.DerivedKeywordRuleParameterValues[0]) as IDerivedKeywordRuleParameterValue;
+													objDKRuleParameterValue =(objFirstDKRule.DerivedKeywordRuleParameterValues[0]) as IDerivedKeywordRuleParameterValue;
 													sKeywordName = objDKRuleParameterValue.BaseKeywordInterface.Name;
 												}								
 												result = result + SetControlValueContaining("ebBaseKeyword", objDKRuleParameterValue.BaseKeyword.Name);
@@ -779,6 +779,8 @@ namespace Welririx.Core.DataOutput
 							result = result + DisplayRuleUsedByDerivedKeywords();
 						}
 					}//if(result.IsSuccess)
+				}else{
+					result = result + new Result(this, (long)CxDKeywordResult.CANNOT_FIND_INTERFACE, ResultSeverity.Error, "Unable to get reference of DerivedKeywordRule object in OnDeleteInUseDerivedKeyword().");
 				}//if(objDKRule != null)
 				if(result.IsSuccess)
 				{

@@ -124,7 +124,7 @@ namespace Welririx.Core.DataOutput
                 Write(l_drRow);
                 l_dtDerivedKeywords.Rows.Add(l_drRow);
                 m_keyword.DetailsKey = DerivedKeywordKey;
-                m_keyword.UpdateKeyword();
+                l_result += m_keyword.UpdateKeyword();
                 foreach (DerivedKeywordRule l_objRule in m_rules)
                 {
                     l_objRule.Store(DerivedKeywordKey);
@@ -548,9 +548,17 @@ namespace Welririx.Core.DataOutput
         public int DERIVEDKEYWORDRULEPARAMETEKey { get; set; }
         public string Value { get; set; }
 
+        /// <summary>The rule the value belongs to, read when its key is set.</summary>
         public IDerivedKeywordRule DerivedKeywordRule
         {
-            get { return m_rule; }
+            get
+            {
+                if (m_rule.DerivedKeywordRuleKey > NullDefault.IntDefault && !m_rule.IsLoaded)
+                {
+                    m_rule.LoadByKey();
+                }
+                return m_rule;
+            }
         }
 
         /// <summary>The parameter, read when its key is set.</summary>
@@ -613,6 +621,8 @@ namespace Welririx.Core.DataOutput
         {
             DERIVEDKEYWORDRULEPARAMETEKey = Converter.CastToInt(p_drRow["ParameterValueKey"]);
             Value = Converter.CastToString(p_drRow["Value"]);
+            m_rule = new DerivedKeywordRule();
+            m_rule.DerivedKeywordRuleKey = Converter.CastToInt(p_drRow["DerivedKeywordRuleKey"]);
             m_parameter = new RuleParameter();
             m_parameter.RuleParameterKey = Converter.CastToInt(p_drRow["RuleParameterKey"]);
             m_baseKeyword = new KeywordSetup();

@@ -173,6 +173,7 @@ namespace Welririx.Core.DataOutput
                 l_result += CheckName();
                 if (l_result.IsSuccess)
                 {
+                    Name = Name.Trim();
                     Write(l_drRow);
                     DataStore.Save();
                 }

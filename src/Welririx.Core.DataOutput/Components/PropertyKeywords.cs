@@ -104,7 +104,7 @@ namespace Welririx.Core.DataOutput
                             l_drRow["Property"] = l_arrParts[2];
                             l_dtKeywords.Rows.Add(l_drRow);
                             l_objKeyword.DetailsKey = l_iKey;
-                            l_objKeyword.UpdateKeyword();
+                            l_result += l_objKeyword.UpdateKeyword();
                         }
                         else
                         {

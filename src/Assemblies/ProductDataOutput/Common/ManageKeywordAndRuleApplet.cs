@@ -365,7 +365,7 @@ namespace Welririx.Core.DataOutput
                 if (result.IsSuccess)
                 {
                     drBORules = dtRule.Select("PRODUCTFAMILY<>'Welririx.Core.DataOutput'"
-                                             + " AND BUSINESSOBJECT<>'KeywordRule'");
+                                             + " OR BUSINESSOBJECT<>'KeywordRule'");
 
                     result += AddSearchedBORuleNodes(drBORules);
                 }

@@ -459,14 +459,12 @@ namespace Welririx.Core.DataOutput{
 
             string sNewUsage = p_objDerivedKeyword.Usage;
             if (iDelimPos > NullDefault.IntDefault){
-               string sFirstParam = sKeywordSignature.Substring(iFirstParamPos + 1, iDelimPos - iFirstParamPos - 1);
-               sKeywordSignature = sKeywordSignature.Replace(sFirstParam, p_sBaseKeywordName);
+               sKeywordSignature = sKeywordSignature.Substring(0, iFirstParamPos + 1) + p_sBaseKeywordName + sKeywordSignature.Substring(iDelimPos);
                p_dTableRuleForDerivedKeyword.Rows[0]["gcDerivedRuleTextDisplay"] = sKeywordSignature;
             }
             else{//AEIOU(x)
                iDelimPos = sKeywordSignature.LastIndexOf(")");
-               string sFirstParam = sKeywordSignature.Substring(iFirstParamPos + 1, iDelimPos - iFirstParamPos - 1);
-               sKeywordSignature = sKeywordSignature.Replace(sFirstParam, p_sBaseKeywordName);
+               sKeywordSignature = sKeywordSignature.Substring(0, iFirstParamPos + 1) + p_sBaseKeywordName + sKeywordSignature.Substring(iDelimPos);
                p_dTableRuleForDerivedKeyword.Rows[0]["gcDerivedRuleTextDisplay"] = sKeywordSignature;
             }
             p_dTableRuleForDerivedKeyword.AcceptChanges();

@@ -536,13 +536,13 @@ namespace Welririx.Core.DataOutput
             {
                 nrResult += objDK.LoadRulesInExecutionOrder();
 
-                IDerivedKeywordRule objDKR = objDK.DerivedKeywordRules[0] as IDerivedKeywordRule;
+                IDerivedKeywordRule objDKR = objDK.DerivedKeywordRules.Count > NullDefault.IntDefault ? objDK.DerivedKeywordRules[0] as IDerivedKeywordRule : null;
 
                 IDerivedKeywordRuleParameterValue objDRPV =
                     ServerApplication.NewComponent(m_DERIVEDKEYWORDRULEPARAMETERVALUEMoniker,
                                                  CurrentUser) as IDerivedKeywordRuleParameterValue;
 
-                if (objDKR.DerivedKeywordRuleParameterValues.Count > NullDefault.IntDefault)
+                if (objDKR != null && objDKR.DerivedKeywordRuleParameterValues.Count > NullDefault.IntDefault)
                 {
                     nrResult += objDKR.LoadParametersInOrder();
 

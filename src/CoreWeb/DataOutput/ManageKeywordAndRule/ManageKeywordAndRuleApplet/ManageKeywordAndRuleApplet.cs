@@ -290,7 +290,7 @@ namespace Welririx.Core.DataOutput
 					case KeywordDataType.Child:
 					case KeywordDataType.ChildCollection:
 						if (param != null)
-							ServerApplication.GetType(param.DataTypeMoniker, ref p_oDataType);
+							oResult += ServerApplication.GetType(param.DataTypeMoniker, ref p_oDataType);
 						break;
 					default:
 						break;

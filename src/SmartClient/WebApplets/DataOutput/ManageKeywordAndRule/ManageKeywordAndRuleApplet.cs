@@ -226,10 +226,10 @@ namespace Welririx.Core.DataOutput
 		{
 			Result l_result = Result.Success;
 
-			string l_strNodeID = this.GetStateValue(m_SVNodeId).ToString();
+			string l_strNodeID = this.GetStateValue(m_SVNodeId) as string;
 			if (l_strNodeID != null)
 			{
-				string l_strPageMode = this.GetStateValue(m_SVCurrentMode).ToString();
+				string l_strPageMode = Welririx.Core.Converter.CastToString(this.GetStateValue(m_SVCurrentMode));
 				if (l_strNodeID.StartsWith(m_BORuleNodeId) || l_strNodeID.StartsWith(m_AgencyRuleNodeId) || l_strNodeID.StartsWith(m_CommonRuleNodeId))
 				{
 					IKeywordRule l_objRule = CompList.GetByID("KeywordRule") as IKeywordRule;
@@ -288,7 +288,7 @@ namespace Welririx.Core.DataOutput
 						}
 					}
 
-					if (l_result.IsSuccess)
+					if (l_objRule != null && l_result.IsSuccess)
 					{
 						//Check the Operation Mode.
 						if (l_strOperationMode.Equals(m_ADD))

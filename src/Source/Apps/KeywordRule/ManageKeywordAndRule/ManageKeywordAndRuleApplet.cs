@@ -420,6 +420,7 @@ namespace Welririx.Core.DataOutput
                 {
                     ArrayList arrProperty = new ArrayList();
                     Result resProperties = GetRemainingAgencyProperties(p_sCurrentNodeID, out arrProperty);
+                    res += resProperties;
                     if (resProperties.IsSuccess && arrProperty.Count > 0)
                     {
                         foreach (string prop in arrProperty)
@@ -438,7 +439,7 @@ namespace Welririx.Core.DataOutput
                                                                 GetTooltTipForProperty(reader,sProductFamily, sAgencyObject, pro));
                         }
                     }
-                    else
+                    else if (resProperties.IsSuccess)
                     {
                         res += AddTreeNode(sKeywordTreeID, m_AgencyKeywordNodeId +
                                                             GetStateValue(m_KEYWORDDelimiter).ToString() +

@@ -289,12 +289,22 @@ namespace Welririx.Core.DataOutput
             try
             {
                 int l_iIndentityKey = 1;
-                int l_iDelFlag = 1;
                 string l_strDerivedKeywordUsage = "(";
                 string l_strDerivedRuleTextDisplay = "(";
                 if (p_dTableRuleForDerivedKeyword.Rows.Count > NullDefault.IntDefault)
                 {
                     l_iIndentityKey = p_dTableRuleForDerivedKeyword.Rows.Count;
+                }
+                if (!p_sModeOfOperation.Equals(m_ADD))
+                {
+                    // The edited rule keeps its identity; the parameters of the rule it had are dropped.
+                    l_iIndentityKey = Converter.CastToInt(GetStateValue(m_SVRuleIdentity));
+                    DataRow[] drDeleteRow = l_dTableDKRPSelectedParamTransaction.Select("gcIdentityKey=" + l_iIndentityKey);
+                    foreach (DataRow dr_delete in drDeleteRow)
+                    {
+                        dr_delete.Delete();
+                    }
+                    l_dTableDKRPSelectedParamTransaction.AcceptChanges();
                 }
                 foreach (DataRow dr in p_dTableRuleParameterForDerivedKeyword.Rows)
                 {
@@ -325,18 +335,6 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        int l_iIndentityId = Converter.CastToInt(GetStateValue(m_SVRuleIdentity));
-                        if (l_iDelFlag == 1)
-                        {
-                            DataRow[] drDeleteRow = l_dTableDKRPSelectedParamTransaction.Select("gcIdentityKey=" + l_iIndentityId);
-                            foreach (DataRow dr_delete in drDeleteRow)
-                            {
-                                l_iIndentityKey = Converter.CastToInt(dr_delete["gcIdentityKey"]);
-                                dr_delete.Delete();
-                            }
-                            l_iDelFlag++;
-                            l_dTableDKRPSelectedParamTransaction.AcceptChanges();
-                        }
                         l_dTableDKRPSelectedParamTransaction.Rows.Add(NullDefault.IntDefault,
                                                                       dr["gcSelectedRuleKey"],
                                                                       dr["gcRuleParameterKey"],
@@ -367,7 +365,10 @@ namespace Welririx.Core.DataOutput
                 else
                 {
                     p_dTableRuleForDerivedKeyword.Rows[l_iIndentityKey - 1]["gcDerivedKeywordUsage"] = l_strRuleName + "()";
-                    l_strDerivedRuleTextDisplay = l_strDerivedRuleTextDisplay.Substring(NullDefault.IntDefault, l_strDerivedRuleTextDisplay.Length - 1);
+                    if (l_strDerivedRuleTextDisplay.Length > 1)
+                    {
+                        l_strDerivedRuleTextDisplay = l_strDerivedRuleTextDisplay.Substring(NullDefault.IntDefault, l_strDerivedRuleTextDisplay.Length - 1);
+                    }
                     p_dTableRuleForDerivedKeyword.Rows[l_iIndentityKey - 1]["gcDerivedRuleTextDisplay"] = DataType + " " + l_strRuleName + l_strDerivedRuleTextDisplay + ")";
                 }
 
