@@ -322,28 +322,14 @@ namespace Welririx.Core.DataOutput
                         l_strDerivedKeywordUsage = l_strDerivedKeywordUsage + Converter.CastToString(dr["gcParameterValue"]) + ",";
                     }
 
-                    if (p_sModeOfOperation.Equals(m_ADD))
-                    {
-                        l_dTableDKRPSelectedParamTransaction.Rows.Add(NullDefault.IntDefault,
-                                                                      dr["gcSelectedRuleKey"],
-                                                                      dr["gcRuleParameterKey"],
-                                                                      dr["gcParameterName"],
-                                                                      dr["gcParameterType"],
-                                                                      dr["gcParameterOrder"],
-                                                                      dr["gcParameterValue"],
-                                                                      l_iIndentityKey);
-                    }
-                    else
-                    {
-                        l_dTableDKRPSelectedParamTransaction.Rows.Add(NullDefault.IntDefault,
-                                                                      dr["gcSelectedRuleKey"],
-                                                                      dr["gcRuleParameterKey"],
-                                                                      dr["gcParameterName"],
-                                                                      dr["gcParameterType"],
-                                                                      dr["gcParameterOrder"],
-                                                                      dr["gcParameterValue"],
-                                                                      l_iIndentityKey);
-                    }
+                    l_dTableDKRPSelectedParamTransaction.Rows.Add(NullDefault.IntDefault,
+                                                                  dr["gcSelectedRuleKey"],
+                                                                  dr["gcRuleParameterKey"],
+                                                                  dr["gcParameterName"],
+                                                                  dr["gcParameterType"],
+                                                                  dr["gcParameterOrder"],
+                                                                  dr["gcParameterValue"],
+                                                                  l_iIndentityKey);
                 }
                 l_dTableDKRPSelectedParamTransaction.AcceptChanges();
                 //Update the displaysignature of the affected Derived Rule
