@@ -13,7 +13,6 @@ using Welririx.UI;
 using Welririx.Core.Data;
 using Welririx.Core.Business;
 using System.IO;
-using Welririx.UI.Web.Controls;
 namespace Welririx.Core.DataInput
 {
 	/// <summary>
@@ -643,8 +642,8 @@ namespace Welririx.Core.DataInput
 
             string sMessage = p_sMsgID;
             res += ServerApplication.Strings.LoadLocalString(ref sMessage, this, p_sMsgID);
-            object oEdbPhy = this.FindControl(p_sControlId);
-            if (oEdbPhy != null)
+            object oControl = this.FindControl(p_sControlId);
+            if (oControl != null)
             {
                 if (res.IsSuccess)
                 {

@@ -126,11 +126,11 @@ namespace Welririx.Core.DataOutput
 		{
             Result l_rResult = Result.Success;
             l_rResult = base.InitialLoad();
-            EditBox l_ebUserEntity_FormattedNameEditBox = this.FindControl(m_EBDIRECTORYPath) as EditBox;
+            EditBox l_ebDirectoryPathEditBox = this.FindControl(m_EBDIRECTORYPath) as EditBox;
 
-            if (l_ebUserEntity_FormattedNameEditBox  != null)
+            if (l_ebDirectoryPathEditBox  != null)
             {
-                l_ebUserEntity_FormattedNameEditBox.Text = Converter.CastToString(this.GetStateValue(m_SVDirectoryPath));
+                l_ebDirectoryPathEditBox.Text = Converter.CastToString(this.GetStateValue(m_SVDirectoryPath));
             }
             else
             {

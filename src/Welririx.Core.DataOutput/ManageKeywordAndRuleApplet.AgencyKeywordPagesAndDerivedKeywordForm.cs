@@ -465,7 +465,6 @@ namespace Welririx.Core.DataOutput
                 {
                     SaveStateValue(m_SVForImport, objIsSelected);
                 }
-                int base_keyword_key = objDKRuleParamVal.BaseKeyword.KeywordKey;
 
                 if (objDK != null)
                 {

@@ -426,7 +426,7 @@ namespace Welririx.Core.DataOutput
                         foreach (string prop in arrProperty)
                         {
                             string pro = prop.Split('|')[0];
-                            string aboMenu = prop.Split('|')[1];
+                            string returnType = prop.Split('|')[1];
 
                             res += AddTreeNode(sKeywordTreeID, m_AgencyKeywordNodeId +
                                                                 GetStateValue(m_KEYWORDDelimiter).ToString() +
@@ -435,7 +435,7 @@ namespace Welririx.Core.DataOutput
                                                                 sAgencyObject +
                                                                 GetStateValue(m_KEYWORDDelimiter).ToString() +
                                                                 prop, pro, p_sCurrentNodeID, false,
-                                                                new Hashtable(), false, true, aboMenu, true,
+                                                                new Hashtable(), false, true, returnType, true,
                                                                 GetTooltTipForProperty(reader,sProductFamily, sAgencyObject, pro));
                         }
                     }
@@ -553,8 +553,8 @@ namespace Welririx.Core.DataOutput
                 dtKeyword.Columns.Add("Property", typeof(string));
                 dtKeyword.Columns.Add("DataType", typeof(string));
                 dtKeyword.Columns.Add("Comments", typeof(string));
-                string sPro = NullDefault.StringDefault;
-                string sProductFamily = NullDefault.StringDefault;
+                string sDataType = NullDefault.StringDefault;
+                string sProperty = NullDefault.StringDefault;
                 string[] sAgencyKWTempArr;
                 string sComment = NullDefault.StringDefault;
                 foreach (string sPropertyNode in p_objCheckedNodes)
@@ -562,12 +562,12 @@ namespace Welririx.Core.DataOutput
                     if (sPropertyNode.StartsWith(m_AgencyKeywordNodeId))
                     {
                         sAgencyKWTempArr = sPropertyNode.Split(GetStateValue(m_KEYWORDDelimiter).ToString().ToCharArray());
-                        sPro = sAgencyKWTempArr[4];
-                        sProductFamily = sAgencyKWTempArr[1] + ";" +
+                        sDataType = sAgencyKWTempArr[4];
+                        sProperty = sAgencyKWTempArr[1] + ";" +
                                         sAgencyKWTempArr[2] + ";" +
                                         sAgencyKWTempArr[3];
 
-                        dtKeyword.Rows.Add(new object[] { sProductFamily, sPro, sComment });
+                        dtKeyword.Rows.Add(new object[] { sProperty, sDataType, sComment });
                     }
                 }
                 {

@@ -659,14 +659,14 @@ namespace Welririx.Core.DataOutput
 						}else{
 							result = result + DeleteDerivedKeyword(Converter.CastToInt(iDerivedKeywordKey),"Inuse");
 
-							bool bLastOneInCategory = false;
+							bool bCategoryExists = false;
 							if(result.IsSuccess)
 							{
-								result = result + CheckForDKCategory(objDKRule.DerivedKeyword,objDKRule.DerivedKeyword.Category,ref bLastOneInCategory);
+								result = result + CheckForDKCategory(objDKRule.DerivedKeyword,objDKRule.DerivedKeyword.Category,ref bCategoryExists);
 							}
 							if(result.IsSuccess)
 							{
-								result = result + RefreshTree(objDKRule.DerivedKeyword.Category,"Delete",bLastOneInCategory,NullDefault.StringDefault);
+								result = result + RefreshTree(objDKRule.DerivedKeyword.Category,"Delete",bCategoryExists,NullDefault.StringDefault);
 							}//refresh tree
 						}//if(objDerivedKeyword.Keyword.UseAsDerivedKeywordParameter.Count > 0)
 					}//load

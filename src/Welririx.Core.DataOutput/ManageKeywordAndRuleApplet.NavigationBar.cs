@@ -394,10 +394,10 @@ namespace Welririx.Core.DataOutput
 								{
 									l_strOperationMode = Welririx.Core.Converter.CastToString(l_objOperation);
 
-									object l_objDB3 = this.GetStateValue(m_SVDTDerivedRule);
-									if (l_objDB3 != null)
+									object l_objDerivedRule = this.GetStateValue(m_SVDTDerivedRule);
+									if (l_objDerivedRule != null)
 									{
-										l_dtDerivedRule = (DataTable)l_objDB3;
+										l_dtDerivedRule = (DataTable)l_objDerivedRule;
 										l_result += GetDerivedKeywordRuleAndParameter(l_objDerivedKeyWord, l_dtDerivedRule, (DataTable)this.GetStateValue(m_SVDTDerivedRuleParameter));
 									}
 									else

@@ -533,7 +533,7 @@ namespace Welririx.Core.DataOutput
                         }
                         if (p_bValid && p_dTableDerivedKeywordRule.Rows.Count > NullDefault.IntDefault)
                         {
-                            int iacual_dt = (int)Enum.Parse(typeof(KeywordDataType), Converter.CastToString(this.GetControlValueContaining("ddDKDataType")));
+                            int l_iDerivedKeywordDataType = (int)Enum.Parse(typeof(KeywordDataType), Converter.CastToString(this.GetControlValueContaining("ddDKDataType")));
                             int l_iRTNType = Converter.CastToInt(p_dTableDerivedKeywordRule.Rows[p_dTableDerivedKeywordRule.Rows.Count - 1]["gcDerivedKeywordRuleDataType"]);
                             bool l_bForImport = Converter.StringToBoolean(Converter.CastToString(this.GetControlValueContaining(m_FORImportCheckBox)));
                             if (l_bForImport)
@@ -542,13 +542,13 @@ namespace Welririx.Core.DataOutput
                                 IDerivedKeywordRule l_objDerivedKeywordRule = (IDerivedKeywordRule)p_objDerivedKeyword.DerivedKeywordRules[0];
                                 IDerivedKeywordRuleParameterValue l_objDerivedKeywordRuleParamValue = (IDerivedKeywordRuleParameterValue)l_objDerivedKeywordRule.DerivedKeywordRuleParameterValues[0];
                                 int l_iBaseKeywordDataType = (int)l_objDerivedKeywordRuleParamValue.BaseKeywordInterface.DataType;
-                                if (l_iBaseKeywordDataType != l_iRTNType || l_iBaseKeywordDataType != iacual_dt)
+                                if (l_iBaseKeywordDataType != l_iRTNType || l_iBaseKeywordDataType != l_iDerivedKeywordDataType)
                                 {
                                     p_bValid = false;
                                     l_enmResult += DisplayMessage("DerivedTypeNotMatchForImport", "Derived Keyword", null);
                                 }
                             }
-                            else if (l_iRTNType != iacual_dt)
+                            else if (l_iRTNType != l_iDerivedKeywordDataType)
                             {
                                 p_bValid = false;
                                 l_enmResult += DisplayMessage("DerivedReturnNotMatch", "Derived Keyword", null);
