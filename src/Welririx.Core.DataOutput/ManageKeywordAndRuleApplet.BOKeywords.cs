@@ -581,7 +581,7 @@ namespace Welririx.Core.DataOutput
 			if(objBOKeyword != null)
 			{
 				objBOKeyword.BOKeywordKey = Converter.CastToInt(p_sPropertyNodeId.Split(Convert.ToChar(GetStateValue(m_KEYWORDDelimiter)))[1]);
-				oResult += ((IComponent)objBOKeyword).LoadByKey();
+				oResult += objBOKeyword.LoadByKey();
 				if(oResult.IsSuccess)
 				{
 					if(!oResult.IsNoDataFound)
@@ -679,7 +679,7 @@ namespace Welririx.Core.DataOutput
 					if(oResult.IsSuccess)
 					{
 						oBOKeyword.BOKeywordKey = Converter.CastToInt(sSelectedNodeId.Split(Convert.ToChar(GetStateValue(m_KEYWORDDelimiter)))[1]);
-						oResult += ((IComponent)oBOKeyword).LoadByKey();
+						oResult += oBOKeyword.LoadByKey();
 						if(oResult.IsSuccess)
 						{
 							if(!oResult.IsNoDataFound)

@@ -444,7 +444,7 @@ namespace Welririx.Core.DataOutput
                                     {
                                         l_ObjAList.Add(l_strKeywordName);
                                         l_objResult += GetDerivedKeywordUsedAsParameter(
-                                            (IDerivedKeywordRule)l_objDerivedKeywordRule,
+                                            l_objDerivedKeywordRule,
                                             l_dtInUseDerivedKeyword);
                                     }
                                 }
@@ -640,7 +640,7 @@ namespace Welririx.Core.DataOutput
                 {
                     l_ObjAList.Add(l_strKeywordName);
                     l_objResult += GetDerivedKeywordUsedAsParameter(
-                        (IDerivedKeywordRule)l_objDerivedKeywordRule,
+                        l_objDerivedKeywordRule,
                         l_dtInUseDerivedKeyword);
                 }
             }

@@ -184,7 +184,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 2L, ResultSeverity.Error, "Unable to get Tree Control for creating keywords in DisplayAddBOKeywordPage(). ");
+							l_result += new Result(this, 2L, ResultSeverity.Error, "Unable to get Tree Control for creating keywords in DisplayAddBOKeywordPage(). ");
 						}
 					}
 				}
@@ -198,7 +198,7 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						l_result += new Result((object)this, 2L, ResultSeverity.Error, "Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage.");
+						l_result += new Result(this, 2L, ResultSeverity.Error, "Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage.");
 					}
 				}
 
@@ -276,7 +276,7 @@ namespace Welririx.Core.DataOutput
 										}
 										else
 										{
-											l_result += new Result((object)this, 2L, ResultSeverity.Error, "Unable to find grdParameter in SaveRuleAndRuleParameters().");
+											l_result += new Result(this, 2L, ResultSeverity.Error, "Unable to find grdParameter in SaveRuleAndRuleParameters().");
 										}
 									}
 								}
@@ -284,7 +284,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 2L, ResultSeverity.Error, "Unable to find RuleParameterGrid state in SaveRuleAndRuleParameters().");
+							l_result += new Result(this, 2L, ResultSeverity.Error, "Unable to find RuleParameterGrid state in SaveRuleAndRuleParameters().");
 						}
 					}
 
@@ -324,7 +324,7 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get objRule from CompList in OnClickSave.");
+						l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get objRule from CompList in OnClickSave.");
 					}
 
 				}
@@ -347,7 +347,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get objCustomVariable form CompList in OnClickSave.");
+							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get objCustomVariable form CompList in OnClickSave.");
 						}
 					}
 				}
@@ -402,7 +402,7 @@ namespace Welririx.Core.DataOutput
 									}
 									else
 									{
-										l_result += new Result((object)this, 9L, ResultSeverity.Error, "m_SVDTDerivedRule State value is NULL in OnClickDerivedKeywordSave.");
+										l_result += new Result(this, 9L, ResultSeverity.Error, "m_SVDTDerivedRule State value is NULL in OnClickDerivedKeywordSave.");
 									}
 
 									if (l_result.IsSuccess)
@@ -412,12 +412,12 @@ namespace Welririx.Core.DataOutput
 								}
 								else
 								{
-									l_result += new Result((object)this, 5L, ResultSeverity.Error, "Derived Keyword Operation State Value is NULL in OnClickDerivedKeywordSave.");
+									l_result += new Result(this, 5L, ResultSeverity.Error, "Derived Keyword Operation State Value is NULL in OnClickDerivedKeywordSave.");
 								}
 							}
 							else
 							{
-								l_result += new Result((object)this, 9L, ResultSeverity.Error, "DerivedKeyword object is NULL in OnClickDerivedKeywordSave.");
+								l_result += new Result(this, 9L, ResultSeverity.Error, "DerivedKeyword object is NULL in OnClickDerivedKeywordSave.");
 							}
 
 							if (l_result.IsSuccess)
@@ -467,7 +467,7 @@ namespace Welririx.Core.DataOutput
 											if (l_result.Code == 6922998L)
 											{
 												l_result = Result.Success;
-												l_result += DisplayMessage("ExistsDerivedKeyword", "Derived Keyword", (EventDelegate)null);
+												l_result += DisplayMessage("ExistsDerivedKeyword", "Derived Keyword", null);
 											}
 										}
 
@@ -495,7 +495,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get reference of BOKeyword object in OnClickSave.");
+							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of BOKeyword object in OnClickSave.");
 						}
 					}
 					else if (l_strNodeID.StartsWith(m_AgencyKeywordNodeId))
@@ -517,7 +517,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get reference of AgencyKeyword object in OnClickSave.");
+							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of AgencyKeyword object in OnClickSave.");
 						}
 					}
 				}
@@ -551,9 +551,9 @@ namespace Welririx.Core.DataOutput
 					IKeywordRule l_ieRule = CompList.GetByID("KeywordRule") as IKeywordRule;
 					if (l_ieRule != null)
 					{
-						if (((IKeywordRuleBase)l_ieRule).RuleKey > 1)
+						if (l_ieRule.RuleKey > 1)
 						{
-							l_result += ((IComponent)l_ieRule).LoadByKey();
+							l_result += l_ieRule.LoadByKey();
 							if (l_result.IsSuccess)
 							{
 								l_result += DisplayRuleInformationPage(l_ieRule);
@@ -565,7 +565,7 @@ namespace Welririx.Core.DataOutput
 							}
 							else
 							{
-								l_result += new Result((object)this, 3L, ResultSeverity.Error, "Unable to load Rule object in OnClickCancel.");
+								l_result += new Result(this, 3L, ResultSeverity.Error, "Unable to load Rule object in OnClickCancel.");
 							}
 						}
 						else
@@ -575,7 +575,7 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get reference of Rule object from complist in OnClickCancel.");
+						l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of Rule object from complist in OnClickCancel.");
 					}
 				}
 				else
@@ -587,10 +587,10 @@ namespace Welririx.Core.DataOutput
 						{
 							l_objCustomVariable.VariableKey = Welririx.Core.Converter.CastToInt(l_strNODEID.Split((char)this.GetStateValue(m_KEYWORDDelimiter))[1]);
 
-							l_result += ((IComponent)l_objCustomVariable).LoadByKey();
+							l_result += l_objCustomVariable.LoadByKey();
 							if (l_result.IsSuccess)
 							{
-								l_result += ((IComponent)l_objCustomVariable.Keyword).LoadByKey();
+								l_result += l_objCustomVariable.Keyword.LoadByKey();
 							}
 
 							if (l_result.IsSuccess && l_objCustomVariable.VariableKey > 1)
@@ -605,7 +605,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get reference of custom variable from CompList in OnClickCancel.");
+							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of custom variable from CompList in OnClickCancel.");
 						}
 					}
 					else if (l_strNODEID.StartsWith(m_DerivedKeywordNodeId))
@@ -613,7 +613,7 @@ namespace Welririx.Core.DataOutput
 						IDerivedKeyword l_objDerivedKeyword = CompList.GetByID(m_DERIVEDKEYWORD) as IDerivedKeyword;
 						if (l_objDerivedKeyword != null)
 						{
-							l_result += ((IComponent)l_objDerivedKeyword).LoadByKey();
+							l_result += l_objDerivedKeyword.LoadByKey();
 							if (l_result.IsSuccess)
 							{
 								if (l_result.IsSuccess && l_objDerivedKeyword.DerivedKeywordKey > 1)
@@ -629,7 +629,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get reference of Derived Keyword object from CompList in OnClickCancel.");
+							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of Derived Keyword object from CompList in OnClickCancel.");
 						}
 					}
 					else if (l_strNODEID.StartsWith(m_BOKeywordNodeId))
@@ -639,7 +639,7 @@ namespace Welririx.Core.DataOutput
 						{
 							if (l_objBOKeyword.BOKeywordKey > 1)
 							{
-								l_result += ((IComponent)l_objBOKeyword).LoadByKey();
+								l_result += l_objBOKeyword.LoadByKey();
 
 								if (l_result.IsSuccess)
 								{
@@ -652,7 +652,7 @@ namespace Welririx.Core.DataOutput
 								}
 								else
 								{
-									l_result += new Result((object)this, 3L, ResultSeverity.Error, "Unable to load BOKeyword object in OnClickCancel.");
+									l_result += new Result(this, 3L, ResultSeverity.Error, "Unable to load BOKeyword object in OnClickCancel.");
 								}
 							}
 							else
@@ -662,7 +662,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get reference of BOKeyword object from complist in OnClickCancel.");
+							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of BOKeyword object from complist in OnClickCancel.");
 						}
 					}
 					else if (l_strNODEID.StartsWith(m_AgencyKeywordNodeId))
@@ -672,7 +672,7 @@ namespace Welririx.Core.DataOutput
 						{
 							if (l_objAgencyKeyword.AgencyKeywordKey > 1)
 							{
-								l_result += ((IComponent)l_objAgencyKeyword).LoadByKey();
+								l_result += l_objAgencyKeyword.LoadByKey();
 
 								if (l_result.IsSuccess)
 								{
@@ -685,7 +685,7 @@ namespace Welririx.Core.DataOutput
 								}
 								else
 								{
-									l_result += new Result((object)this, 3L, ResultSeverity.Error, "Unable to load BOKeyword object in OnClickCancel.");
+									l_result += new Result(this, 3L, ResultSeverity.Error, "Unable to load BOKeyword object in OnClickCancel.");
 								}
 							}
 							else
@@ -695,7 +695,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result((object)this, 1L, ResultSeverity.Error, "Unable to get reference of AgencyKeyword object from complist in OnClickCancel.");
+							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of AgencyKeyword object from complist in OnClickCancel.");
 						}
 					}
 					else

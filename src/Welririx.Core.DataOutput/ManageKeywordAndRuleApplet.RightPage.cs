@@ -505,8 +505,8 @@ namespace Welririx.Core.DataOutput
                         this.CompList.GetByID(m_BOKEYWORD) as IBOKeyword;
                     if (l_iBOKeyword != null)
                     {
-                        ((IBOKeywordBase)l_iBOKeyword).BOKeywordKey = l_iKey;
-                        l_result += ((IComponent)l_iBOKeyword).LoadByKey();
+                        l_iBOKeyword.BOKeywordKey = l_iKey;
+                        l_result += l_iBOKeyword.LoadByKey();
                         if (l_result.IsSuccess)
                         {
                             if (!l_result.IsNoDataFound)
@@ -539,8 +539,8 @@ namespace Welririx.Core.DataOutput
                         this.CompList.GetByID(m_AGENCYKEYWORD) as IAgencyKeyword;
                     if (l_iAgencyKeyword != null)
                     {
-                        ((IAgencyKeywordBase)l_iAgencyKeyword).AgencyKeywordKey = l_iKey;
-                        l_result += ((IComponent)l_iAgencyKeyword).LoadByKey();
+                        l_iAgencyKeyword.AgencyKeywordKey = l_iKey;
+                        l_result += l_iAgencyKeyword.LoadByKey();
                         if (l_result.IsSuccess)
                         {
                             if (!l_result.IsNoDataFound)
@@ -577,8 +577,8 @@ namespace Welririx.Core.DataOutput
                             this.CompList.GetByID("KeywordRule") as IKeywordRule;
                         if (l_iKeywordRule != null)
                         {
-                            ((IKeywordRuleBase)l_iKeywordRule).RuleKey = l_iKey;
-                            l_result += ((IComponent)l_iKeywordRule).LoadByKey();
+                            l_iKeywordRule.RuleKey = l_iKey;
+                            l_result += l_iKeywordRule.LoadByKey();
                             if (l_result.IsSuccess)
                             {
                                 if (!l_result.IsNoDataFound)
@@ -614,11 +614,11 @@ namespace Welririx.Core.DataOutput
                             this.CompList.GetByID(m_CUSTOMVARIABLE) as AgencyVariables.IAgencyVariables;
                         if (l_iAgencyVariable != null)
                         {
-                            ((AgencyVariables.IAgencyVariablesBase)l_iAgencyVariable).VariableKey = l_iKey;
-                            l_result += ((IComponent)l_iAgencyVariable).LoadByKey();
+                            l_iAgencyVariable.VariableKey = l_iKey;
+                            l_result += l_iAgencyVariable.LoadByKey();
                             if (l_result.IsSuccess)
                             {
-                                l_result += ((IComponent)l_iAgencyVariable.Keyword).LoadByKey();
+                                l_result += l_iAgencyVariable.Keyword.LoadByKey();
                             }
                             if (l_result.IsSuccess)
                             {
@@ -656,8 +656,8 @@ namespace Welririx.Core.DataOutput
                         if (l_iDerivedKeyword != null)
                         {
                             l_result += l_iDerivedKeyword.Clear();
-                            ((IDerivedKeywordBase)l_iDerivedKeyword).DerivedKeywordKey = l_iKey;
-                            l_result += ((IComponent)l_iDerivedKeyword).LoadByKey();
+                            l_iDerivedKeyword.DerivedKeywordKey = l_iKey;
+                            l_result += l_iDerivedKeyword.LoadByKey();
                             if (l_result.IsSuccess)
                             {
                                 if (!l_result.IsNoDataFound)
