@@ -356,7 +356,7 @@ namespace Welririx.Core.DataInput
             }
             catch(Exception e)
             {
-                res = new Result(this,100,ResultSeverity.Severe,e.Message);
+                res = new Result(this,AppletResultCodes.NOTAResultFailure,ResultSeverity.Severe,e.Message);
             }
             if (res.IsSuccess)
             {

@@ -157,7 +157,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                res += new Result(this, 9, ResultSeverity.Error, "NULL BOKeywordCollection object in AddExistingBusinessObjects.");
+                res += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL BOKeywordCollection object in AddExistingBusinessObjects.");
             }
             return res;
         }
@@ -358,7 +358,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                res += new Result(this, 9, ResultSeverity.Error, "NULL Table object in AddRemainingProductFamilyNodes(). ");
+                res += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL Table object in AddRemainingProductFamilyNodes(). ");
             }
             return res;
         }
@@ -397,13 +397,13 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        res += new Result(this, 9, ResultSeverity.Error, "NULL TableCollection object in AddRemainingProductFamilyNodes(). ");
+                        res += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL TableCollection object in AddRemainingProductFamilyNodes(). ");
                     }
                 }
             }
             else
             {
-                res += new Result(this, 9, ResultSeverity.Error, "NULL ProductFamilyCollection object in AddRemainingProductFamilyNodes(). ");
+                res += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL ProductFamilyCollection object in AddRemainingProductFamilyNodes(). ");
             }
             return res;
         }

@@ -87,12 +87,12 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						objResult +=	new Result(this, 3, ResultSeverity.Error, "Unable to load Custom Variable Object in DisplayModifyCustomVariablePage()");
+						objResult +=	new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Unable to load Custom Variable Object in DisplayModifyCustomVariablePage()");
 					}
 				}
 				else
 				{
-					objResult +=	new Result(this, 1, ResultSeverity.Error, "Unable to get reference of Custom Variable object in DisplayModifyCustomVariablePage.");
+					objResult +=	new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of Custom Variable object in DisplayModifyCustomVariablePage.");
 				}
 			}
 
@@ -440,7 +440,7 @@ namespace Welririx.Core.DataOutput
 							}
 							else
 							{				
-								objResult	+=	new Result(this, 2, ResultSeverity.Error, "Unable to get KeywordComment.ascx htmlcomment control in OnClickCommentsInformation.");
+								objResult	+=	new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to get KeywordComment.ascx htmlcomment control in OnClickCommentsInformation.");
 							}
 						}
 					}
@@ -495,7 +495,7 @@ namespace Welririx.Core.DataOutput
 			}
 			else
 			{
-				objResult+=new Result(this,1,ResultSeverity.Error,"NULL BOKeywordCollection object in LoadExistingBOKeywordNodes().");
+				objResult+=new Result(this,ResultCodesApplet.NULLCompList,ResultSeverity.Error,"NULL BOKeywordCollection object in LoadExistingBOKeywordNodes().");
 			}
 
 			return objResult;
@@ -534,7 +534,7 @@ namespace Welririx.Core.DataOutput
 			}
 			else
 			{
-				objResult+=	new Result(this, 9, ResultSeverity.Error, "NULL BOKeywordCollection object in AddExistingBusinessObjects.");
+				objResult+=	new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL BOKeywordCollection object in AddExistingBusinessObjects.");
 			}
 			
 			return objResult;
@@ -599,7 +599,7 @@ namespace Welririx.Core.DataOutput
 			}
 			else
 			{
-				objResult+=	new Result(this,3,ResultSeverity.Error,"Unable to load BOKeyword collection object in AddExistingProperties().");
+				objResult+=	new Result(this,ResultCodesApplet.FAILEDLoad,ResultSeverity.Error,"Unable to load BOKeyword collection object in AddExistingProperties().");
 			}
 			
 			return objResult;
@@ -761,7 +761,7 @@ namespace Welririx.Core.DataOutput
 			}
 			else
 			{
-				objResult+= new Result(this, 9, ResultSeverity.Error, "NULL Table object in AddRemainingProductFamilyNodes(). ");
+				objResult+= new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL Table object in AddRemainingProductFamilyNodes(). ");
 			}
 			
 			return objResult;
@@ -810,13 +810,13 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						objResult+= new Result(this, 9, ResultSeverity.Error, "NULL TableCollection object in AddRemainingProductFamilyNodes(). ");
+						objResult+= new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL TableCollection object in AddRemainingProductFamilyNodes(). ");
 					}
 				}
 			}
 			else
 			{
-				objResult+= new Result(this, 9, ResultSeverity.Error, "NULL ProductFamilyCollection object in AddRemainingProductFamilyNodes(). ");
+				objResult+= new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL ProductFamilyCollection object in AddRemainingProductFamilyNodes(). ");
 			}
 			
 			return objResult;
@@ -875,7 +875,7 @@ namespace Welririx.Core.DataOutput
 			}
 			catch(Exception e)
 			{
-				objResult+=new Result(this,5,ResultSeverity.Error,"Exception in GetRemainingProperties(). " + e.Message);
+				objResult+=new Result(this,ResultCodesApplet.FAILEDOperation,ResultSeverity.Error,"Exception in GetRemainingProperties(). " + e.Message);
 			}
 			
 			return objResult;

@@ -51,7 +51,7 @@ namespace Welririx.Core.DataOutput
 			}
 			catch( Exception exc )
 			{
-				oResult += new Result( this, 5, ResultSeverity.Error,
+				oResult += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
 					"Exception in GetRemainingProperties(). " + exc.Message ); 
 			} 
 			return oResult;
@@ -79,7 +79,7 @@ namespace Welririx.Core.DataOutput
 			}
 			catch( Exception ex )
 			{
-				oResult += new Result( this, 5, ResultSeverity.Error,
+				oResult += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
 					"Exception in GetProperties(). " + ex.Message ); 
 			} 
 			return oResult;
@@ -246,7 +246,7 @@ namespace Welririx.Core.DataOutput
 			}
 			catch( Exception ex )
 			{
-				oResult += new Result( this, 5, ResultSeverity.Error,
+				oResult += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
 					"Exception in ConvertSystemDataTypeToKeyword(). " + ex.Message ); 
 			} 
 			return oResult;
@@ -298,7 +298,7 @@ namespace Welririx.Core.DataOutput
 			}
 			catch( Exception ex )
 			{
-				oResult += new Result( this, 5, ResultSeverity.Error,
+				oResult += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
 					"Exception in Convert to system.type()" , ex ); 
 			} 
 			return oResult;
@@ -366,7 +366,7 @@ namespace Welririx.Core.DataOutput
 							}
 							else
 							{
-								oResult += new Result(this,2,ResultSeverity.Error,"Unable to get Tree Control for creating keywords in DisplayAddBOKeywordPage(). ");
+								oResult += new Result(this,ResultCodesApplet.NOCONTROLFound,ResultSeverity.Error,"Unable to get Tree Control for creating keywords in DisplayAddBOKeywordPage(). ");
 							}
 						}
 					}
@@ -381,7 +381,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							oResult += new Result(this,2,ResultSeverity.Error,"Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage.");
+							oResult += new Result(this,ResultCodesApplet.NOCONTROLFound,ResultSeverity.Error,"Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage.");
 						}
 					}
 					if(oResult.IsSuccess)
@@ -436,12 +436,12 @@ namespace Welririx.Core.DataOutput
 				}
 				else
 				{
-					oResult += new Result(this,3,ResultSeverity.Error,"Unable to load of BOKeyword collection object in GetPropertyListHavingKeyword.");
+					oResult += new Result(this,ResultCodesApplet.FAILEDLoad,ResultSeverity.Error,"Unable to load of BOKeyword collection object in GetPropertyListHavingKeyword.");
 				}
 			}
 			else
 			{
-				oResult += new Result(this,1,ResultSeverity.Error,"Unable to get reference of BOKeyword collection object in GetPropertListHavingKeyword.");
+				oResult += new Result(this,ResultCodesApplet.NULLCompList,ResultSeverity.Error,"Unable to get reference of BOKeyword collection object in GetPropertListHavingKeyword.");
 			}
 			return oResult;
 		}
@@ -503,13 +503,13 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						oResult += new Result(this,1,ResultSeverity.Error,"Unable to get reference of BOKeyword object in CreateBOKeywords(). ");
+						oResult += new Result(this,ResultCodesApplet.NULLCompList,ResultSeverity.Error,"Unable to get reference of BOKeyword object in CreateBOKeywords(). ");
 					}
 				}
 			}
 			catch(Exception e)
 			{
-				oResult	+= new Result(this,3,ResultSeverity.Error,e.Message + " in CreateKeywords(). ");
+				oResult	+= new Result(this,ResultCodesApplet.FAILEDLoad,ResultSeverity.Error,e.Message + " in CreateKeywords(). ");
 			}
 			return oResult;
 		}
@@ -598,7 +598,7 @@ namespace Welririx.Core.DataOutput
 							}
 							else
 							{
-								oResult += new Result(this,2,ResultSeverity.Error,"Unable to get KeywordComment.ascx htmlcomment control in DisplayModifyBOKeywordPage.");
+								oResult += new Result(this,ResultCodesApplet.NOCONTROLFound,ResultSeverity.Error,"Unable to get KeywordComment.ascx htmlcomment control in DisplayModifyBOKeywordPage.");
 							}
 						}
 						
@@ -652,12 +652,12 @@ namespace Welririx.Core.DataOutput
 				}
 				else
 				{
-					oResult += new Result(this,3,ResultSeverity.Error,"Unable to load BOKeyword Object in DisplayModifyKeywordPage()");
+					oResult += new Result(this,ResultCodesApplet.FAILEDLoad,ResultSeverity.Error,"Unable to load BOKeyword Object in DisplayModifyKeywordPage()");
 				}
 			}
 			else
 			{
-				oResult += new Result(this,1,ResultSeverity.Error,"Unable to get reference of BOKeyword object in DisplayModifyKeywordPage.");
+				oResult += new Result(this,ResultCodesApplet.NULLCompList,ResultSeverity.Error,"Unable to get reference of BOKeyword object in DisplayModifyKeywordPage.");
 			}
 			return oResult;
 		}
@@ -698,7 +698,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							oResult += new Result(this,3,ResultSeverity.Error,"Unable to load BOKeyword object in DeleteBOKeyword.");
+							oResult += new Result(this,ResultCodesApplet.FAILEDLoad,ResultSeverity.Error,"Unable to load BOKeyword object in DeleteBOKeyword.");
 						}
 					}
 					if(oResult.IsSuccess)
@@ -712,7 +712,7 @@ namespace Welririx.Core.DataOutput
 				}
 				else
 				{
-					oResult += new Result(this,1,ResultSeverity.Error,"Unable to get reference of BOKeyword object in DeleteBOKeyword.");
+					oResult += new Result(this,ResultCodesApplet.NULLCompList,ResultSeverity.Error,"Unable to get reference of BOKeyword object in DeleteBOKeyword.");
 				}
 			}
 			return oResult;

@@ -94,17 +94,17 @@ namespace Welririx.Core.DataOutput{
                         }
                      }
                      else{
-                        lcrResult += new Result(this, 9, ResultSeverity.Error, "m_SVDTDerivedRuleParameter statevalue object is null in DeleteRule.");
+                        lcrResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVDTDerivedRuleParameter statevalue object is null in DeleteRule.");
                      }
                   }
                }
             }
             else{
-               lcrResult += new Result(this, 9, ResultSeverity.Error, "DerivedKeyword object is null in DeleteRule.");
+               lcrResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeyword object is null in DeleteRule.");
             }
          }
          catch (Exception loEx){
-            lcrResult += new Result(this, 3, ResultSeverity.Error, loEx.Message);
+            lcrResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, loEx.Message);
          }
          return lcrResult;
       }
@@ -173,7 +173,7 @@ namespace Welririx.Core.DataOutput{
                }
             }
             catch(Exception loEx){
-               lcrResult += new Result(this, 3, ResultSeverity.Error, loEx.Message);
+               lcrResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, loEx.Message);
             }
          }
          return lcrResult;
@@ -194,7 +194,7 @@ namespace Welririx.Core.DataOutput{
             p_dTableKeywords.Columns.Add(new DataColumn("gcIdentityKey", typeof(Int32)));
          }
          catch (Exception LocalException){
-            lcrResult += new Result(this, 5, ResultSeverity.Error, LocalException.Message);
+            lcrResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, LocalException.Message);
          }
          return lcrResult;
       }
@@ -208,19 +208,19 @@ namespace Welririx.Core.DataOutput{
          object oOperation = this.GetStateValue(m_SVRuleOperation);
          DropDownBox ddFirstParameterDatatype = FindControl("ddFirstParameterDatatype") as DropDownBox;
          if (ddFirstParameterDatatype == null){
-            lcrResult += new Result(this, 2, ResultSeverity.Error, "ddFirstParameterDatatype not found in LoadSelectRulePage");
+            lcrResult += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "ddFirstParameterDatatype not found in LoadSelectRulePage");
          }
          if (oOperation != null){
             sOperation = Converter.CastToString(oOperation);
          }
          else{
-            lcrResult += new Result(this, 9, ResultSeverity.Error, "m_SVRuleOperation is NULL in LoadSelectRulePage");
+            lcrResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVRuleOperation is NULL in LoadSelectRulePage");
          }
          if (currentValue != null){
             dtAddedRules = (DataTable)currentValue;
          }
          else{
-            lcrResult += new Result(this, 9, ResultSeverity.Error, "m_SVDTDerivedRule is NULL in LoadSelectRulePage");
+            lcrResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVDTDerivedRule is NULL in LoadSelectRulePage");
          }
          if (lcrResult.IsSuccess){
             if (sOperation.Equals(m_ADD)){
@@ -259,7 +259,7 @@ namespace Welririx.Core.DataOutput{
                      grdSelectedRuleParameter.AddData(dtVariableParam);
                   }
                   else{
-                     lcrResult += new Result(this, 9, ResultSeverity.Error, "DerivedKeyword object is NULL in LoadSelectRulePage");
+                     lcrResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeyword object is NULL in LoadSelectRulePage");
                   }
                }
             }
@@ -297,15 +297,15 @@ namespace Welririx.Core.DataOutput{
                         lcrResult += grdSelectedRuleParameter.AddData(dtSelectRuleParam);
                      }
                      else{
-                        lcrResult += new Result(this, 2, ResultSeverity.Error, "grdSelectedRuleParameter not found in LoadSelectRulePage");
+                        lcrResult += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "grdSelectedRuleParameter not found in LoadSelectRulePage");
                      }
                   }
                   else{
-                     lcrResult += new Result(this, 9, ResultSeverity.Error, "m_SVDTDerivedRuleParameter is NULL in LoadSelectRulePage");
+                     lcrResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVDTDerivedRuleParameter is NULL in LoadSelectRulePage");
                   }
                }
                catch (Exception loEx){
-                  lcrResult += new Result(this, 5, ResultSeverity.Error, loEx.Message);
+                  lcrResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, loEx.Message);
                }
             }
          }
@@ -331,7 +331,7 @@ namespace Welririx.Core.DataOutput{
                lcDerivedKeyword.Category = sCategory;
             }
             else{
-               lcrResult += new Result(this, 1, ResultSeverity.Error, "Unable to get Derived Keyword object from CompList in DisplayCurrentPage.");
+               lcrResult += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get Derived Keyword object from CompList in DisplayCurrentPage.");
             }
             if (lcrResult.IsSuccess){
                //Disable the Save and Cancel
@@ -355,7 +355,7 @@ namespace Welririx.Core.DataOutput{
                   htmComments.Enabled = true;
                }
                else{
-                  lcrResult += new Result(this, 2, ResultSeverity.Error, "Commnets Control not found in DisplayModifyDerivedKeywordPage.");
+                  lcrResult += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Commnets Control not found in DisplayModifyDerivedKeywordPage.");
                }
             }
          }
@@ -385,7 +385,7 @@ namespace Welririx.Core.DataOutput{
          }
          object loOperationAsObj = this.GetStateValue(m_SVOperationMode);
          if (lcrResult.IsSuccess && loOperationAsObj == null){
-            lcrResult += new Result(this, 9, ResultSeverity.Error, "KEYWORDOPERATION State value is NULL in SetBaseKeywordRuleValues.");
+            lcrResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "KEYWORDOPERATION State value is NULL in SetBaseKeywordRuleValues.");
          }
          if (lcrResult.IsSuccess){
             if (p_bIsBaseKeywordDataTypeChange){

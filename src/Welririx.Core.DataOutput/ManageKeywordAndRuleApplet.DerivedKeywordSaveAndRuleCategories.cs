@@ -222,7 +222,7 @@ namespace Welririx.Core.DataOutput
 			}
 			else
 			{
-				result += new Result(this, 1, ResultSeverity.Error, "Unable to get object reference from the CompList in CheckForDKCategory.");
+				result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get object reference from the CompList in CheckForDKCategory.");
 			}
 
 			return result;
@@ -314,7 +314,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							result += new Result(this, 9, ResultSeverity.Error, "m_SVDTDerivedRule savestate is null in DisplayModifyDerivedKeywordPage.");
+							result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVDTDerivedRule savestate is null in DisplayModifyDerivedKeywordPage.");
 						}
 						Object objDTDerivedRuleParameter = GetStateValue(m_SVDTDerivedRuleParameter);
 						if(objDTDerivedRuleParameter != null)
@@ -323,7 +323,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							result += new Result(this, 9, ResultSeverity.Error, "m_SVDTDerivedRuleParameter savestate is null in DisplayModifyDerivedKeywordPage.");
+							result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVDTDerivedRuleParameter savestate is null in DisplayModifyDerivedKeywordPage.");
 						}
 						dtDerivedRule.Rows.Clear();
 						dtDerivedRuleParameter.Rows.Clear();
@@ -383,7 +383,7 @@ namespace Welririx.Core.DataOutput
 						}
 						catch(Exception exception)
 						{
-							result += new Result(this, 3, ResultSeverity.Error, exception.Message);
+							result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, exception.Message);
 						}
 
 						foreach(DataRow r in dtDerivedRule.Rows)
@@ -444,7 +444,7 @@ namespace Welririx.Core.DataOutput
 							}
 							else
 							{
-								result += new Result(this, 2, ResultSeverity.Error, "Commnets Control not found in DisplayModifyDerivedKeywordPage.");
+								result += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Commnets Control not found in DisplayModifyDerivedKeywordPage.");
 							}
 							SaveStateValue(m_SVDTDerivedRuleParameter,dtDerivedRuleParameter);
 							SaveStateValue(m_SVDTDerivedRule,dtDerivedRule);
@@ -474,7 +474,7 @@ namespace Welririx.Core.DataOutput
 			}
 			else
 			{
-				result += new Result(this, 1, ResultSeverity.Error, "Unable to get Derived Keyword object from CompList in DisplayModifyDerivedKeyword.");
+				result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get Derived Keyword object from CompList in DisplayModifyDerivedKeyword.");
 			}
 
 			return result;
@@ -575,7 +575,7 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						result += new Result(this, 1, ResultSeverity.Error, "NULL KeywordRuleCollection object in OnClickSaveCategory().");
+						result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "NULL KeywordRuleCollection object in OnClickSaveCategory().");
 					}
 				}
 			}
@@ -665,7 +665,7 @@ namespace Welririx.Core.DataOutput
 			}
 			else
 			{
-				result += new Result(this, 9, ResultSeverity.Error, "NULL KeywordRuleCollection object in AddExistingRuleBONodes(). ");
+				result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL KeywordRuleCollection object in AddExistingRuleBONodes(). ");
 			}
 
 			return result;
@@ -745,12 +745,12 @@ namespace Welririx.Core.DataOutput
 				}
 				else
 				{
-					result += new Result(this, 3, ResultSeverity.Error, "Unable to load BOKeyword collection object in AddExistingMethods(). ");
+					result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Unable to load BOKeyword collection object in AddExistingMethods(). ");
 				}
 			}
 			else
 			{
-				result += new Result(this, 1, ResultSeverity.Error, "Unable to get reference of Rules collection object in AddExistingMethods(). ");
+				result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of Rules collection object in AddExistingMethods(). ");
 			}
 
 			return result;

@@ -344,7 +344,7 @@ namespace Welririx.Core.DataOutput
                 }
                 catch (Exception ex)
                 {
-                    l_objResult += new Result(this, 3, ResultSeverity.Error, ex.Message);
+                    l_objResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, ex.Message);
                 }
                 if (l_objResult.IsSuccess)
                 {
@@ -535,7 +535,7 @@ namespace Welririx.Core.DataOutput
                         else
                         {
                             l_objResult +=
-                                new Result(this, 1, ResultSeverity.Error,
+                                new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                     "Unable to get Derived Keyword object from CompList in OnDeleteDerivedKeywordConfirmation.");
                         }
                     }
@@ -719,7 +719,7 @@ namespace Welririx.Core.DataOutput
             }
             catch (Exception ex)
             {
-                l_objResult += new Result(this, 3, ResultSeverity.Error, ex.Message);
+                l_objResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, ex.Message);
             }
             return l_objResult;
         }
@@ -812,7 +812,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                l_objResult += new Result(this, 1, ResultSeverity.Error,
+                l_objResult += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                     "Null Component in AddExistingDerivedKeywords.");
             }
             return l_objResult;

@@ -184,7 +184,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 2L, ResultSeverity.Error, "Unable to get Tree Control for creating keywords in DisplayAddBOKeywordPage(). ");
+							l_result += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to get Tree Control for creating keywords in DisplayAddBOKeywordPage(). ");
 						}
 					}
 				}
@@ -198,7 +198,7 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						l_result += new Result(this, 2L, ResultSeverity.Error, "Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage.");
+						l_result += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage.");
 					}
 				}
 
@@ -276,7 +276,7 @@ namespace Welririx.Core.DataOutput
 										}
 										else
 										{
-											l_result += new Result(this, 2L, ResultSeverity.Error, "Unable to find grdParameter in SaveRuleAndRuleParameters().");
+											l_result += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to find grdParameter in SaveRuleAndRuleParameters().");
 										}
 									}
 								}
@@ -284,7 +284,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 2L, ResultSeverity.Error, "Unable to find RuleParameterGrid state in SaveRuleAndRuleParameters().");
+							l_result += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to find RuleParameterGrid state in SaveRuleAndRuleParameters().");
 						}
 					}
 
@@ -324,7 +324,7 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get objRule from CompList in OnClickSave.");
+						l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get objRule from CompList in OnClickSave.");
 					}
 
 				}
@@ -347,7 +347,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get objCustomVariable form CompList in OnClickSave.");
+							l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get objCustomVariable form CompList in OnClickSave.");
 						}
 					}
 				}
@@ -402,7 +402,7 @@ namespace Welririx.Core.DataOutput
 									}
 									else
 									{
-										l_result += new Result(this, 9L, ResultSeverity.Error, "m_SVDTDerivedRule State value is NULL in OnClickDerivedKeywordSave.");
+										l_result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVDTDerivedRule State value is NULL in OnClickDerivedKeywordSave.");
 									}
 
 									if (l_result.IsSuccess)
@@ -412,12 +412,12 @@ namespace Welririx.Core.DataOutput
 								}
 								else
 								{
-									l_result += new Result(this, 5L, ResultSeverity.Error, "Derived Keyword Operation State Value is NULL in OnClickDerivedKeywordSave.");
+									l_result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Derived Keyword Operation State Value is NULL in OnClickDerivedKeywordSave.");
 								}
 							}
 							else
 							{
-								l_result += new Result(this, 9L, ResultSeverity.Error, "DerivedKeyword object is NULL in OnClickDerivedKeywordSave.");
+								l_result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeyword object is NULL in OnClickDerivedKeywordSave.");
 							}
 
 							if (l_result.IsSuccess)
@@ -495,7 +495,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of BOKeyword object in OnClickSave.");
+							l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of BOKeyword object in OnClickSave.");
 						}
 					}
 					else if (l_strNodeID.StartsWith(m_AgencyKeywordNodeId))
@@ -517,7 +517,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of AgencyKeyword object in OnClickSave.");
+							l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of AgencyKeyword object in OnClickSave.");
 						}
 					}
 				}
@@ -565,7 +565,7 @@ namespace Welririx.Core.DataOutput
 							}
 							else
 							{
-								l_result += new Result(this, 3L, ResultSeverity.Error, "Unable to load Rule object in OnClickCancel.");
+								l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Unable to load Rule object in OnClickCancel.");
 							}
 						}
 						else
@@ -575,7 +575,7 @@ namespace Welririx.Core.DataOutput
 					}
 					else
 					{
-						l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of Rule object from complist in OnClickCancel.");
+						l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of Rule object from complist in OnClickCancel.");
 					}
 				}
 				else
@@ -605,7 +605,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of custom variable from CompList in OnClickCancel.");
+							l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of custom variable from CompList in OnClickCancel.");
 						}
 					}
 					else if (l_strNODEID.StartsWith(m_DerivedKeywordNodeId))
@@ -629,7 +629,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of Derived Keyword object from CompList in OnClickCancel.");
+							l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of Derived Keyword object from CompList in OnClickCancel.");
 						}
 					}
 					else if (l_strNODEID.StartsWith(m_BOKeywordNodeId))
@@ -652,7 +652,7 @@ namespace Welririx.Core.DataOutput
 								}
 								else
 								{
-									l_result += new Result(this, 3L, ResultSeverity.Error, "Unable to load BOKeyword object in OnClickCancel.");
+									l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Unable to load BOKeyword object in OnClickCancel.");
 								}
 							}
 							else
@@ -662,7 +662,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of BOKeyword object from complist in OnClickCancel.");
+							l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of BOKeyword object from complist in OnClickCancel.");
 						}
 					}
 					else if (l_strNODEID.StartsWith(m_AgencyKeywordNodeId))
@@ -685,7 +685,7 @@ namespace Welririx.Core.DataOutput
 								}
 								else
 								{
-									l_result += new Result(this, 3L, ResultSeverity.Error, "Unable to load BOKeyword object in OnClickCancel.");
+									l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Unable to load BOKeyword object in OnClickCancel.");
 								}
 							}
 							else
@@ -695,7 +695,7 @@ namespace Welririx.Core.DataOutput
 						}
 						else
 						{
-							l_result += new Result(this, 1L, ResultSeverity.Error, "Unable to get reference of AgencyKeyword object from complist in OnClickCancel.");
+							l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Unable to get reference of AgencyKeyword object from complist in OnClickCancel.");
 						}
 					}
 					else

@@ -25,7 +25,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                l_result += new Result(this, 4, ResultSeverity.Error,
+                l_result += new Result(this, ResultCodesApplet.INVALIDState, ResultSeverity.Error,
                    "Unable to get Tree Selection State in GetSelectedNodeId(). ");
             }
             p_sSelectedNodeId = l_sSelectedNodeId;
@@ -45,7 +45,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                l_result += new Result(this, 4, ResultSeverity.Error,
+                l_result += new Result(this, ResultCodesApplet.INVALIDState, ResultSeverity.Error,
                    "Unable to get Tree Selection State in GetCheckedNodeIds(). ");
             }
             return l_result;
@@ -143,14 +143,14 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        l_result += new Result(this, 3, ResultSeverity.Error,
+                        l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                             "Unable to load BOKeyword collection object in HasBOKeywords().");
                     }
                 }
             }
             else
             {
-                l_result += new Result(this, 1, ResultSeverity.Error,
+                l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                     "Unable to get reference of BOKeyword collection object in HasBOKeywords().");
             }
             p_bHasChildren = l_bHasChildren;
@@ -288,7 +288,7 @@ namespace Welririx.Core.DataOutput
                                 }
                                 else
                                 {
-                                    l_result += new Result(this, 1, ResultSeverity.Error,
+                                    l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                         "Unable to get Rule object from complist in DisplayCurrentPage.");
                                 }
                             }
@@ -311,7 +311,7 @@ namespace Welririx.Core.DataOutput
                                 }
                                 else
                                 {
-                                    l_result += new Result(this, 1, ResultSeverity.Error,
+                                    l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                         "Unable to get Rule object from complist in DisplayCurrentPage.");
                                 }
                             }
@@ -333,7 +333,7 @@ namespace Welririx.Core.DataOutput
                                 }
                                 else
                                 {
-                                    l_result += new Result(this, 1, ResultSeverity.Error,
+                                    l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                         "Unable to get BOKeyword object from complist in DisplayCurrentPage.");
                                 }
                             }
@@ -356,7 +356,7 @@ namespace Welririx.Core.DataOutput
                                 }
                                 else
                                 {
-                                    l_result += new Result(this, 1, ResultSeverity.Error,
+                                    l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                         "Unable to get AgencyKeyword object from complist in DisplayCurrentPage.");
                                 }
                             }
@@ -377,7 +377,7 @@ namespace Welririx.Core.DataOutput
                             }
                             else
                             {
-                                l_result += new Result(this, 1, ResultSeverity.Error,
+                                l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                     "Unable to get Custom Variable object from CompList in DisplayCurrentPage.");
                             }
                         }
@@ -397,7 +397,7 @@ namespace Welririx.Core.DataOutput
                         }
                         else
                         {
-                            l_result += new Result(this, 1, ResultSeverity.Error,
+                            l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                 "Unable to get Derived Keyword object from CompList in DisplayCurrentPage.");
                         }
 
@@ -409,7 +409,7 @@ namespace Welririx.Core.DataOutput
                         }
                         else
                         {
-                            l_result += new Result(this, 1, ResultSeverity.Error,
+                            l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                 "Unable to get Derived Keyword Collection object from CompList in DisplayCurrentPage.");
                         }
 
@@ -520,14 +520,14 @@ namespace Welririx.Core.DataOutput
                         }
                         else
                         {
-                            l_result += new Result(this, 3, ResultSeverity.Error,
+                            l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                 "Unable to load BOKeyword object in DisplayNodeInformation.");
                         }
 
                     }
                     else
                     {
-                        l_result += new Result(this, 1, ResultSeverity.Error,
+                        l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                             "Unable to get reference of BOKeyword object from complist in DisplayNodeInformation.");
                     }
                 }
@@ -554,14 +554,14 @@ namespace Welririx.Core.DataOutput
                         }
                         else
                         {
-                            l_result += new Result(this, 3, ResultSeverity.Error,
+                            l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                 "Unable to load AgencyKeyword object in DisplayNodeInformation.");
                         }
 
                     }
                     else
                     {
-                        l_result += new Result(this, 1, ResultSeverity.Error,
+                        l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                             "Unable to get reference of AgencyKeyword object from complist in DisplayNodeInformation.");
                     }
                 }
@@ -592,14 +592,14 @@ namespace Welririx.Core.DataOutput
                             }
                             else
                             {
-                                l_result += new Result(this, 3, ResultSeverity.Error,
+                                l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                     "Unable to load Rule object in DisplayNodeInformation.");
                             }
 
                         }
                         else
                         {
-                            l_result += new Result(this, 1, ResultSeverity.Error,
+                            l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                 "Unable to get reference of BOKeyword object from complist in DisplayNodeInformation.");
                         }
                     }
@@ -633,14 +633,14 @@ namespace Welririx.Core.DataOutput
                             }
                             else
                             {
-                                l_result += new Result(this, 3, ResultSeverity.Error,
+                                l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                     "Unable to load AgencyVariable object in DisplayNodeInformation.");
                             }
 
                         }
                         else
                         {
-                            l_result += new Result(this, 1, ResultSeverity.Error,
+                            l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                 "Unable to get reference of AgencyVariables object from CompList in DisplayNodeInformation.");
                         }
                     }
@@ -671,14 +671,14 @@ namespace Welririx.Core.DataOutput
                             }
                             else
                             {
-                                l_result += new Result(this, 3, ResultSeverity.Error,
+                                l_result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                     "Unable to load DerivedKeyword object in DisplayNodeInformation.");
                             }
 
                         }
                         else
                         {
-                            l_result += new Result(this, 1, ResultSeverity.Error,
+                            l_result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                 "Unable to get reference of DerivedKeyword object from CompList in DisplayNodeInformation.");
                         }
                     }

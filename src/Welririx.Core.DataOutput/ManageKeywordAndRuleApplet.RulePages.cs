@@ -91,7 +91,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                result = result + new Result(this, 1, ResultSeverity.Error, "NULL KeywordRuleCollection object in LoadCommonRuleNodes()." );
+                result = result + new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "NULL KeywordRuleCollection object in LoadCommonRuleNodes()." );
             }
             return result;
         }
@@ -135,7 +135,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                result = result + new Result(this, 1, ResultSeverity.Error, "NULL KeywordRuleCollection object in LoadCommonRuleNodes().");
+                result = result + new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "NULL KeywordRuleCollection object in LoadCommonRuleNodes().");
             }
             return result;
         }
@@ -367,7 +367,7 @@ namespace Welririx.Core.DataOutput
                         }
                         else
                         {
-                            result = result + new Result(this, 2, ResultSeverity.Error, "Unable to get Tree Control for creating keywords in DisplayAddBOKeywordPage(). ");
+                            result = result + new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to get Tree Control for creating keywords in DisplayAddBOKeywordPage(). ");
                         }
                     }
                 }
@@ -383,7 +383,7 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage.");
+                        result = result + new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage.");
                     }
                 }
 
@@ -508,7 +508,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                result = result + new Result(this, 2, ResultSeverity.Error, "Unable to find grdParameter in DisplayRuleParametersInformation().");
+                result = result + new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to find grdParameter in DisplayRuleParametersInformation().");
             }
             return result;
         }
@@ -556,12 +556,12 @@ namespace Welririx.Core.DataOutput
                 }
                 else
                 {
-                    result = result + new Result(this, 2, ResultSeverity.Error, "Unable to find grdDerivedKeyword in DisplayDerivedKeywordsInformation().");
+                    result = result + new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to find grdDerivedKeyword in DisplayDerivedKeywordsInformation().");
                 }
             }
             else
             {
-                result = result + new Result(this, 2, ResultSeverity.Error, "Unable to find gaDerivedKeyword in DisplayDerivedKeywordsInformation().");
+                result = result + new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to find gaDerivedKeyword in DisplayDerivedKeywordsInformation().");
             }
 
             return result;
@@ -611,7 +611,7 @@ namespace Welririx.Core.DataOutput
                         }
                         else
                         {
-                            result = result + new Result(this, 2, ResultSeverity.Error, "Unable to find Html Comments Control in DisplayModifyRulePage.");
+                            result = result + new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to find Html Comments Control in DisplayModifyRulePage.");
                         }
                     }
 
@@ -750,12 +750,12 @@ namespace Welririx.Core.DataOutput
             {
                 if (objDKCollection == null)
                 {
-                    result = result + new Result(this, 9, ResultSeverity.Error, "DerivedKeyword Collection Object is NULL in DeleteDerivedKeyword");
+                    result = result + new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeyword Collection Object is NULL in DeleteDerivedKeyword");
                 }
             }
             else
             {
-                result = result + new Result(this, 9, ResultSeverity.Error, "DerivedKeyword Object is NULL in DeleteDerivedKeyword");
+                result = result + new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeyword Object is NULL in DeleteDerivedKeyword");
             }
             #endregion
 
@@ -784,12 +784,12 @@ namespace Welririx.Core.DataOutput
                         }
                         else
                         {
-                            result = result + new Result(this, 3, ResultSeverity.Error, "DerivedKeyword object load is failed in DeleteDerivedKeyword.");
+                            result = result + new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "DerivedKeyword object load is failed in DeleteDerivedKeyword.");
                         }
                     }
                     else
                     {
-                        result = result + new Result(this, 9, ResultSeverity.Error, "DerivedKeyword object is null in DeleteDerivedKeyword.");
+                        result = result + new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeyword object is null in DeleteDerivedKeyword.");
                     }
                 }
             }
@@ -840,7 +840,7 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "Unable to find grid cotrol in DisplayDerivedKeywords.");
+                        result = result + new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to find grid cotrol in DisplayDerivedKeywords.");
                     }
                 }
             }
@@ -920,7 +920,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                result = result + new Result(this, 1, ResultSeverity.Error, "NULL KeywordRuleCollection object in LoadAgencyRuleNodes().");
+                result = result + new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "NULL KeywordRuleCollection object in LoadAgencyRuleNodes().");
             }
             return result;
         }

@@ -60,7 +60,7 @@ namespace Welririx.Core.DataOutput
                                 }
                                 else
                                 {
-                                    l_enmResult += new Result(this, 9, ResultSeverity.Error, "m_SVRuleIdentity state value is null in RenderModifyPage.");
+                                    l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVRuleIdentity state value is null in RenderModifyPage.");
                                 }
                             }
                         }
@@ -100,13 +100,13 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        l_enmResult += new Result(this, 9, ResultSeverity.Error, "Derived Keyword Rule Parameter Value is null in LoadRuleParameterGrid.");
+                        l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "Derived Keyword Rule Parameter Value is null in LoadRuleParameterGrid.");
                     }
                 }
             }
             catch (Exception ex)
             {
-                l_enmResult += new Result(this, 3, ResultSeverity.Error, ex.Message); ;
+                l_enmResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, ex.Message); ;
             }
             finally
             {
@@ -123,7 +123,7 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        l_enmResult += new Result(this, 2, ResultSeverity.Error, "grdSelectedRuleParameter gridstate is not found in LoadRuleParameterGrid.");
+                        l_enmResult += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "grdSelectedRuleParameter gridstate is not found in LoadRuleParameterGrid.");
                     }
                 }
             }
@@ -167,10 +167,10 @@ namespace Welririx.Core.DataOutput
                                 {
                                     l_enmResult += l_resLoadResult;
                                     if (l_resLoadResult.IsNoDataFound)
-                                    { l_enmResult += new Result(this, 9, ResultSeverity.Error, "Rule Key " + p_iSelectedRuleKey + " deleted outside environment in ValidateRulesOnDone."); }
+                                    { l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "Rule Key " + p_iSelectedRuleKey + " deleted outside environment in ValidateRulesOnDone."); }
                                 }
                                 else
-                                { l_enmResult += new Result(this, 3, ResultSeverity.Error, "Rule load failed in ValidateRulesOnDone."); }
+                                { l_enmResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Rule load failed in ValidateRulesOnDone."); }
 
                                 if (l_enmResult.IsSuccess)
                                 {
@@ -186,12 +186,12 @@ namespace Welririx.Core.DataOutput
                         }
                     }
                     else
-                    { l_enmResult += new Result(this, 9, ResultSeverity.Error, "m_SVRuleIdentity statevalue is NULL in ValidateRulesOnDone."); }
+                    { l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVRuleIdentity statevalue is NULL in ValidateRulesOnDone."); }
                 }
 
             }
             else
-            { l_enmResult += new Result(this, 9, ResultSeverity.Error, "RULE object is NULL in ValidateRulesOnDone."); }
+            { l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "RULE object is NULL in ValidateRulesOnDone."); }
             if (l_enmResult.IsSuccess)
             {
                 if (l_bAddNewDerivedkeyword && p_iSelectedRuleKey > 1)
@@ -205,7 +205,7 @@ namespace Welririx.Core.DataOutput
                         if (l_resLoadResult.IsSuccess)
                         { l_enmResult += l_resLoadResult; }
                         else
-                        { l_enmResult += new Result(this, 3, ResultSeverity.Error, "Rule load failed in ValidateRulesOnDone."); }
+                        { l_enmResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Rule load failed in ValidateRulesOnDone."); }
                     }
 
                     if (l_enmResult.IsSuccess)
@@ -213,7 +213,7 @@ namespace Welririx.Core.DataOutput
                         if (!l_resLoadResult.IsNoDataFound)
                         { l_enmResult += SaveRuleInformationInDataTable(l_objRule, p_dTableRuleForDerivedKeyword, p_sModeOfOperation); }
                         else
-                        { l_enmResult += new Result(this, 9, ResultSeverity.Error, "Rule Key " + p_iSelectedRuleKey + " deleted outside environment in ValidateRulesOnDone."); }
+                        { l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "Rule Key " + p_iSelectedRuleKey + " deleted outside environment in ValidateRulesOnDone."); }
                     }
                     if (l_enmResult.IsSuccess)
                     {
@@ -236,7 +236,7 @@ namespace Welririx.Core.DataOutput
                             }
                             else
                             {
-                                l_enmResult += new Result(this, 9, ResultSeverity.Error, "DerivedKeywordRuleParameterValue object is NULL in ValidateRulesOnDone.");
+                                l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeywordRuleParameterValue object is NULL in ValidateRulesOnDone.");
                             }
                             IDerivedKeyword l_objDerivedKeyword = CompList.GetByID(m_DERIVEDKEYWORD) as IDerivedKeyword;
                             if (l_objDerivedKeyword != null)
@@ -247,20 +247,20 @@ namespace Welririx.Core.DataOutput
                                 if (l_objDerivedKeywordRule != null)
                                 { l_dTableDerivedKeywordRule = (DataTable)l_objDerivedKeywordRule; }
                                 else
-                                { l_enmResult += new Result(this, 9, ResultSeverity.Error, "m_SVDTDerivedRule State value is NULL in ValidateRulesOnDone."); }
+                                { l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVDTDerivedRule State value is NULL in ValidateRulesOnDone."); }
 
                                 DataTable l_dTableDerivedKeywordRuleParameter = new DataTable();
                                 object l_objDerivedKeywordRuleParameter = this.GetStateValue(m_SVDTDerivedRuleParameter);
                                 if (l_objDerivedKeywordRuleParameter != null)
                                 { l_dTableDerivedKeywordRuleParameter = (DataTable)l_objDerivedKeywordRuleParameter; }
                                 else
-                                { l_enmResult += new Result(this, 9, ResultSeverity.Error, "m_SVDTDerivedRuleParameter State value is NULL in ValidateRulesOnDone."); }
+                                { l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "m_SVDTDerivedRuleParameter State value is NULL in ValidateRulesOnDone."); }
 
                                 l_enmResult += GetDerivedKeywordRuleAndParameter(l_objDerivedKeyword, l_dTableDerivedKeywordRule, l_dTableDerivedKeywordRuleParameter);
                             }
                             else
                             {
-                                l_enmResult += new Result(this, 9, ResultSeverity.Error, "DerivedKeyword object is NULL in ValidateRulesOnDone.");
+                                l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeyword object is NULL in ValidateRulesOnDone.");
                             }
                         }
                     }
@@ -369,7 +369,7 @@ namespace Welririx.Core.DataOutput
             }
             catch (Exception ex)
             {
-                l_enmResult += new Result(this, 3, ResultSeverity.Error, ex.Message);
+                l_enmResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, ex.Message);
             }
             return l_enmResult;
         }
@@ -414,14 +414,14 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        l_enmResult += new Result(this, 6, ResultSeverity.Error, "Null State Value found in SaveRuleInformationInDataTable().");
+                        l_enmResult += new Result(this, ResultCodesApplet.NULLStateValue, ResultSeverity.Error, "Null State Value found in SaveRuleInformationInDataTable().");
                     }
                 }
                 p_dTableRuleForDerivedKeyword.AcceptChanges();
             }
             catch (Exception ex)
             {
-                l_enmResult += new Result(this, 3, ResultSeverity.Error, ex.Message);
+                l_enmResult += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, ex.Message);
             }
             return l_enmResult;
         }
@@ -518,7 +518,7 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        l_enmResult += new Result(this, 9, ResultSeverity.Error, "DerivedKeywordCollection object is NULL in ValidateSave.");
+                        l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeywordCollection object is NULL in ValidateSave.");
                     }
                 }
                 if (l_enmResult.IsSuccess)
@@ -616,7 +616,7 @@ namespace Welririx.Core.DataOutput
                                 }
                                 else
                                 {
-                                    l_enmResult += new Result(this, 9, ResultSeverity.Error, "DerivedKeywordRuleParmeterValue object is null in GetDerivedKeywordRuleAndParameter.");
+                                    l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeywordRuleParmeterValue object is null in GetDerivedKeywordRuleAndParameter.");
                                 }
                                 if (!l_enmResult.IsSuccess)
                                     break;
@@ -631,7 +631,7 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        l_enmResult += new Result(this, 9, ResultSeverity.Error, "DerivedKeywordRule object is null in GetDerivedKeywordRuleAndParameter");
+                        l_enmResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "DerivedKeywordRule object is null in GetDerivedKeywordRuleAndParameter");
                     }
 
                 }

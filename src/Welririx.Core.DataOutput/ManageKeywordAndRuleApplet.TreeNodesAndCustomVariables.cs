@@ -53,7 +53,7 @@ namespace Welririx.Core.DataOutput
             {
                 result += new Result(
                     this,
-                    2,
+                    ResultCodesApplet.NOCONTROLFound,
                     ResultSeverity.Error,
                     "Unable to get Tree Node Web control in AddTreeNode(). "
                     );
@@ -97,7 +97,7 @@ namespace Welririx.Core.DataOutput
             {
                 result += new Result(
                     this,
-                    2,
+                    ResultCodesApplet.NOCONTROLFound,
                     ResultSeverity.Error,
                     "Unable to get Tree Node Web control in AddTreeNode(). "
                     );
@@ -171,7 +171,7 @@ namespace Welririx.Core.DataOutput
                 result += new Result
                     (
                         this,
-                        9,
+                        ResultCodesApplet.NULLObject,
                         ResultSeverity.Error,
                         "NULL Tree Node Web control in SetNodeAttributes(). "
                     );
@@ -429,7 +429,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                result += (new Result(this, 1, ResultSeverity.Error, "Null Component in AddExistingCustomVariables."));
+                result += (new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "Null Component in AddExistingCustomVariables."));
             }
 
             return result;
@@ -478,12 +478,12 @@ namespace Welririx.Core.DataOutput
                 }
                 catch (Exception ex)
                 {
-                    result += (new Result(this, 5, ResultSeverity.Error, ex.Message + " in OnClickCVSelectAll."));
+                    result += (new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message + " in OnClickCVSelectAll."));
                 }
             }
             else
             {
-                result += (new Result(this, 4, ResultSeverity.Error, "Unable to get GridState in OnClickCVSelectAll."));
+                result += (new Result(this, ResultCodesApplet.INVALIDState, ResultSeverity.Error, "Unable to get GridState in OnClickCVSelectAll."));
             }
 
             return result;
@@ -503,7 +503,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                result += (new Result(this, 4, ResultSeverity.Error, "Grid State not found in OnClickCVClearAll."));
+                result += (new Result(this, ResultCodesApplet.INVALIDState, ResultSeverity.Error, "Grid State not found in OnClickCVClearAll."));
             }
 
             return result;
@@ -553,12 +553,12 @@ namespace Welririx.Core.DataOutput
                 }
                 catch (Exception ex)
                 {
-                    result += (new Result(this, 3, ResultSeverity.Error, ex.Message + " in OnClickCreateCustomVariable."));
+                    result += (new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, ex.Message + " in OnClickCreateCustomVariable."));
                 }
             }
             else
             {
-                result += (new Result(this, 4, ResultSeverity.Error, "Unable to get the GridState in OnClickCreateCustomVariable."));
+                result += (new Result(this, ResultCodesApplet.INVALIDState, ResultSeverity.Error, "Unable to get the GridState in OnClickCreateCustomVariable."));
             }
             if (result.IsSuccess)
             {
@@ -673,7 +673,7 @@ namespace Welririx.Core.DataOutput
                         {
                             result += new Result(
                                 this,
-                                1,
+                                ResultCodesApplet.NULLCompList,
                                 ResultSeverity.Error,
                                 "Unable to get Custom Variable object from CompList in OnCVDeleteInUseDerivedKeyword.");
                         }
@@ -808,7 +808,7 @@ namespace Welririx.Core.DataOutput
                     }
                     else
                     {
-                        result += (new Result(this, 2, ResultSeverity.Error, "Unable to get property grid control in DisplayAddCustomVaraibePage."));
+                        result += (new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Error, "Unable to get property grid control in DisplayAddCustomVaraibePage."));
                     }
                 }
                 //GroupBox
@@ -825,7 +825,7 @@ namespace Welririx.Core.DataOutput
                     {
                         result += new Result(
                             this,
-                            2,
+                            ResultCodesApplet.NOCONTROLFound,
                             ResultSeverity.Error,
                             "Unable to get gbDisplayErrors GroupBox control in DisplayAddBOKeywordPage."
                             );
@@ -878,7 +878,7 @@ namespace Welririx.Core.DataOutput
                 {
                     result += new Result(
                         this,
-                        1,
+                        ResultCodesApplet.NULLCompList,
                         ResultSeverity.Error,
                         "Unable to get Custom Variable object from CompList in DisplayCurrentPage."
                         );
@@ -956,7 +956,7 @@ namespace Welririx.Core.DataOutput
             {
                 result += new Result(
                     this,
-                    1,
+                    ResultCodesApplet.NULLCompList,
                     ResultSeverity.Error,
                     "Unable to get object from CompList in CreateCustomVariables.");
             }

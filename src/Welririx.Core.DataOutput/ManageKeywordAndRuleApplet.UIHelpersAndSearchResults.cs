@@ -69,12 +69,12 @@ namespace Welririx.Core.DataOutput
 
                 if (!r.IsSuccess)
                 {
-                    r += new Result(this, 5, ResultSeverity.Exception, "Display Message failed in DisplayMessage.");
+                    r += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Exception, "Display Message failed in DisplayMessage.");
                 }
             }
             else
             {
-                r += new Result(this, 5, ResultSeverity.Exception, "Unable to read resource file in DisplayMessage.");
+                r += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Exception, "Unable to read resource file in DisplayMessage.");
             }
 
             return r;
@@ -101,7 +101,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                r += new Result(this, 8, ResultSeverity.Exception, "Unable to resource file in DisplayMessage().");
+                r += new Result(this, ResultCodesApplet.UNABLEToReadResource, ResultSeverity.Exception, "Unable to resource file in DisplayMessage().");
             }
 
             if (!r.IsSuccess)
@@ -167,7 +167,7 @@ namespace Welririx.Core.DataOutput
                 }
                 else
                 {
-                    r += new Result(this, 2, ResultSeverity.Exception, "Unable to find ddbReturnDataType in DisableControls().");
+                    r += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Exception, "Unable to find ddbReturnDataType in DisableControls().");
                 }
             }
 
@@ -181,7 +181,7 @@ namespace Welririx.Core.DataOutput
                 }
                 else
                 {
-                    r += new Result(this, 2, ResultSeverity.Exception, "Unable to find grdParameter in DisableControls().");
+                    r += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Exception, "Unable to find grdParameter in DisableControls().");
                 }
             }
 
@@ -200,7 +200,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                r += new Result(this, 2, ResultSeverity.Exception, "Unable to find " + p_sControlId + " in DisableEditBox().");
+                r += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Exception, "Unable to find " + p_sControlId + " in DisableEditBox().");
             }
 
             return r;
@@ -278,7 +278,7 @@ namespace Welririx.Core.DataOutput
             }
             else
             {
-                r += new Result(this, 2, ResultSeverity.Exception, "Unable to get TextTemplate Control in DisplayError.");
+                r += new Result(this, ResultCodesApplet.NOCONTROLFound, ResultSeverity.Exception, "Unable to get TextTemplate Control in DisplayError.");
             }
 
             return r;
