@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Welririx.KeywordManager.Tests.Components
 {
-    /// <summary>The rules of custom variables and keywords (issue 5).</summary>
+    /// <summary>The rules of custom variables and keywords.</summary>
     public sealed class CustomVariableTests : System.IDisposable
     {
         private readonly Store m_store = new Store();

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Welririx.KeywordManager.Tests.Components
 {
-    /// <summary>The rules of derived keywords (issue 8).</summary>
+    /// <summary>The rules of derived keywords.</summary>
     public sealed class DerivedKeywordTests : System.IDisposable
     {
         private readonly Store m_store = new Store();

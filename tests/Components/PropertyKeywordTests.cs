@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Welririx.KeywordManager.Tests.Components
 {
-    /// <summary>The rules of business-object keywords (issue 6); agency keywords share the code.</summary>
+    /// <summary>The rules of business-object keywords; agency keywords share the code.</summary>
     public sealed class PropertyKeywordTests : System.IDisposable
     {
         private readonly Store m_store = new Store();

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Welririx.KeywordManager.Tests.Jobs
 {
-    /// <summary>Custom variables: import, add, modify, delete (issue 5: J4-J7).</summary>
+    /// <summary>Custom variables: import, add, modify, delete.</summary>
     public class CustomVariableJobs : IClassFixture<Site>
     {
         private readonly Site m_site;

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Welririx.KeywordManager.Tests.Jobs
 {
-    /// <summary>Derived keywords: create, the Keyword Lookup popup, view/modify/delete, unsaved changes (issue 8: J15-J18).</summary>
+    /// <summary>Derived keywords: create, the Keyword Lookup popup, view/modify/delete, unsaved changes.</summary>
     public class DerivedKeywordJobs : IClassFixture<Site>
     {
         private const string Names = "KDCXX|Names";

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Welririx.KeywordManager.Tests.Jobs
 {
-    /// <summary>Opening the Keyword Manager, browsing its tree, and searching it (issue 4: J1-J3).</summary>
+    /// <summary>Opening the Keyword Manager, browsing its tree, and searching it.</summary>
     public class OpenBrowseSearchJobs : IClassFixture<Site>
     {
         private readonly Site m_site;

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Welririx.KeywordManager.Tests.Jobs
 {
-    /// <summary>Business-object and agency keywords: import, view, modify, delete (issue 6: J8-J10).</summary>
+    /// <summary>Business-object and agency keywords: import, view, modify, delete.</summary>
     public class PropertyKeywordJobs : IClassFixture<Site>
     {
         private const string AgencyVariables = "Welririx.Core.AgencyVariables|AgencyVariables";

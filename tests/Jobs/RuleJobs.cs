@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Welririx.KeywordManager.Tests.Jobs
 {
-    /// <summary>Rules: import, view and modify, delete, categories (issue 7: J11-J14).</summary>
+    /// <summary>Rules: import, view and modify, delete, categories.</summary>
     public class RuleJobs : IClassFixture<Site>
     {
         private const string Common = "RCXXX|Welririx.Core.DataOutput|KeywordRule";
